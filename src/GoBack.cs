@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class GoBack : PowerUp
+{
+    public GoBack()
+	{
+	}
+
+    public override void DoPowerUpAction()
+    {
+        base.DoPowerUpAction();
+
+        if( ( StageManager.Instance != null ) && ( StageManager.Instance.GameBoard != null ) )
+        {
+            ( StageManager.Instance.GameBoard as GameBoardNormal ).ReverseMovement = true;
+        }
+    }
+}

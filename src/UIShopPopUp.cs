@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to UIPopUp.
+/// </summary>
+public class UIShopPopUp : UIPopUp{
+	
+}
