@@ -1,0 +1,128 @@
+// Stand-in for Prime31's Facebook plug-in (FacebookAndroid, FacebookManager, Facebook Graph calls): a local session for the local player, no network.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+#pragma warning disable CS0067 // failure events that the stand-in never raises
+
+namespace Prime31
+{
+	public enum FacebookSessionDefaultAudience { Everyone }
+
+	public class P31Error { }
+
+	public static class Utils
+	{
+		public static void logObject(object obj) { Debug.Log(Describe(obj)); }
+
+		static string Describe(object obj)
+		{
+			if (obj == null) return "null";
+			if (obj is string) return (string)obj;
+			var parts = new List<string>();
+			if (obj is IDictionary)
+			{
+				foreach (DictionaryEntry e in (IDictionary)obj) parts.Add(e.Key + ": " + Describe(e.Value));
+				return "{" + string.Join(", ", parts) + "}";
+			}
+			if (obj is IEnumerable)
+			{
+				foreach (object o in (IEnumerable)obj) parts.Add(Describe(o));
+				return "[" + string.Join(", ", parts) + "]";
+			}
+			return obj.ToString();
+		}
+	}
+
+	public static class FacebookManager
+	{
+		public static event Action sessionOpenedEvent;
+		public static event Action<P31Error> loginFailedEvent;
+		public static event Action reauthorizationSucceededEvent;
+		public static event Action<P31Error> reauthorizationFailedEvent;
+
+		internal static void SessionOpened() { if (sessionOpenedEvent != null) sessionOpenedEvent(); }
+		internal static void ReauthorizationSucceeded() { if (reauthorizationSucceededEvent != null) reauthorizationSucceededEvent(); }
+	}
+
+	public static class FacebookAndroid
+	{
+		static bool sessionOpen;
+		static readonly List<object> permissions = new List<object>();
+
+		public static void init(bool printKeyHash) { }
+
+		// Opens the local session at once; no read permissions were asked for.
+		public static void login()
+		{
+			sessionOpen = true;
+			FacebookManager.SessionOpened();
+		}
+
+		public static bool isSessionValid() { return sessionOpen; }
+
+		public static List<object> getSessionPermissions() { return new List<object>(permissions); }
+
+		public static void reauthorizeWithPublishPermissions(string[] perms, FacebookSessionDefaultAudience defaultAudience)
+		{
+			foreach (string p in perms) if (!permissions.Contains(p)) permissions.Add(p);
+			FacebookManager.ReauthorizationSucceeded();
+		}
+	}
+
+	public class FacebookMeResult
+	{
+		public string id;
+		public string name;
+	}
+
+	public class FacebookFriend
+	{
+		public string id;
+		public string name;
+	}
+
+	public class FacebookFriendsResult
+	{
+		public List<FacebookFriend> data = new List<FacebookFriend>();
+	}
+
+	public class Facebook
+	{
+		public static string localPlayerId = "local-player";
+		public static string localPlayerName = "Player";
+		public static readonly List<FacebookFriend> friends = new List<FacebookFriend>();
+
+		static readonly Facebook _instance = new Facebook();
+		public static Facebook instance { get { return _instance; } }
+
+		const string NoSession = "no open Facebook session";
+
+		public void getMe(Action<string, FacebookMeResult> completionHandler)
+		{
+			if (!FacebookAndroid.isSessionValid()) completionHandler(NoSession, null);
+			else completionHandler(null, new FacebookMeResult { id = localPlayerId, name = localPlayerName });
+		}
+
+		public void getFriends(Action<string, FacebookFriendsResult> completionHandler)
+		{
+			if (!FacebookAndroid.isSessionValid()) { completionHandler(NoSession, null); return; }
+			var result = new FacebookFriendsResult();
+			foreach (FacebookFriend f in friends) result.data.Add(new FacebookFriend { id = f.id, name = f.name });
+			completionHandler(null, result);
+		}
+
+		// No pictures can be fetched here: the answer is a blank 50x50 picture (Facebook's small size).
+		public void fetchProfileImageForUserId(string userId, Action<Texture2D> completionHandler)
+		{
+			completionHandler(new Texture2D(50, 50));
+		}
+
+		public void postMessage(string message, Action<string, object> completionHandler)
+		{
+			if (!FacebookAndroid.isSessionValid()) { completionHandler(NoSession, null); return; }
+			Debug.Log("[Facebook] post: " + message);
+			completionHandler(null, new Dictionary<string, object> { { "message", message } });
+		}
+	}
+}
