@@ -209,7 +209,7 @@ public class GameAnalytics : Analytics {
 	}
 
 	private void HandlePowerUpPurchase(Item item) {
-		if(item.Division != Item.Member.PowerUps)
+		if(item.Division != Item.Member.PowerUp)
 			return;
 
 		var description = Localization.Localize(item.Description).ToLower();

@@ -197,7 +197,7 @@ public class GameStoneEditor : TouchableObject
         if(StageEditorManager.Instance != null && UIEditorManager.Instance != null && UIEditorManager.Instance.State == UIManagerState.Grid)
         {
             StageEditorManager.Instance.TouchedIndex = this.MyIndex;
-            if (StageEditorManager.Instance.EditState == StageEditorManager.StageEditorEditState.Normal &&
+            if (StageEditorManager.Instance.EditState == UIEditState.Pencil &&
                 StageEditorManager.Instance.StageData != null &&
                 this.MyIndex != null)
             {

@@ -41,7 +41,7 @@ public class TriggerAllMysteryAchievement : Achievement {
 	private void HandleOnSolveMystery(MysteryTile.MysteryResult result) {
 		// Nothing does not count, and each other result counts once, so count is the number of
 		// different results.
-		if(result == MysteryTile.MysteryResult.Nothing)
+		if(result == MysteryTile.MysteryResult.None)
 			return;
 
 		if(resolved.Contains((int)result))

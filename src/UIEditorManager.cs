@@ -610,5 +610,3 @@ public class UIEditorManager : MonoBehaviour {
 	}
 }
 
-public enum UIEditState {Pencil,Selector,ReadOnly}
-public enum UIManagerState {Tile,Grid,Board,Difficulty,File,GameMode}

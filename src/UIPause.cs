@@ -57,7 +57,7 @@ public class UIPause : UIScreen
 		string l_mission_1_Label = WorldContainer.Instance.FillMissionLabel(StageManager.Instance.CurrentWorld, StageManager.Instance.CurrentStage, 1);
 		PlayerPerformance l_performance = PlayerDataController.Instance.GetStagePerformance(StageManager.Instance.CurrentStage, StageManager.Instance.CurrentWorld);
 
-		if((MissionController.Instance.CurrentMission_0 == CurrentMission.ItemsCollection) || (MissionController.Instance.CurrentMission_0 == CurrentMission.ItemsCombination))
+		if((MissionController.Instance.CurrentMission_0 == CurrentMission.GetCoin) || (MissionController.Instance.CurrentMission_0 == CurrentMission.ItemsCombination))
 		{
 			if(l_performance != null && l_performance.MissionComplete_0)
 			{
@@ -94,7 +94,7 @@ public class UIPause : UIScreen
 
 
 
-		if((MissionController.Instance.CurrentMission_1 == CurrentMission.ItemsCollection) || (MissionController.Instance.CurrentMission_1 == CurrentMission.ItemsCombination))
+		if((MissionController.Instance.CurrentMission_1 == CurrentMission.GetCoin) || (MissionController.Instance.CurrentMission_1 == CurrentMission.ItemsCombination))
 		{
 			if(l_performance != null && l_performance.MissionComplete_1)
 			{

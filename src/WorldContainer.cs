@@ -98,7 +98,7 @@ public class WorldContainer : MonoBehaviour
 
         for (int i = 0; i < powerUpsInfo.Count;i++ )
         {
-            if (powerUpsInfo[i].type == PowerUpType.DoNothing)
+            if (powerUpsInfo[i].type == PowerUpType.None)
                 continue;
 
             // Unlocked in any later world, or in the unlock world from levelToUnlock onward, e.g.
