@@ -1,0 +1,57 @@
+// Inspector data of the Game scene in plain working values: the worlds with their stage missions, and when each power-up unlocks.
+using System.Collections.Generic;
+
+public static partial class Scenes
+{
+	const int WorldCount = 6, StagesPerWorld = 12;
+
+	static void WorldData(WorldContainer worlds)
+	{
+		worlds.worlds = new List<WorldContainer.World>();
+		for (int w = 1; w <= WorldCount; w++)
+		{
+			WorldContainer.World world = new WorldContainer.World { worldName = "world_" + w, stageCount = StagesPerWorld, stageMissions = new List<WorldContainer.Mission>() };
+			for (int s = 1; s <= StagesPerWorld; s++)
+			{
+				world.stageMissions.Add(StageMission(w, s));
+			}
+			worlds.worlds.Add(world);
+		}
+		worlds.powerUpsInfo = new List<WorldContainer.PowerUpInfo>();
+		PowerUpType[] order = { PowerUpType.SwtichTwoTiles, PowerUpType.LifeRestore, PowerUpType.FreeMove, PowerUpType.Shield, PowerUpType.GoBack, PowerUpType.BonusAddOrSub, PowerUpType.TrapCancel, PowerUpType.GoldToMovement, PowerUpType.FreeCombination, PowerUpType.Invincible, PowerUpType.GoToTresor };
+		for (int i = 0; i < order.Length; i++)
+		{
+			worlds.powerUpsInfo.Add(new WorldContainer.PowerUpInfo { type = order[i], worldToUnlock = 1 + i / 2, levelToUnlock = i % 2 == 0 ? 1 : 6 });
+		}
+	}
+
+	/// <summary>
+	/// Two missions a stage; the boss stage's first one is the fight.
+	/// </summary>
+	static WorldContainer.Mission StageMission(int world, int stage)
+	{
+		CurrentMission[] first = { CurrentMission.GetCoin, CurrentMission.NoTraps, CurrentMission.ItemsCombination, CurrentMission.DontLoseLife };
+		CurrentMission[] second = { CurrentMission.NoPower, CurrentMission.WithoutUsing, CurrentMission.NoBonus, CurrentMission.GetCoin };
+		WorldContainer.Mission m = new WorldContainer.Mission
+		{
+			mission1_Id = stage == StagesPerWorld ? CurrentMission.FightTheBoss : first[(stage - 1) % 4],
+			mission2_Id = second[(stage - 1) % 4],
+			combinationValue2 = 1 + (stage + world) % 6,
+		};
+		m.mission_1_Value = Value(m.mission1_Id, world);
+		m.mission_2_Value = Value(m.mission2_Id, world);
+		return m;
+	}
+
+	static float Value(CurrentMission mission, int world)
+	{
+		switch (mission)
+		{
+			case CurrentMission.GetCoin: return 5 * world;
+			case CurrentMission.DontLoseLife: return 25;
+			case CurrentMission.ItemsCombination: return 2;
+			case CurrentMission.WithoutUsing: return 6;
+			default: return 0;
+		}
+	}
+}

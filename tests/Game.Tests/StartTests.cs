@@ -1,0 +1,39 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class StartTests
+{
+	[Fact]
+	public void BootLoadsGameWithWelcomeScreenMusicAndANewSave()
+	{
+		using (Host host = new Host().Start())
+		{
+			string shown = host.Run("wait 2", "show");
+
+			Assert.Equal("Game", Application.loadedLevelName);
+			Assert.Contains("WelcomeScreen/PlayButton", shown);
+			Assert.Contains("music Theme", shown);
+			Assert.True(Host.Screen("m_uiWelcomeScreen").gameObject.activeSelf);
+			foreach (string screen in new[] { "m_uiMapSelect", "m_uiHud", "m_uiPreMatch", "m_uiShop", "m_uiResultsWin" })
+			{
+				Assert.False(Host.Screen(screen).gameObject.activeSelf);
+			}
+			Assert.True(File.Exists(Path.Combine(host.DataPath, "playerData.txt")));
+		}
+	}
+
+	[Fact]
+	public void SecondStartLoadsTheSavedProgress()
+	{
+		using (Host host = new Host().Start())
+		{
+			host.Run("wait 1");
+			PlayerDataController.Instance.SetCoins(40);
+			host.Start();
+			host.Run("wait 1");
+
+			Assert.Equal(40, PlayerDataController.Instance.Coins);
+		}
+	}
+}
