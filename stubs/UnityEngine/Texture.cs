@@ -95,5 +95,6 @@ namespace UnityEngine
         public string text => data.Length >= 3 && data[0] == 0xEF && data[1] == 0xBB && data[2] == 0xBF
             ? System.Text.Encoding.UTF8.GetString(data, 3, data.Length - 3) : System.Text.Encoding.UTF8.GetString(data);
         public byte[] bytes => data;
+        public override string ToString() => text;
     }
 }
