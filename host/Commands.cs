@@ -192,13 +192,14 @@ public class Commands
 			else if (text != null && !string.IsNullOrEmpty(text.text)) what = "text \"" + text.text + "\"";
 			else if (sprite != null && sprite.enabled && !string.IsNullOrEmpty(sprite.spriteName)) what = "sprite " + sprite.spriteName;
 			else if (tk2d != null && tk2d.enabled && tk2d.CurrentSprite != null) what = "sprite " + tk2d.CurrentSprite.name;
-			if (g.GetComponent<UIButtonMessage>() != null || (g.GetComponent<Collider>() != null && g.GetComponent<UIButton>() != null)) what = "button" + (what != null ? " " + what : "");
+			if (g.GetComponent<UIButtonMessage>() != null || (g.GetComponent<Collider>() != null && g.GetComponent<UIButton>() != null)) what = (g.GetComponent<UIButton>() != null && !g.GetComponent<UIButton>().isEnabled ? "disabled button" : "button") + (what != null ? " " + what : "");
 			if (what == null) continue;
-			output.WriteLine(what + " " + Path(g) + " " + At(g));
+			string at = At(g);
+			if (at != null) output.WriteLine(what + " " + Path(g) + " " + at);
 		}
 		foreach (AudioSource music in Live().SelectMany(g => g.GetComponents<AudioSource>()))
 		{
-			if (music.loop && music.isPlaying && music.clip != null) output.WriteLine("music " + music.clip.name);
+			if (music.loop && music.isPlaying && music.clip != null && music.volume > 0) output.WriteLine("music " + music.clip.name);
 		}
 		foreach (GuiControl c in Engine.GuiControls)
 		{
@@ -206,11 +207,15 @@ public class Commands
 		}
 	}
 
+	/// <summary>
+	/// The screen point of the object, or null when it is off the screen.
+	/// </summary>
 	static string At(GameObject g)
 	{
 		Camera cam = Scenes.CameraFor(g);
 		if (cam == null) return "";
 		Vector3 s = cam.WorldToScreenPoint(g.transform.position);
+		if (s.x < 0 || s.y < 0 || s.x > Screen.width || s.y > Screen.height) return null;
 		return "(" + Mathf.Round(s.x) + "," + Mathf.Round(s.y) + ")";
 	}
 }

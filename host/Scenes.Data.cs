@@ -1,4 +1,4 @@
-// Inspector data of the Game scene in plain working values: the worlds with their stage missions, and when each power-up unlocks.
+// Inspector data of the Game scene in plain working values: the worlds with their stage missions, when each power-up unlocks, the grade rewards.
 using System.Collections.Generic;
 
 public static partial class Scenes
@@ -23,6 +23,14 @@ public static partial class Scenes
 		{
 			worlds.powerUpsInfo.Add(new WorldContainer.PowerUpInfo { type = order[i], worldToUnlock = 1 + i / 2, levelToUnlock = i % 2 == 0 ? 1 : 6 });
 		}
+	}
+
+	/// <summary>
+	/// What a silver and a gold grade give: coins, and a life with gold.
+	/// </summary>
+	static void Rewards(PontuationManager score)
+	{
+		Build.Set(Build.Set(score, "m_silverGradeReward", new Reward(50, 0, 0, 0)), "m_goldGradeReward", new Reward(100, 1, 0, 0));
 	}
 
 	/// <summary>

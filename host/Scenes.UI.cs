@@ -24,15 +24,15 @@ public static partial class Scenes
 		Build.Set(welcome, "m_childrenToDisable", new GameObject[0]);
 		Build.Set(menus, "m_uiWelcomeScreen", welcome);
 
-		Build.Set(menus, "m_uiHud", Screen<UIHud>(m, "Hud", false));
-		Build.Set(menus, "m_uiMapSelect", Screen<UIMapSelect>(m, "MapSelect", false));
+		Build.Set(menus, "m_uiHud", Hud(Screen<UIHud>(m, "Hud", false)));
+		Build.Set(menus, "m_uiMapSelect", MapSelect(m));
 		Build.Set(menus, "m_uiAvatar", Screen<UIAvatar>(m, "Avatar", true));
 		Build.Set(menus, "m_uiShop", Screen<UIShop>(m, "Shop", true));
-		Build.Set(menus, "m_uiPreMatch", Screen<UIPreMatch>(m, "PreMatch", true));
+		Build.Set(menus, "m_uiPreMatch", PreMatch(m));
 		Build.Set(menus, "m_uiPowerUp", Screen<UIPowerUp>(m, "PowerUp", true));
-		Build.Set(menus, "m_uiResultsWin", Screen<UIResultsWin>(m, "ResultsWin", true));
-		Build.Set(menus, "m_uiResultsWinCompletedGame", Screen<UIResultsWinCompletedGame>(m, "ResultsWinCompletedGame", true));
-		Build.Set(menus, "m_uiResultsLose", Screen<UIResultsLose>(m, "ResultsLose", true));
+		Build.Set(menus, "m_uiResultsWin", ResultsWin(m));
+		Build.Set(menus, "m_uiResultsWinCompletedGame", CompletedGame(m));
+		Build.Set(menus, "m_uiResultsLose", ResultsLose(m));
 		Build.Set(menus, "m_uiPause", Screen<UIPause>(m, "Pause", true));
 		UICredits credits = Screen<UICredits>(m, "Credits", true);
 		Build.Set(credits, "m_creditsAsset", Resources.Load("Credits"));
@@ -45,11 +45,11 @@ public static partial class Scenes
 		Build.Set(menus, "m_genericPopUp", PopUp<UIGenericPopUp>(m, "GenericPopUp"));
 		Build.Set(menus, "m_needToBuyPopUp", PopUp<UINeedToBuyPopUp>(m, "NeedToBuyPopUp"));
 		Build.Set(menus, "m_uiPausePopUp", PopUp<UIPausePopUp>(m, "PausePopUp"));
-		Build.Set(menus, "m_uiSelectNumberPopUp", PopUp<UISelectNumberPopUp>(m, "SelectNumberPopUp"));
+		Build.Set(menus, "m_uiSelectNumberPopUp", NumberPopUp(PopUp<UISelectNumberPopUp>(m, "SelectNumberPopUp")));
 		Build.Set(menus, "m_uiPowerUpPopUp", PopUp<UIPowerUpPopUp>(m, "PowerUpPopUp"));
 		Build.Set(menus, "m_lifePopUp", PopUp<UILifePopUp>(m, "LifePopUp"));
 		Build.Set(menus, "m_syncConflictPopUp", PopUp<UISyncConflictPopUp>(m, "SyncConflictPopUp"));
-		Build.Set(menus, "m_uiLevelUpPopUp", PopUp<UILevelUpPopUp>(m, "LevelUpPopUp"));
+		Build.Set(menus, "m_uiLevelUpPopUp", LevelUp(m));
 		UIWaitingPopUp waiting = PopUp<UIWaitingPopUp>(m, "WaitingPopUp");
 		Build.Set(waiting, "screenBlocker", Blocker(waiting.transform, "ScreenBlocker"));
 		Build.Set(menus, "m_uiWaitingPopUp", waiting);

@@ -60,10 +60,10 @@ public static partial class Scenes
 	{
 		Transform root = (Managers_root = Build.Obj("Managers")).transform;
 		Build.Add<PlayerDataController>("PlayerDataController", root);
-		Build.Add<AssetManager>("AssetManager", root);
+		TilePrefabs(Build.Add<AssetManager>("AssetManager", root));
 		WorldData(Build.Add<WorldContainer>("WorldContainer", root));
 		Build.Add<MissionController>("MissionController", root);
-		Build.Add<PontuationManager>("PontuationManager", root);
+		Rewards(Build.Add<PontuationManager>("PontuationManager", root));
 		Build.Add<TutorialManager>("TutorialManager", root);
 		Build.Add<CharacterSheet>("CharacterSheet", root);
 		Build.Set(Build.Add<NewFlowController>("NewFlowController", root), "m_gameCamera", gameCamera);
@@ -92,7 +92,7 @@ public static partial class Scenes
 		Build.Set(analytics.AddComponent<GoogleAnalyticsPlugin>(), "googleAnalytics", analytics.AddComponent<GoogleAnalyticsV3>());
 		Build.Add<GooglePlaySocialPlatform>("GooglePlaySocialPlatform", root);
 		Build.Add<AchievementManager>("AchievementManager", root);
-		Build.Add<BossController>("BossController", root);
+		BossStages(Build.Add<BossController>("BossController", root));
 	}
 
 	/// <summary>
@@ -109,26 +109,5 @@ public static partial class Scenes
 		Build.Set(helper, "dragObjectCamera", UICamera);
 		Build.Set(helper, "boardCamera", gameCamera.GetComponent<BoardCamera>());
 		Build.Set(helper, "dragObject", drag);
-	}
-
-	/// <summary>
-	/// The game camera (a tk2d camera, one unit a pixel) with the stage's grid and board; it is shown
-	/// only while a stage is played.
-	/// </summary>
-	static GameObject GameCameraAndBoard()
-	{
-		GameObject camera = Build.Obj("GameCamera", null, 0, 0, -10);
-		WorldCamera = camera.AddComponent<Camera>();
-		camera.AddComponent<tk2dCamera>();
-		camera.AddComponent<BoardCamera>();
-		GameObject grid = Build.Obj("GameGrid", camera.transform, 0, 0, 10);
-		grid.AddComponent<GameGrid>();
-		GameObject board = Build.Obj("GameBoard", camera.transform, 0, 0, 10);
-		board.AddComponent<GameBoardNormal>();
-		StageManager stage = Build.Add<StageManager>("StageManager");
-		Build.Set(stage, "m_gameGridObject", grid);
-		Build.Set(stage, "m_gameBoardObject", board);
-		camera.SetActive(false);
-		return camera;
 	}
 }

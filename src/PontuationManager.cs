@@ -179,7 +179,8 @@ public class PontuationManager : MonoBehaviour
 	
 	#region event calls
 	/// <summary>
-	/// Subscribes only to managers that exist at Awake; any created later are never hooked.
+	/// Subscribes only to managers that exist at Awake; any created later are never hooked. The grid
+	/// is replaced at each stage load, so it is joined at each level start.
 	/// </summary>
 	protected void Awake()
 	{
@@ -190,11 +191,16 @@ public class PontuationManager : MonoBehaviour
 		if(StageManager.Instance != null)
 		{
 			StageManager.Instance.OnUsedPowerUp += OnUsedPowerUp;
-			if(StageManager.Instance.GameGrid != null)
-			{
-				StageManager.Instance.GameGrid.OnGaugeFullFilled += OnGaugeFullFilled;
-			}
 		}
+		if(NewFlowController.Instance != null)
+		{
+			NewFlowController.Instance.OnStartLevel += OnStartLevel;
+		}
+	}
+	
+	void OnStartLevel()
+	{
+		StageManager.Instance.GameGrid.OnGaugeFullFilled += OnGaugeFullFilled;
 	}
 	
 	void OnDestroy()
@@ -210,6 +216,10 @@ public class PontuationManager : MonoBehaviour
 			{
 				StageManager.Instance.GameGrid.OnGaugeFullFilled -= OnGaugeFullFilled;
 			}
+		}
+		if(NewFlowController.Instance != null)
+		{
+			NewFlowController.Instance.OnStartLevel -= OnStartLevel;
 		}
 	}
 	#endregion
@@ -429,7 +439,7 @@ public class PontuationManager : MonoBehaviour
 			return;
 		}
 		
-		PlayerDataController.Instance.SetCoins(p_reward.BonusGold);
+		PlayerDataController.Instance.SetCoinsRaw(PlayerDataController.Instance.Coins + p_reward.BonusGold);
 		PlayerDataController.Instance.SetLives(p_reward.BonusLives);
 		
 		if (p_reward.GivePowerUpPoints())

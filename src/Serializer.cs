@@ -189,8 +189,7 @@ public class Serializer
 	}	
 	
 	/// <summary>
-	/// Ignored properties are skipped without moving curPos, so the last slots of destProperties
-	/// stay null.
+	/// Ignored properties are skipped, and destProperties is cut to the properties written.
 	/// </summary>
 	public static void CopyProperties( ref SerializableProperty[] destProperties, PropertyInfo[] sourceProperties, object sourceObj )
 	{
@@ -247,5 +246,6 @@ public class Serializer
 			
 			destProperties[ curPos++ ] = propriedade;
 		}
+		Array.Resize( ref destProperties, curPos );
 	}
 }

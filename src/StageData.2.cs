@@ -375,8 +375,7 @@ public class StageData
 				this.m_numberOfPositions = p_grid.NumberOfPositions;
 				this.m_gridSize = p_grid.GridSize;
 				this.m_betweenObjectsSpace = p_grid.BetweenObjectsSpace;
-				// Stones depth is read from BetweenObjectsSpace, not from a depth field.
-				this.m_stonesDepth = p_grid.BetweenObjectsSpace;
+				this.m_stonesDepth = p_grid.StonesDepth;
 				this.m_camera2D = p_grid.Camera2D;
 				this.m_numberSelectorPanel = p_grid.NumberSelectorPanel;
 				this.m_progressBar = p_grid.ProgressBar;
@@ -405,8 +404,7 @@ public class StageData
                 p_grid.NumberOfPositions = this.NumberOfPositions;
                 p_grid.GridSize = this.GridSize;
                 p_grid.BetweenObjectsSpace = this.BetweenObjectsSpace;
-                // This overwrites the spacing just set with the stored stones depth value.
-                p_grid.BetweenObjectsSpace = this.StonesDepth;
+                p_grid.StonesDepth = this.StonesDepth;
                 p_grid.Camera2D = this.Camera2D;
                 p_grid.NumberSelectorPanel = this.NumberSelectorPanel;
                 p_grid.ProgressBar = this.ProgressBar;

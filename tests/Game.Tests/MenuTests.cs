@@ -1,0 +1,188 @@
+using UnityEngine;
+using Xunit;
+
+public class MenuTests
+{
+	const string Tiles = "UI Root/Menus/MapSelect/PanelMap/Map";
+
+	static bool Open(string screen)
+	{
+		return Host.Screen(screen).gameObject.activeSelf;
+	}
+
+	/// <summary>
+	/// From the welcome screen to the map, stage 1 picked and played until its board is up.
+	/// </summary>
+	static void PlayStage1(Host host)
+	{
+		host.Run("wait 2", "send PlayButton", "wait 1", "send Map1/Tiles/Tile1", "wait 1", "send PreMatch/PlayButton", "wait 3");
+	}
+
+	/// <summary>
+	/// The stage reaches its end as play does, and the results come up.
+	/// </summary>
+	static string Win(Host host)
+	{
+		StageManager.Instance.FinishCurrentStageWithVictory();
+		return host.Run("wait 1", "show");
+	}
+
+	[Fact]
+	public void MapArrowsSwipeAndZoomChangeTheWorldAndOnlyOpenStagesTakeATouch()
+	{
+		using (Host host = new Host().Start())
+		{
+			string shown = host.Run("wait 2", "send PlayButton", "wait 1", "show");
+			UIMapSelect map = (UIMapSelect)Host.Screen("m_uiMapSelect");
+
+			Assert.Contains("button sprite Tile1 " + Tiles + "1/Tiles/Tile1 (120,830)", shown);
+			Assert.Contains("disabled button sprite Tile2 " + Tiles + "1/Tiles/Tile2 (320,830)", shown);
+			host.Run("touch 320 830", "wait 1");
+			Assert.False(Open("m_uiPreMatch"));
+			host.Run("send ArrowRight", "wait 1");
+			Assert.Equal(1, map.SelectedMap);
+			Assert.Contains("sprite map_world_2 " + Tiles + "2 (320,480)", host.Run("show"));
+			host.Run("drag 150 530 450 530", "wait 1");
+			Assert.Equal(0, map.SelectedMap);
+			Assert.Contains("button sprite Tile1 " + Tiles + "1/Tiles/Tile1 (320,480)", host.Run("send ZoomButton", "wait 1.5", "show"));
+			host.Run("send ZoomButton", "wait 1.5", "touch 120 830", "wait 1");
+			Assert.False(map.Zoom);
+			Assert.True(Open("m_uiPreMatch"));
+		}
+	}
+
+	[Fact]
+	public void PickingAStageShowsItsTitleGoalBestResultsAndMissions()
+	{
+		using (Host host = new Host().Start())
+		{
+			string shown = host.Run("wait 2", "send PlayButton", "wait 1", "send Map1/Tiles/Tile1", "wait 1", "show");
+
+			foreach (string part in new[] { "label \"Level_Name 1-1\" UI Root/Menus/PreMatch/Title", "sprite goal_icon_normal UI Root/Menus/PreMatch/GoalIcon", "label \"LevelType_Normal_Description\" UI Root/Menus/PreMatch/Goal", "label \"0\" UI Root/Menus/PreMatch/BestScore", "sprite medal_empty UI Root/Menus/PreMatch/Grade3", "label \"MissionDescription_GetCoin\" UI Root/Menus/PreMatch/Mission1/Description", "sprite pre_match_mission_feedback_uncomplete UI Root/Menus/PreMatch/Mission2/Check" })
+			{
+				Assert.Contains(part, shown);
+			}
+			host.Run("send PreMatch/CloseButton", "wait 1");
+			Assert.False(Open("m_uiPreMatch"));
+		}
+	}
+
+	[Fact]
+	public void WinShowsScoreAndGradeGivesRewardsOpensTheNextStageAndContinueRetryQuitWork()
+	{
+		using (Host host = new Host().Start())
+		{
+			PlayStage1(host);
+			string shown = Win(host);
+
+			Assert.Contains("label \"600\" UI Root/Menus/ResultsWin/Score", shown);
+			Assert.Contains("sprite medal_silver UI Root/Menus/ResultsWin/Grade2", shown);
+			Assert.DoesNotContain("ResultsWin/Grade3", shown);
+			Assert.Contains("sprite pre_match_mission_feedback_uncomplete UI Root/Menus/ResultsWin/Mission1/Check", shown);
+			Assert.Contains("sprite pre_match_mission_feedback_complete UI Root/Menus/ResultsWin/Mission2/Check", shown);
+			Assert.Equal(50, PlayerDataController.Instance.Coins);
+			Assert.Equal(25.25f, PlayerDataController.Instance.CurrentXp);
+			Assert.Equal(2, PlayerDataController.Instance.CurrentStage);
+
+			Assert.Contains("label \"Level_Name 1-2\" UI Root/Menus/PreMatch/Title", host.Run("send ResultsWin/Continue", "wait 3", "show"));
+			Assert.Equal(2, StageManager.Instance.CurrentStage);
+			host.Run("send PreMatch/PlayButton", "wait 1");
+			Win(host);
+			Assert.Contains("label \"900\" UI Root/Menus/PreMatch/BestScore", host.Run("send ResultsWin/Retry", "wait 3", "show"));
+			Assert.Equal(2, StageManager.Instance.CurrentStage);
+			host.Run("send PreMatch/PlayButton", "wait 1");
+			Win(host);
+			shown = host.Run("send ResultsWin/Quit", "wait 1", "show");
+
+			Assert.True(Open("m_uiMapSelect"));
+			Assert.Contains("label \"2\" UI Root/Menus/LevelUpPopUp/Level", shown);
+			Assert.Contains("sprite tile_next " + Tiles + "1/Tiles/Tile3/Blink", shown);
+		}
+	}
+
+	[Fact]
+	public void ProgressIsSavedAndLoadedOnTheNextStart()
+	{
+		using (Host host = new Host().Start())
+		{
+			PlayStage1(host);
+			Win(host);
+			host.Run("send ResultsWin/Quit", "wait 1", "quit");
+			host.Start();
+			string shown = host.Run("wait 2", "send PlayButton", "wait 1", "send Map1/Tiles/Tile1", "wait 1", "show");
+
+			Assert.Contains("button sprite Tile2 " + Tiles + "1/Tiles/Tile2", shown);
+			Assert.Contains("sprite tile_next " + Tiles + "1/Tiles/Tile2/Blink", shown);
+			Assert.Contains("label \"50\" UI Root/Menus/MapSelect/coinsLabel", shown);
+			Assert.Contains("label \"600\" UI Root/Menus/PreMatch/BestScore", shown);
+			Assert.Contains("sprite medal_silver UI Root/Menus/PreMatch/Grade2", shown);
+			Assert.Contains("sprite pre_match_mission_feedback_complete UI Root/Menus/PreMatch/Mission2/Check", shown);
+			Assert.Equal(25.25f, PlayerDataController.Instance.CurrentXp);
+		}
+	}
+
+	/// <summary>
+	/// Stage 1-1 asks for 5 coins and no power-up: both give gold, one silver, none bronze; the reward
+	/// coins are not coins of the stage.
+	/// </summary>
+	[Theory]
+	[InlineData(5, false, GradeType.Gold, 105)]
+	[InlineData(0, false, GradeType.Silver, 50)]
+	[InlineData(0, true, GradeType.Bronze, 0)]
+	public void GradeAndRewardFollowTheMissionsDone(int coinsTaken, bool powerUpUsed, GradeType grade, int coins)
+	{
+		using (Host host = new Host().Start())
+		{
+			PlayStage1(host);
+			PlayerDataController.Instance.SetCoins(coinsTaken);
+			MissionController.Instance.PowerUpActivated = powerUpUsed;
+			Win(host);
+
+			Assert.Equal(grade, PontuationManager.Instance.Grade);
+			Assert.Equal(coins, PlayerDataController.Instance.Coins);
+			Assert.Equal(coinsTaken > 0, PlayerDataController.Instance.GetStagePerformance("level1-1").MissionComplete_0);
+		}
+	}
+
+	[Fact]
+	public void StagesAreOpenUpToTheSavedStageAndLockedAfter()
+	{
+		using (Host host = new Host().Start())
+		{
+			host.Run("wait 2");
+			PlayerDataController.Instance.SetCurrentWorld(2);
+			PlayerDataController.Instance.SetCurrentStage(3);
+			string shown = host.Run("send PlayButton", "wait 1", "show");
+
+			Assert.Contains("button sprite Tile12 " + Tiles + "1/Tiles/Tile12", shown);
+			Assert.Contains("button sprite Tile2 " + Tiles + "2/Tiles/Tile2", shown);
+			Assert.Contains("sprite tile_next " + Tiles + "2/Tiles/Tile3/Blink", shown);
+			Assert.Contains("disabled button sprite Tile4 " + Tiles + "2/Tiles/Tile4", shown);
+			Assert.Contains("disabled button sprite Tile1 " + Tiles + "3/Tiles/Tile1", shown);
+			Assert.DoesNotContain("disabled button sprite Tile12 " + Tiles + "1/", shown);
+		}
+	}
+
+	[Fact]
+	public void BestResultsAreKeptOnlyWhenBetterAndTheNextStageOpensOnce()
+	{
+		using (Host host = new Host().Start())
+		{
+			PlayStage1(host);
+			Win(host);
+			host.Run("send ResultsWin/Retry", "wait 3", "send PreMatch/PlayButton", "wait 1");
+			PlayerDataController.Instance.SetCoins(5);
+			Win(host);
+			host.Run("send ResultsWin/Retry", "wait 3", "send PreMatch/PlayButton", "wait 1");
+			MissionController.Instance.PowerUpActivated = true;
+			Win(host);
+			PlayerPerformance best = PlayerDataController.Instance.GetStagePerformance("level1-1");
+
+			Assert.Equal(GradeType.Bronze, PontuationManager.Instance.Grade);
+			Assert.Equal(900, best.BestScore);
+			Assert.Equal(GradeType.Gold, best.BestGrade);
+			Assert.True(best.MissionComplete_0 && best.MissionComplete_1);
+			Assert.Equal(2, PlayerDataController.Instance.CurrentStage);
+		}
+	}
+}
