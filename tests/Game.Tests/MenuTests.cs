@@ -155,11 +155,13 @@ public class MenuTests
 			string shown = host.Run("send PlayButton", "wait 1", "show");
 
 			Assert.Contains("button sprite Tile12 " + Tiles + "1/Tiles/Tile12", shown);
+			Assert.DoesNotContain("disabled button sprite Tile12 " + Tiles + "1/", shown);
+			shown = host.Run("send ArrowRight", "wait 1", "show");
 			Assert.Contains("button sprite Tile2 " + Tiles + "2/Tiles/Tile2", shown);
 			Assert.Contains("sprite tile_next " + Tiles + "2/Tiles/Tile3/Blink", shown);
 			Assert.Contains("disabled button sprite Tile4 " + Tiles + "2/Tiles/Tile4", shown);
+			shown = host.Run("send ArrowRight", "wait 1", "show");
 			Assert.Contains("disabled button sprite Tile1 " + Tiles + "3/Tiles/Tile1", shown);
-			Assert.DoesNotContain("disabled button sprite Tile12 " + Tiles + "1/", shown);
 		}
 	}
 
