@@ -1,4 +1,4 @@
-// Stand-in for Unity's built-in components: Camera (orthographic mapping), colliders and Physics.Raycast, and plain state holders (Renderer, Mesh, Animator, audio, particles).
+// Stand-in for Unity's built-in components: Camera (orthographic mapping), colliders (a mesh collider hits its triangles) and Physics.Raycast, and plain state holders (Renderer, Mesh, Animator, audio, particles).
 using System;
 using System.Collections.Generic;
 
@@ -47,10 +47,11 @@ namespace UnityEngine
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = default;
-            if (!m_enabled || !HasShape || !bounds.IntersectRay(ray, out float d) || d > maxDistance) return false;
+            if (!m_enabled || !HasShape || !Intersect(ray, out float d) || d > maxDistance) return false;
             hitInfo = new RaycastHit { collider = this, point = ray.GetPoint(d), distance = d };
             return true;
         }
+        internal virtual bool Intersect(Ray ray, out float d) => bounds.IntersectRay(ray, out d);
         internal static Bounds World(Transform t, Vector3 center, Vector3 size)
         {
             Vector3 s = t.lossyScale, sz = Vector3.Scale(s, size);
@@ -72,6 +73,22 @@ namespace UnityEngine
         public Mesh sharedMesh;
         public override Bounds bounds => sharedMesh == null ? base.bounds : World(transform, sharedMesh.bounds.center, sharedMesh.bounds.size);
         internal override bool HasShape => sharedMesh != null;
+        internal override bool Intersect(Ray ray, out float d)
+        {
+            Vector3[] v = sharedMesh.vertices;
+            int[] t = sharedMesh.triangles;
+            if (t.Length < 3) return base.Intersect(ray, out d);
+            d = float.MaxValue;
+            Func<Vector3, Vector3> w = p => transform.position + Vector3.Scale(transform.lossyScale, p);
+            Func<Vector3, Vector3, Vector3> cross = (a, b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
+            for (int i = 0; i + 2 < t.Length; i += 3)
+            {
+                Vector3 a = w(v[t[i]]), e1 = w(v[t[i + 1]]) - a, e2 = w(v[t[i + 2]]) - a, h = cross(ray.direction, e2), s = ray.origin - a, q = cross(s, e1);
+                float det = Vector3.Dot(e1, h), u = Vector3.Dot(s, h) / det, k = Vector3.Dot(ray.direction, q) / det, dist = Vector3.Dot(e2, q) / det;
+                if (det != 0 && u >= 0 && k >= 0 && u + k <= 1 && dist >= 0 && dist < d) d = dist;
+            }
+            return d < float.MaxValue;
+        }
     }
 
     public static class Physics
@@ -103,7 +120,8 @@ namespace UnityEngine
 
     public class Mesh : Object
     {
-        public Vector3[] vertices = new Vector3[0];
+        Vector3[] m_vertices = new Vector3[0];
+        public Vector3[] vertices { get => m_vertices; set { m_vertices = value; RecalculateBounds(); } }
         public int[] triangles = new int[0];
         public Bounds bounds;
         public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; }

@@ -88,13 +88,14 @@ namespace UnityEngine
 
         static Object FromFile(string f)
         {
-            if (cache.TryGetValue(f, out var o)) return o;
+            string key = f + File.GetLastWriteTimeUtc(f).Ticks;
+            if (cache.TryGetValue(key, out var o)) return o;
             string ext = Path.GetExtension(f).ToLowerInvariant();
             if (Array.IndexOf(textExt, ext) >= 0) o = new TextAsset(File.ReadAllBytes(f));
             else if (Array.IndexOf(imageExt, ext) >= 0) { var t = new Texture2D(2, 2); t.LoadImage(File.ReadAllBytes(f)); o = t; }
             else return null;
             o.name = Path.GetFileNameWithoutExtension(f);
-            return cache[f] = o;
+            return cache[key] = o;
         }
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for Prime31's Facebook plug-in (FacebookAndroid, FacebookManager, Facebook Graph calls): a local session for the local player, no network.
+// Stand-in for Prime31's Facebook plug-in (FacebookAndroid, FacebookManager, Facebook Graph calls): a local session for the local player, no network; Graph answers come on the next frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -61,6 +61,12 @@ namespace Prime31
 
 		public static bool isSessionValid() { return sessionOpen; }
 
+		public static void logout()
+		{
+			sessionOpen = false;
+			permissions.Clear();
+		}
+
 		public static List<object> getSessionPermissions() { return new List<object>(permissions); }
 
 		public static void reauthorizeWithPublishPermissions(string[] perms, FacebookSessionDefaultAudience defaultAudience)
@@ -100,29 +106,47 @@ namespace Prime31
 
 		public void getMe(Action<string, FacebookMeResult> completionHandler)
 		{
-			if (!FacebookAndroid.isSessionValid()) completionHandler(NoSession, null);
-			else completionHandler(null, new FacebookMeResult { id = localPlayerId, name = localPlayerName });
+			bool valid = FacebookAndroid.isSessionValid();
+			FacebookRequests.Answer(() => completionHandler(valid ? null : NoSession, valid ? new FacebookMeResult { id = localPlayerId, name = localPlayerName } : null));
 		}
 
 		public void getFriends(Action<string, FacebookFriendsResult> completionHandler)
 		{
-			if (!FacebookAndroid.isSessionValid()) { completionHandler(NoSession, null); return; }
+			if (!FacebookAndroid.isSessionValid()) { FacebookRequests.Answer(() => completionHandler(NoSession, null)); return; }
 			var result = new FacebookFriendsResult();
 			foreach (FacebookFriend f in friends) result.data.Add(new FacebookFriend { id = f.id, name = f.name });
-			completionHandler(null, result);
+			FacebookRequests.Answer(() => completionHandler(null, result));
 		}
 
 		// No pictures can be fetched here: the answer is a blank 50x50 picture (Facebook's small size).
 		public void fetchProfileImageForUserId(string userId, Action<Texture2D> completionHandler)
 		{
-			completionHandler(new Texture2D(50, 50));
+			FacebookRequests.Answer(() => completionHandler(new Texture2D(50, 50)));
 		}
 
 		public void postMessage(string message, Action<string, object> completionHandler)
 		{
-			if (!FacebookAndroid.isSessionValid()) { completionHandler(NoSession, null); return; }
+			if (!FacebookAndroid.isSessionValid()) { FacebookRequests.Answer(() => completionHandler(NoSession, null)); return; }
 			Debug.Log("[Facebook] post: " + message);
-			completionHandler(null, new Dictionary<string, object> { { "message", message } });
+			FacebookRequests.Answer(() => completionHandler(null, new Dictionary<string, object> { { "message", message } }));
+		}
+	}
+
+	// Graph requests are answered on the next frame, as from the network, by a manager object in the scene.
+	class FacebookRequests : MonoBehaviour
+	{
+		static FacebookRequests current;
+		readonly Queue<Action> answers = new Queue<Action>();
+
+		internal static void Answer(Action answer)
+		{
+			if (current == null) current = new GameObject("FacebookRequests").AddComponent<FacebookRequests>();
+			current.answers.Enqueue(answer);
+		}
+
+		void Update()
+		{
+			for (int n = answers.Count; n > 0; n--) answers.Dequeue()();
 		}
 	}
 }

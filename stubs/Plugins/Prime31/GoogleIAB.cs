@@ -1,6 +1,7 @@
 // Stand-in for Prime31's Google billing plug-in (GoogleIAB, GoogleIABManager): every purchase answers unpaid unless a test lets the next one through.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 #pragma warning disable CS0067 // failure events that the stand-in never raises
 
@@ -45,8 +46,10 @@ public static class GoogleIAB
 
 	public static void init(string publicKey) { GoogleIABManager.BillingSupported(); }
 
-	// The stand-in knows no prices, so no sku details come back.
-	public static void queryInventory(string[] skus) { GoogleIABManager.InventorySucceeded(new List<GooglePurchase>(owned), new List<GoogleSkuInfo>()); }
+	// The store's listing, product id to price, as the host lists the products on the store console.
+	public static readonly Dictionary<string, string> Products = new Dictionary<string, string>();
+
+	public static void queryInventory(string[] skus) { GoogleIABManager.InventorySucceeded(new List<GooglePurchase>(owned), skus.Where(Products.ContainsKey).Select(s => new GoogleSkuInfo { productId = s, price = Products[s] }).ToList()); }
 
 	public static void purchaseProduct(string sku)
 	{

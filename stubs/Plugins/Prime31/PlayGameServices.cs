@@ -33,8 +33,13 @@ public static class PlayGameServices
 	static bool signedIn;
 	static readonly List<GPGAchievementMetadata> achievements = new List<GPGAchievementMetadata>();
 
-	// The achievements set up for the game on the Play console; the host or a test declares them.
-	public static void declareAchievement(string achievementId, int numberOfSteps) { Find(achievementId).numberOfSteps = numberOfSteps; }
+	// The achievements set up for the game on the Play console; the host declares them afresh, no steps done.
+	public static void declareAchievement(string achievementId, int numberOfSteps)
+	{
+		GPGAchievementMetadata a = Find(achievementId);
+		a.numberOfSteps = numberOfSteps;
+		a.completedSteps = 0;
+	}
 
 	public static void authenticate()
 	{
@@ -43,6 +48,8 @@ public static class PlayGameServices
 	}
 
 	public static bool isSignedIn() { return signedIn; }
+
+	public static void signOut() { signedIn = false; }
 
 	public static void enableDebugLog(bool shouldEnable) { }
 	public static void setAchievementToastSettings(GPGToastPlacement placement, int offset) { }
