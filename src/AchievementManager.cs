@@ -65,13 +65,13 @@ public class AchievementManager : MonoBehaviour {
 			return;
 		}
 
-		lastCompleted = data.lastCompleted;
-
 		foreach(var achievementData in data.achievementsData) {
 			// Find returns null when the save has a name that no child achievement has.
 			var achievement = achievements.Find(ach => ach.Name == achievementData.name);
 			achievement.CurrentData = achievementData;
 		}
+
+		lastCompleted = data.lastCompleted;
 	}
 
 	public void Save() {

@@ -48,14 +48,12 @@ public class Deserializer
 		
 		outData.GridElements.Chances = chanceList;
 		
-		// Stones are grouped into lists by i % nCols. The stored index is i * nCols + j, so i %
-		// nCols is the column j, and each inner list holds one column.
+		// Stones are grouped into lists by i % nRows. The stored index is row * Size.X + column, so
+		// i % nRows is the column, and each inner list holds one column.
 		arraySize = nRows * nCols;
 
 		List< List< GameStoneData > > gameStones = new List< List< GameStoneData > >();
 		
-		// Only nRows lists are created, but up to nCols are filled, so the grid must have nCols no
-		// greater than nRows.
 		for( int i = 0; i < nRows; i++ )
 		{
 			gameStones.Add( new List< GameStoneData >() );
@@ -116,7 +114,7 @@ public class Deserializer
 			
 			gameStone.BlendColor = new Color( serializedStone.colorR, serializedStone.colorG, serializedStone.colorB, serializedStone.colorA);
 			
-			int i2 = i % nCols;
+			int i2 = i % nRows;
 			
 			gameStones[i2].Add( gameStone );
 		}

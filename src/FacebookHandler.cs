@@ -176,6 +176,7 @@ public class FacebookHandler : MonoBehaviour
         FacebookManager.reauthorizationSucceededEvent -= HandlereauthorizationSucceededEvent;
         FacebookManager.reauthorizationFailedEvent -= HandlereauthorizationFailedEvent;
 
+        LoadPermissions();
         TryingToLogin = false;
         if (OnLoginSuccessful != null)
             OnLoginSuccessful();

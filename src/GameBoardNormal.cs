@@ -899,7 +899,7 @@ public class GameBoardNormal : GameBoard
 
 	public void TeleportAvatar(int iTarget, int jTarget)
 	{
-		if (iTarget > 0 && iTarget < this.board.Count && jTarget > 0 && jTarget < this.board[iTarget].Count)
+		if (iTarget >= 0 && iTarget < this.board.Count && jTarget >= 0 && jTarget < this.board[iTarget].Count)
 		{
 			this.avatarInGame.PositionAvatar(this.board[iTarget][jTarget]);
 		}

@@ -766,7 +766,6 @@ public class GameGrid : MonoBehaviour
         ClearList ();
 
         DataSize = stageData.GridElements.Size;
-        m_gameStonesData = stageData.GridElements.GameStones;
 
         for (int i = 0; i < NumberOfPositions.X; i++)
         {

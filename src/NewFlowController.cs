@@ -86,6 +86,7 @@ public class NewFlowController : MonoBehaviour
 		yield return StartCoroutine(StageManager.Instance.loadStage(p_selectedMapId, p_selectedStageId));
 
 		StageManager.Instance.GameGrid.AcceptClick = true;
+		StageManager.Instance.SetSelectedPowerUps(UIMenuManager.Instance.SelectedPowerUps.ToArray());
 		StageManager.Instance.SetUnlockedPowerUpsCooldown();
 		PlayerDataController.Instance.SetInitialValues();
 		// Subscription must precede play; it is removed only in OnWinGame or OnLoseGame, so

@@ -28,10 +28,10 @@ public class PressureTileTrap : PressureTile {
 		
 		for(int i=0; i < areaOfEffect.Length; i++){
 			
-			// Area cells are grid indices. Cells off the board are skipped, so inGameTraps can be
-			// shorter than areaOfEffect.
+			// Area cells are grid indices. Cells without a tile keep a null place, so inGameTraps[i]
+			// stays the trap of areaOfEffect[i].
 			Tile tile = StageManager.Instance.GameBoard.GetTileByIndex((int)areaOfEffect[i].x, (int)areaOfEffect[i].y);
-			if(tile == null) continue;
+			if(tile == null) { inGameTraps.Add(null); continue; }
 			Transform trap = (GameObject.Instantiate(this.trap, tile.Position, Quaternion.identity) as TrapTile).transform;
 			
 			if(trap != null){
@@ -51,8 +51,7 @@ public class PressureTileTrap : PressureTile {
 	
 	protected override void Desactive(){
 		for(int i=0; i < areaOfEffect.Length; i++){
-			// Only the first area cell holding the avatar triggers a trap. inGameTraps[i] pairs
-			// with areaOfEffect[i] only when no cells were skipped.
+			// Only the first area cell holding the avatar triggers a trap.
 			if(StageManager.Instance.GameBoard.CheckAvatarPosition((int)areaOfEffect[i].x, (int)areaOfEffect[i].y)){
 				inGameTraps[i].ActivateTrap();
 				break;

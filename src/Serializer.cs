@@ -46,8 +46,8 @@ public class Serializer
 			};
 		}
 		
-		int nRows = stageData.GridElements.Size.X;
-		int nCols = stageData.GridElements.Size.Y;
+		int nRows = stageData.GridElements.Size.Y;
+		int nCols = stageData.GridElements.Size.X;
 		
 		outData.stones = new SerializableStoneData[ nRows * nCols ];
 		

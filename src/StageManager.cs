@@ -387,15 +387,6 @@ public class StageManager : MonoBehaviour
 	/// <param name="p_selected">P_selected.</param>
 	public void SetSelectedPowerUps(PowerUpType[] p_selected)
 	{
-		//Initially set all powerUps available.
-		p_selected = new PowerUpType[m_powerUpsPrefabs.Count];
-		// The passed array is replaced, so every prefab type is selected regardless of the
-		// argument.
-		for(int i = 0; i < p_selected.Length; i++)
-		{
-			p_selected[i] = m_powerUpsPrefabs[i].Type;
-		}
-		
 		m_selectedPowerUpsCooldownInfo.Clear();
 		
 		//Get power ups selected in menu.
@@ -586,7 +577,7 @@ public class StageManager : MonoBehaviour
 				if (grid != null)
 				{
 					//Basta inicializar o jogo no GameGrid.
-					grid.StartGame(p_data);
+					StartCoroutine(grid.StartGame(p_data));
 				}
 
 				if (board != null)
@@ -629,6 +620,7 @@ public class StageManager : MonoBehaviour
 		
 		//Basta inicializar o jogo no GameGrid.
 		yield return StartCoroutine(grid.StartGame(stageData));
+		m_initStageTime = Time.time;
 		
 		//Basta inicializar o jogo no GameBoard.
 		board.InitBoardByData( stageData.BoardElements.GameTiles, stageData.BoardElements.BackgroundTiles, stageData.BoardElements.ForegroundTiles );
@@ -641,7 +633,6 @@ public class StageManager : MonoBehaviour
 		m_usedPowerUps.Clear();
 		
 		m_isPlaying = true;
-		m_initStageTime = Time.time;
 
 		IsPause = false;
 		IsBlowingStones = false;

@@ -135,6 +135,7 @@ public class UIMenuManager : UIManager
 		get{ return m_selectedStageId; }
 		set{ m_selectedStageId = value; }
 	}
+	public List<PowerUpType> SelectedPowerUps { get { return m_uiPowerUp.SelectedPowerUps; } }
 	public int SelectedMapId 
 	{ 
 		// The map selector counts from zero while levels are started with a one-based map id, so

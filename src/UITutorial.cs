@@ -221,6 +221,10 @@ public class UITutorial : UIScreen
 
 		for (int id = 0; id < tutorialPagesInfo.Count; id++)
 		{
+			if (PlayerDataController.Instance.AlreadySeenTutorial(id))
+			{
+				continue;
+			}
 			if (tutorialPagesInfo[id].world == world &&
 				tutorialPagesInfo[id].level == level)
 			{
