@@ -176,8 +176,8 @@ public class Commands
 	}
 
 	/// <summary>
-	/// What a player sees: visible labels, sprites, buttons and stones with their screen points, and the
-	/// IMGUI controls drawn last frame.
+	/// What a player sees and hears: visible labels, sprites, buttons and stones with their screen points, the
+	/// music and sound effects playing, and the IMGUI controls drawn last frame.
 	/// </summary>
 	void Show()
 	{
@@ -191,15 +191,15 @@ public class Commands
 			if (label != null && label.enabled && !string.IsNullOrEmpty(label.text)) what = "label \"" + label.text.Replace("\n", "\\n") + "\"";
 			else if (text != null && !string.IsNullOrEmpty(text.text)) what = "text \"" + text.text + "\"";
 			else if (sprite != null && sprite.enabled && !string.IsNullOrEmpty(sprite.spriteName)) what = "sprite " + sprite.spriteName;
-			else if (tk2d != null && tk2d.enabled && tk2d.CurrentSprite != null) what = "sprite " + tk2d.CurrentSprite.name;
+			else if (tk2d != null && tk2d.enabled && tk2d.CurrentSprite != null && (g.GetComponent<Renderer>() == null || g.GetComponent<Renderer>().enabled)) what = "sprite " + tk2d.CurrentSprite.name;
 			if (g.GetComponent<UIButtonMessage>() != null || (g.GetComponent<Collider>() != null && g.GetComponent<UIButton>() != null)) what = (g.GetComponent<UIButton>() != null && !g.GetComponent<UIButton>().isEnabled ? "disabled button" : "button") + (what != null ? " " + what : "");
 			if (what == null) continue;
 			string at = At(g);
 			if (at != null) output.WriteLine(what + " " + Path(g) + " " + at);
 		}
-		foreach (AudioSource music in Live().SelectMany(g => g.GetComponents<AudioSource>()))
+		foreach (AudioSource source in Live().SelectMany(g => g.GetComponents<AudioSource>()))
 		{
-			if (music.loop && music.isPlaying && music.clip != null && music.volume > 0) output.WriteLine("music " + music.clip.name);
+			if (source.isPlaying && source.clip != null && source.volume > 0) output.WriteLine((source.GetComponent<SoundMusicManager>() != null ? "music " : "sound ") + source.clip.name);
 		}
 		foreach (GuiControl c in Engine.GuiControls)
 		{

@@ -10,6 +10,7 @@ public static class Program
 		for (int i = 0; i < args.Length; i++)
 		{
 			if (args[i] == "--editor") scene = Scenes.Editor;
+			else if (args[i] == "--debug") Scenes.Development = true;
 			else if (args[i] == "--data" && i + 1 < args.Length) Engine.PersistentDataPath = args[++i];
 		}
 		Commands commands = Start(scene, Console.Out);

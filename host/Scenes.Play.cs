@@ -1,4 +1,4 @@
-// The Game scene's play parts: the game camera carrying the grid, the board, the prefabs they clone (stones, tile, tile members, avatar), the HUD's play parts, the number pop-up and the closed boss stage nodes.
+// The Game scene's play parts: the game camera carrying the grid, the board, the prefabs they clone (stones, tile, tile members with their parts, avatar, follower), the HUD's play parts and animations (ClipEvents plays their clips' events) and the number pop-up.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,6 +19,7 @@ public static partial class Scenes
 	static GameObject GridContent;
 	static AvatarBoard AvatarPrefab;
 	static List<TileMember> TileMembers;
+	static tk2dSpriteCollectionData Icons;
 
 	/// <summary>
 	/// The game camera (a tk2d camera, one unit a pixel) follows the avatar over the board and carries the grid,
@@ -84,9 +85,10 @@ public static partial class Scenes
 			TileMember member = (TileMember)Build.Obj(i < 11 ? tiles.spriteDefinitions[i].name : "tileEmpty").AddComponent(type);
 			member.sprite = member.gameObject.AddComponent<tk2dSprite>();
 			member.sprite.SetSprite(tiles, tiles.GetSpriteIdByName(member.name));
-			Engine.MakeAsset(member.gameObject);
 			return member;
 		}).ToList();
+		MemberParts(Sprites("TileIcons", 120, 80, "bonus_double", "bonus_gift", "crossroads", "door", "door_smoke", "mystery", "switch_button", "shortcut", "trap_snare", "trap_damage", "trap_slow", "treasure", "tile_broken", "follower"));
+		TileMembers.ForEach(member => Engine.MakeAsset(member.gameObject));
 		Build.Set(board, "m_tilesMember", TileMembers.Take(11));
 
 		tk2dSpriteCollectionData jow = Sprites("JowSprites", 80, 120, "jow", "jow_shield");
@@ -106,6 +108,48 @@ public static partial class Scenes
 	}
 
 	/// <summary>
+	/// What each tile member's code reaches for: the icon nodes it shows or hides (each an object with its icon
+	/// as first child), the door's sprite, animator and smoke, the crossroads arrows for each pair of ways on,
+	/// the prefabs a mystery or pressure trap spawns, and the switch button.
+	/// </summary>
+	static void MemberParts(tk2dSpriteCollectionData icons)
+	{
+		Icons = icons;
+		Func<int, string, string, GameObject> node = (i, name, sprite) =>
+		{
+			GameObject n = Build.Obj(name, TileMembers[i].transform);
+			Sprite(n.transform, "Icon", icons, sprite, 0, 0);
+			return n;
+		};
+		BonusTile bonus = (BonusTile)TileMembers[1];
+		bonus.doubleSpriteNode = node(1, "Double", "bonus_double");
+		bonus.giftSpriteNode = node(1, "Gift", "bonus_gift");
+		CrossroadsTile.Direction[] ways = (CrossroadsTile.Direction[])Enum.GetValues(typeof(CrossroadsTile.Direction));
+		((CrossroadsTile)TileMembers[2]).sprites = ways.SelectMany(odd => ways.Where(even => even != odd).Select(even => new CrossroadsTile.Sprite { gameObject = node(2, odd + "_" + even, "crossroads"), oddDirection = odd, evenDirection = even })).ToList();
+		DoorTile door = (DoorTile)TileMembers[4];
+		door.doorSprite = Sprite(door.transform, "Door", icons, "door");
+		door.doorSprite.gameObject.AddComponent<tk2dSpriteAnimator>();
+		door.animator = door.gameObject.AddComponent<Animator>();
+		door.smokes = new[] { node(4, "Smoke", "door_smoke") };
+		door.smokes[0].AddComponent<tk2dSpriteAnimator>();
+		door.smokes[0].SetActive(false);
+		door.spriteFromColor = Color.white;
+		door.spriteToColor = Color.yellow;
+		MysteryTile mystery = (MysteryTile)TileMembers[5];
+		mystery.MysteryIcon = node(5, "Mystery", "mystery").transform;
+		mystery.bonusTile = bonus;
+		mystery.trapTile = (TrapTile)TileMembers[9];
+		((PressureTile)TileMembers[6]).frontButton = node(6, "FrontButton", "switch_button");
+		((PressureTile)TileMembers[7]).frontButton = node(7, "FrontButton", "switch_button");
+		((PressureTileTrap)TileMembers[7]).trap = mystery.trapTile;
+		node(8, "Shortcut", "shortcut");
+		mystery.trapTile.Block = node(9, "Block", "trap_snare");
+		mystery.trapTile.Damage = node(9, "Damage", "trap_damage");
+		mystery.trapTile.Slow = node(9, "Slow", "trap_slow");
+		node(10, "Treasure", "treasure");
+	}
+
+	/// <summary>
 	/// A stone prefab: its kind as ObjectType (and dice number), a collider sized by the grid, the stone
 	/// animations, and the sprite centred on the stone (the stone's own pivot is its bottom middle).
 	/// </summary>
@@ -114,6 +158,7 @@ public static partial class Scenes
 		GameStone stone = (GameStone)Build.Obj(kind).AddComponent(type);
 		stone.ObjectType = kind;
 		if (stone is NormalStone) ((NormalStone)stone).DiceNumber = dice;
+		if (stone is CoinStone) ((CoinStone)stone).CoinBonus = 1;
 		stone.gameObject.AddComponent<BoxCollider>();
 		GeneralAnimations animations = stone.gameObject.AddComponent<GeneralAnimations>();
 		animations.mySprite = Sprite(stone.transform, "Sprite", sprites, kind, 0, StoneSize / 2).gameObject;
@@ -123,6 +168,7 @@ public static partial class Scenes
 		animations.shakeDinamicFrequency = 0.05f;
 		animations.shakeBetweenTimer = 0.5f;
 		animations.shakeDelayFrequency = 1.5f;
+		animations.twinkleRate = 0.3f;
 		Engine.MakeAsset(stone.gameObject);
 		return stone.gameObject;
 	}
@@ -153,22 +199,14 @@ public static partial class Scenes
 		FieldInfo[] fields = typeof(AssetManager).GetFields().Where(f => f.Name.StartsWith("prefabTile")).ToArray();
 		for (int i = 0; i < fields.Length; i++) fields[i].SetValue(assets, TileMembers[i].gameObject);
 		assets.CharacterPrefabs = new List<AssetManager.GameObjectDictionaryElement> { new AssetManager.GameObjectDictionaryElement("Jow", AvatarPrefab.gameObject) };
+		FollowerBoard follower = Build.Add<FollowerBoard>("Follower");
+		Sprite(follower.transform, "Sprite", Icons, "follower");
+		Engine.MakeAsset(follower.gameObject);
+		assets.FollowerPrefabs = new List<AssetManager.GameObjectDictionaryElement> { new AssetManager.GameObjectDictionaryElement("Follower", follower.gameObject) };
+		tk2dSprite broken = Sprite(null, "BrokenTile", Icons, "tile_broken");
+		Engine.MakeAsset(broken.gameObject);
+		assets.prefabBrokenTileAnimation = broken.gameObject;
 		return assets;
-	}
-
-	/// <summary>
-	/// One boss stage node a world, closed; the node's avatar is what a restart puts back.
-	/// </summary>
-	static BossController BossStages(BossController boss)
-	{
-		boss.bossStageNodes = Enumerable.Range(1, WorldCount).Select(w =>
-		{
-			GameObject node = Build.Obj("BossStage" + w, boss.transform);
-			node.AddComponent<BossAvatarMove>().avatarBoard = Build.Add<AvatarBoard>("Avatar", node.transform);
-			node.SetActive(false);
-			return node;
-		}).ToList();
-		return boss;
 	}
 
 	/// <summary>
@@ -199,7 +237,71 @@ public static partial class Scenes
 		Build.Set(gauge, "progressBar", Build.Add<tk2dUIProgressBar>("Bar", gauge.transform));
 		Build.Set(Grid, "m_filledBar", gauge);
 		Build.Set(Grid, "m_progressBar", Build.Get(gauge, "progressBar"));
+		HudAnimations(hud);
 		return hud;
+	}
+
+	/// <summary>
+	/// The HUD's animations, each with its clip's events (ClipEvents): the moves counter's transition that
+	/// writes the count, the trap splashes that give play back at their end, the snare vines, and the bonus
+	/// and mystery splashes that show the result's badge and then finish.
+	/// </summary>
+	static void HudAnimations(UIHud hud)
+	{
+		Transform t = hud.transform;
+		GameObject timer = Build.Obj("TimerAnimator", t, -240, 380);
+		Build.Set(hud, "m_timerAnimator", timer.AddComponent<Animator>());
+		Build.Set(hud, "m_timerLabelAnimator", timer.AddComponent<TimerLabelAnimator>());
+		ClipEvents.Add(timer, "TimerMovesTranstion", 0.25f, "UpdateTimerValue", 0.5f, "EndTimerMovesTransition");
+		foreach (string trap in new[] { "Damage", "Slow" })
+		{
+			UISprite splash = Build.Add<UISprite>("Trap" + trap, t, 0, 0, -2);
+			splash.spriteName = "trap_" + trap.ToLower() + "_splash";
+			splash.gameObject.AddComponent<Animator>();
+			Build.Set(splash.gameObject.AddComponent<AnimatorEventReceiver>(), "method", "FinishTrap" + trap + "Animation");
+			ClipEvents.Add(splash.gameObject, null, 1f, "SendMessageUpwardsToThisGameObject", 1f, "DisableGameObject");
+			Build.Set(hud, "m_trap" + trap + "Object", splash.gameObject);
+			splash.gameObject.SetActive(false);
+		}
+		TrapSnareAnimator snare = Build.Add<TrapSnareAnimator>("TrapSnare", t, 0, 0, -2);
+		Build.Set(snare, "animator", snare.gameObject.AddComponent<Animator>());
+		tk2dSpriteCollectionData vines = Sprites("VinesSprites", 640, 960, "Start", "Remove1", "Remove2", "Remove3");
+		tk2dSpriteAnimation clips = Asset<tk2dSpriteAnimation>("VinesAnimation");
+		clips.clips = vines.spriteDefinitions.Select((d, i) => new tk2dSpriteAnimationClip { name = d.name, wrapMode = tk2dSpriteAnimationClip.WrapMode.Once, frames = new[] { new tk2dSpriteAnimationFrame { spriteCollection = vines, spriteId = i } } }).ToArray();
+		tk2dSprite vine = Sprite(snare.transform, "Vines", vines, "Start");
+		tk2dSpriteAnimator vineAnimator = vine.gameObject.AddComponent<tk2dSpriteAnimator>();
+		vineAnimator.Library = clips;
+		Build.Set(snare, "spriteAnimator", vineAnimator);
+		Build.Set(hud, "m_trapSnareObject", snare);
+		BonusAnimator bonus = Build.Add<BonusAnimator>("BonusAnimator", t, 0, 0, -3);
+		Splash(bonus, "bonus", "x2ComboObject", "lifePlusObject", "shieldObject");
+		ClipEvents.Add(bonus.gameObject, null, 0.5f, "InstantiateBonusTypeObject", 1.5f, "Finish");
+		Build.Set(hud, "m_bonusAnimator", bonus);
+		bonus.gameObject.SetActive(false);
+		RouletteAnimator roulette = Build.Add<RouletteAnimator>("Roulette", t, 0, 0, -3);
+		Splash(roulette, "roulette", "x2ComboObject", "lifePlusObject", "shieldObject", "trapDamageObject", "trapSlowObject", "trapSnareObject", "reverseObject", "doubleDiceRollObject");
+		ClipEvents.Add(roulette.gameObject, null, 1f, "InstantiateBonusTypeObject", 2f, "Finish");
+		Build.Set(hud, "m_rouletteAnimator", roulette);
+		roulette.gameObject.SetActive(false);
+	}
+
+	/// <summary>
+	/// A splash prefab with its "Badge" child, and a badge prefab for each result field ("x2ComboObject" shows
+	/// as sprite "bonus_x2Combo").
+	/// </summary>
+	static void Splash(MonoBehaviour animator, string kind, params string[] results)
+	{
+		UISprite splash = Build.Add<UISprite>(kind + "Splash");
+		splash.spriteName = kind + "_splash";
+		Build.Obj("Badge", splash.transform, 0, 0, -1);
+		Engine.MakeAsset(splash.gameObject);
+		Build.Set(animator, "splashObject", splash.gameObject);
+		foreach (string result in results)
+		{
+			UISprite badge = Asset<UISprite>(result);
+			badge.spriteName = kind + "_" + result.Replace("Object", "");
+			Build.Set(animator, result, badge.gameObject);
+		}
 	}
 
 	/// <summary>
@@ -225,5 +327,46 @@ public static partial class Scenes
 		Build.Set(popUp, "m_buttons", buttons);
 		Build.Set(popUp, "m_disableButtons", disabled);
 		return popUp;
+	}
+}
+
+/// <summary>
+/// Stands in for an animation clip's events: when the object is shown, or its Animator enters the state,
+/// each message is sent to the object at its time into the clip, as Unity's animation events are.
+/// </summary>
+public class ClipEvents : MonoBehaviour
+{
+	public string state;
+	public float[] times;
+	public string[] messages;
+	float elapsed;
+	int next;
+	bool playing;
+
+	public static void Add(GameObject target, string state, params object[] events)
+	{
+		ClipEvents clip = target.AddComponent<ClipEvents>();
+		clip.state = state;
+		clip.times = events.Where((e, i) => i % 2 == 0).Select(System.Convert.ToSingle).ToArray();
+		clip.messages = events.Where((e, i) => i % 2 == 1).Cast<string>().ToArray();
+	}
+
+	void OnEnable()
+	{
+		playing = false;
+	}
+
+	void Update()
+	{
+		bool now = state == null || GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state);
+		if (now && !playing)
+		{
+			elapsed = 0;
+			next = 0;
+		}
+		playing = now;
+		if (!now) return;
+		elapsed += Time.deltaTime;
+		while (next < messages.Length && elapsed >= times[next] && gameObject.activeInHierarchy) SendMessage(messages[next++]);
 	}
 }

@@ -8,9 +8,14 @@ public static partial class Scenes
 	/// </summary>
 	const float Offscreen = 2000f;
 
+	/// <summary>
+	/// The UI sits far behind the board and grid, so rays through the UI never meet their colliders, nor the other way.
+	/// </summary>
+	const float UIDepth = 5000f;
+
 	static void UI()
 	{
-		UI_root = Build.Obj("UI Root");
+		UI_root = Build.Obj("UI Root", null, 0, 0, UIDepth);
 		UI_root.transform.localScale = Vector3.one * (2f / UnityEngine.Screen.height);
 		UICamera = Build.Add<Camera>("Camera", UI_root.transform, 0, 0, -1000);
 		UICamera.orthographicSize = 1f;
@@ -24,33 +29,30 @@ public static partial class Scenes
 		Build.Set(welcome, "m_childrenToDisable", new GameObject[0]);
 		Build.Set(menus, "m_uiWelcomeScreen", welcome);
 
-		Build.Set(menus, "m_uiHud", Hud(Screen<UIHud>(m, "Hud", false)));
+		Build.Set(menus, "m_uiHud", BossHud(HudMenus(Hud(Screen<UIHud>(m, "Hud", false)))));
 		Build.Set(menus, "m_uiMapSelect", MapSelect(m));
-		Build.Set(menus, "m_uiAvatar", Screen<UIAvatar>(m, "Avatar", true));
-		Build.Set(menus, "m_uiShop", Screen<UIShop>(m, "Shop", true));
+		Build.Set(menus, "m_uiAvatar", Avatar(m));
+		Build.Set(menus, "m_uiShop", Shop(m));
 		Build.Set(menus, "m_uiPreMatch", PreMatch(m));
-		Build.Set(menus, "m_uiPowerUp", Screen<UIPowerUp>(m, "PowerUp", true));
+		Build.Set(menus, "m_uiPowerUp", PowerUpScreen(m));
 		Build.Set(menus, "m_uiResultsWin", ResultsWin(m));
 		Build.Set(menus, "m_uiResultsWinCompletedGame", CompletedGame(m));
 		Build.Set(menus, "m_uiResultsLose", ResultsLose(m));
-		Build.Set(menus, "m_uiPause", Screen<UIPause>(m, "Pause", true));
-		UICredits credits = Screen<UICredits>(m, "Credits", true);
-		Build.Set(credits, "m_creditsAsset", Resources.Load("Credits"));
-		Build.Set(credits, "m_creditsLinePrefab", Asset<UILabel>("CreditsLine"));
-		Build.Set(menus, "m_uiCredits", credits);
+		Build.Set(menus, "m_uiPause", Pause(m));
+		Build.Set(menus, "m_uiCredits", Credits(m));
 
-		Screen<UITutorial>(m, "Tutorial", true);
+		Tutorial(Screen<UITutorial>(m, "Tutorial", true));
 
-		Build.Set(menus, "m_uiFacebookSharePopUp", PopUp<UIFacebookSharePopUp>(m, "FacebookSharePopUp"));
-		Build.Set(menus, "m_genericPopUp", PopUp<UIGenericPopUp>(m, "GenericPopUp"));
-		Build.Set(menus, "m_needToBuyPopUp", PopUp<UINeedToBuyPopUp>(m, "NeedToBuyPopUp"));
-		Build.Set(menus, "m_uiPausePopUp", PopUp<UIPausePopUp>(m, "PausePopUp"));
+		Build.Set(menus, "m_uiFacebookSharePopUp", SharePopUp(PopUp<UIFacebookSharePopUp>(m, "FacebookSharePopUp")));
+		Build.Set(menus, "m_genericPopUp", GenericPopUp(PopUp<UIGenericPopUp>(m, "GenericPopUp")));
+		Build.Set(menus, "m_needToBuyPopUp", NeedToBuy(m));
+		Build.Set(menus, "m_uiPausePopUp", PausePopUp(m));
 		Build.Set(menus, "m_uiSelectNumberPopUp", NumberPopUp(PopUp<UISelectNumberPopUp>(m, "SelectNumberPopUp")));
-		Build.Set(menus, "m_uiPowerUpPopUp", PopUp<UIPowerUpPopUp>(m, "PowerUpPopUp"));
+		Build.Set(menus, "m_uiPowerUpPopUp", PowerUpPopUp(m));
 		Build.Set(menus, "m_lifePopUp", PopUp<UILifePopUp>(m, "LifePopUp"));
-		Build.Set(menus, "m_syncConflictPopUp", PopUp<UISyncConflictPopUp>(m, "SyncConflictPopUp"));
+		Build.Set(menus, "m_syncConflictPopUp", SyncConflict(PopUp<UISyncConflictPopUp>(m, "SyncConflictPopUp")));
 		Build.Set(menus, "m_uiLevelUpPopUp", LevelUp(m));
-		UIWaitingPopUp waiting = PopUp<UIWaitingPopUp>(m, "WaitingPopUp");
+		UIWaitingPopUp waiting = PurchaseResults(PopUp<UIWaitingPopUp>(m, "WaitingPopUp"));
 		Build.Set(waiting, "screenBlocker", Blocker(waiting.transform, "ScreenBlocker"));
 		Build.Set(menus, "m_uiWaitingPopUp", waiting);
 		UIPopUpBlocker blocker = PopUp<UIPopUpBlocker>(m, "PopUpBlocker");

@@ -47,6 +47,7 @@ public class Host : IDisposable
 	public void Dispose()
 	{
 		Engine.Reset();
+		Scenes.Development = false;
 		if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);
 	}
 }

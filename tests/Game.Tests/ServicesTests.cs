@@ -1,0 +1,388 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Parse;
+using Prime31;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Achievements, tutorials, Facebook login and cloud sync, friends and analytics, as a player meets them.
+/// The stand-ins' logs (Debug.Log) are read from the console; the Facebook session is closed after each test.
+/// </summary>
+public class ServicesTests : IDisposable
+{
+	readonly StringWriter log = new StringWriter();
+	readonly TextWriter console = Console.Out;
+
+	public ServicesTests()
+	{
+		Console.SetOut(log);
+	}
+
+	public void Dispose()
+	{
+		Console.SetOut(console);
+		FacebookAndroid.logout();
+		Prime31.Facebook.friends.Clear();
+		Prime31.Facebook.localPlayerId = "local-player";
+		Engine.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+	}
+
+	/// <summary>
+	/// A launch as in a process of its own: the game's static events keep only live listeners; those of
+	/// earlier launches in this process (scenes torn down) did not all leave them.
+	/// </summary>
+	static Host Launch(Host host)
+	{
+		foreach (FieldInfo f in new[] { typeof(UISyncConflictPopUp).GetField("OnSolveSyncConflict", Static), typeof(Store).GetField("OnItemBought", Static), typeof(InAppPurchase).GetField("OnPurchaseCompleted", Static) })
+		{
+			Delegate listeners = (Delegate)f.GetValue(null);
+			f.SetValue(null, Delegate.Combine(listeners.GetInvocationList().Where(d => !(d.Target is UnityEngine.Object) || (UnityEngine.Object)d.Target).ToArray()));
+		}
+		return host;
+	}
+
+	const BindingFlags Static = BindingFlags.Static | BindingFlags.NonPublic;
+
+	/// <summary>
+	/// The player's progress as the cloud holds it.
+	/// </summary>
+	static ParseObject Cloud(string fbid)
+	{
+		return ParseObject.GetQuery("Friends").WhereEqualTo("fbid", fbid).FirstAsync().Result;
+	}
+
+	static void Play(Host host, int stage)
+	{
+		host.Run("send WelcomeScreen/PlayButton", "wait 1", "send Map1/Tiles/Tile" + stage, "wait 1", "send PreMatch/PlayButton", "wait 2");
+	}
+
+	static void Win(Host host)
+	{
+		StageManager.Instance.FinishCurrentStageWithVictory();
+		host.Run("wait 1");
+	}
+
+	static GPGAchievementMetadata PlayGames(string id)
+	{
+		return PlayGameServices.getAllAchievementMetadata().Find(a => a.achievementId == id);
+	}
+
+	static string Profile(Host host)
+	{
+		host.Run("send MapSelect/ProfileButton", "wait 1");
+		return ((UIAvatar)Host.Screen("m_uiAvatar")).achievementNameLabel.text;
+	}
+
+	[Fact]
+	public void AWinCountsAchievementsReportsThemToPlayGamesAndTheProfileShowsTheLast()
+	{
+		using (Host host = new Host().Start())
+		{
+			host.Run("wait 2");
+			Play(host, 1);
+			Win(host);
+			host.Run("send ResultsWin/Quit", "wait 1");
+
+			Assert.Contains("[PlayGameServices] unlockAchievement achievement_first_victory", log.ToString());
+			Assert.Equal(1, PlayGames("achievement_bare_hands").completedSteps);
+			Assert.Equal(0, PlayGames("achievement_golden").completedSteps);
+			Assert.Equal("BARE HANDS", Profile(host));
+		}
+	}
+
+	[Fact]
+	public void TheLastAchievementAndTheProgressOfEachAreSavedAndReloaded()
+	{
+		using (Host host = new Host().Start())
+		{
+			host.Run("wait 2");
+			Play(host, 1);
+			PlayerDataController.Instance.SetCoins(4);
+			Win(host);
+			host.Run("send ResultsWin/Retry", "wait 3", "send PreMatch/PlayButton", "wait 2");
+			PlayerDataController.Instance.SetCoins(5);
+			Win(host);
+			host.Run("send ResultsWin/Quit", "wait 1");
+
+			Assert.Equal("GOLDEN", Profile(host));
+			Assert.Equal(5, PlayGames("achievement_gold_digger").completedSteps);
+			host.Run("quit");
+			host.Start();
+			host.Run("wait 2", "send WelcomeScreen/PlayButton", "wait 1");
+
+			Assert.Equal("GOLDEN", Profile(host));
+			Assert.Equal(5, Host.Find<GetGoldSingleGameAchievement>().Count);
+			Assert.Equal(1f, Host.Find<WithoutUsingPowerUpAchievement>().Progress);
+		}
+	}
+
+	/// <summary>
+	/// Stage 1-2 has a tutorial of three pages at its start.
+	/// </summary>
+	static string PlayStage2(Host host)
+	{
+		host.Run("wait 2");
+		PlayerDataController.Instance.SetCurrentStage(2);
+		Play(host, 2);
+		return host.Run("show");
+	}
+
+	[Fact]
+	public void TutorialPagesGoOnAndBackAndCloseOnTheStageThatHasThem()
+	{
+		using (Host host = new Host().Start())
+		{
+			string shown = PlayStage2(host);
+
+			Assert.Contains("label \"Your health\" UI Root/Menus/Tutorial/Title", shown);
+			Assert.Contains("sprite tutorial_health1 UI Root/Menus/Tutorial/Pages/Health1(Clone) (320,480)", shown);
+			Assert.DoesNotContain("PreviousPage", shown);
+			Assert.True(StageManager.Instance.IsPause);
+			host.Run("drag 500 480 200 480", "wait 1", "send NextPage", "wait 1");
+			Assert.Contains("sprite tutorial_health3 UI Root/Menus/Tutorial/Pages/Health3(Clone) (320,480)", shown = host.Run("show"));
+			Assert.DoesNotContain("NextPage", shown);
+			Assert.Contains("sprite tutorial_health2 UI Root/Menus/Tutorial/Pages/Health2(Clone) (320,480)", host.Run("drag 200 480 500 480", "wait 1", "show"));
+			Assert.Contains("sprite tutorial_health1 UI Root/Menus/Tutorial/Pages/Health1(Clone) (320,480)", host.Run("send PreviousPage", "wait 1", "show"));
+			Assert.DoesNotContain("Tutorial/", host.Run("send Tutorial/CloseButton", "wait 1", "show"));
+			Assert.False(StageManager.Instance.IsPause);
+		}
+	}
+
+	[Fact]
+	public void ATutorialIsShownOnceAcrossRestarts()
+	{
+		using (Host host = new Host().Start())
+		{
+			PlayStage2(host);
+			host.Run("send Tutorial/CloseButton", "wait 1", "quit");
+			host.Start();
+
+			Assert.DoesNotContain("Tutorial/", PlayStage2(host));
+			Assert.False(StageManager.Instance.IsPause);
+		}
+	}
+
+	[Fact]
+	public void ClosingThePowerUpTutorialOffersAFreeMove()
+	{
+		using (Host host = new Host().Start())
+		{
+			host.Run("wait 2");
+			PlayerDataController.Instance.SetCurrentStage(3);
+			Play(host, 3);
+
+			Assert.Contains("label \"Power-ups\" UI Root/Menus/Tutorial/Title", host.Run("show"));
+			Assert.Contains("UI Root/Menus/PowerUpPopUp/Panel/UIPowerUpPopUpButton_0_FreeMove", host.Run("send Tutorial/CloseButton", "wait 1", "show"));
+		}
+	}
+
+	[Fact]
+	public void FacebookLoginFromTheWelcomeScreenPutsTheProgressInTheCloudAndReportsChanges()
+	{
+		Prime31.Facebook.localPlayerId = "player-login";
+		using (Host host = new Host().Start())
+		{
+			string shown = host.Run("wait 2", "send FacebookButton", "wait 1", "show");
+
+			Assert.DoesNotContain("FacebookButton", shown);
+			Assert.Equal("Player", PlayerDataController.Instance.PlayerName);
+			Assert.Equal(1, Cloud("player-login").Get<int>("stage"));
+			PlayerDataController.Instance.SetCoins(30);
+			Assert.Equal(30, Cloud("player-login").Get<int>("coins"));
+			Play(host, 1);
+			Win(host);
+			Assert.Equal(2, Cloud("player-login").Get<int>("stage"));
+		}
+	}
+
+	[Fact]
+	public void WithoutInternetTheLoginFailsAndSaysSo()
+	{
+		Engine.Reachability = NetworkReachability.NotReachable;
+		using (Host host = new Host().Start())
+		{
+			string shown = host.Run("wait 2", "send FacebookButton", "wait 1", "show");
+
+			Assert.Contains("label \"LOGIN FAILED.\" UI Root/Menus/GenericPopUp/Message", shown);
+			Assert.Contains("WelcomeScreen/FacebookButton", host.Run("send GenericPopUp/OkButton", "wait 1", "show"));
+			Assert.False(FacebookAndroid.isSessionValid());
+		}
+	}
+
+	/// <summary>
+	/// Stage 1-1 was won on another phone and saved in the cloud; this phone has a save of its own.
+	/// </summary>
+	[Theory]
+	[InlineData("ServerButton", 2, 50)]
+	[InlineData("LocalButton", 1, 0)]
+	[InlineData("NoThanksButton", 1, 0)]
+	public void ASyncConflictShowsBothProgressesAndKeepsTheOneChosen(string button, int stage, int coins)
+	{
+		Prime31.Facebook.localPlayerId = "player-sync-" + button;
+		using (Host phone = new Host().Start())
+		{
+			phone.Run("wait 2", "send FacebookButton", "wait 1");
+			Play(phone, 1);
+			Win(phone);
+		}
+		FacebookAndroid.logout();
+		using (Host host = new Host().Start())
+		{
+			host.Run("wait 2", "quit");
+			Launch(host.Start());
+			string shown = host.Run("wait 2", "send FacebookButton", "wait 1", "show");
+
+			Assert.Contains("label \"2\" UI Root/Menus/SyncConflictPopUp/ServerStage", shown);
+			Assert.Contains("label \"50\" UI Root/Menus/SyncConflictPopUp/ServerCoins", shown);
+			Assert.Contains("label \"1\" UI Root/Menus/SyncConflictPopUp/LocalStage", shown);
+			Assert.Contains("label \"0\" UI Root/Menus/SyncConflictPopUp/LocalCoins", shown);
+			shown = host.Run("send SyncConflictPopUp/" + button, "wait 1", "show");
+
+			Assert.DoesNotContain("SyncConflictPopUp", shown);
+			Assert.DoesNotContain("FacebookButton", shown);
+			Assert.Equal(stage, PlayerDataController.Instance.CurrentStage);
+			Assert.Equal(coins, PlayerDataController.Instance.Coins);
+			Assert.Equal(stage == 2 ? 600 : 0, PlayerDataController.Instance.GetStagePerformance("level1-1").BestScore);
+			Assert.Equal(stage, Cloud(Prime31.Facebook.localPlayerId).Get<int>("stage"));
+			Assert.Equal(coins, Cloud(Prime31.Facebook.localPlayerId).Get<int>("coins"));
+		}
+	}
+
+	/// <summary>
+	/// Ann plays at 1-1 and Bob at 1-3, Dan in world 2; Cy does not play. The player logs in.
+	/// </summary>
+	static Host LogInWithFriends()
+	{
+		Prime31.Facebook.localPlayerId = "player-friends";
+		string[] names = { "Ann", "Bob", "Cy", "Dan" };
+		foreach (string name in names) Prime31.Facebook.friends.Add(new FacebookFriend { id = "friend-" + name, name = name });
+		ParseWrapper.ReportPogress(new FacebookData("friend-Ann", 1, 1, 1, 0, 5, 0));
+		ParseWrapper.ReportPogress(new FacebookData("friend-Bob", 1, 3, 1, 50, 5, 0));
+		ParseWrapper.ReportPogress(new FacebookData("friend-Dan", 2, 3, 3, 0, 5, 0));
+		Host host = new Host().Start();
+		host.Run("wait 2", "send FacebookButton", "wait 1");
+		return host;
+	}
+
+	[Fact]
+	public void FriendsShowOnTheMapWithTheirPhotosAndBeatingOneIsShared()
+	{
+		using (Host host = LogInWithFriends())
+		{
+			string shown = host.Run("send WelcomeScreen/PlayButton", "wait 1", "send ZoomButton", "wait 1.5", "show");
+			UIFriendTile[] friends = Commands.Live().Select(g => g.GetComponent<UIFriendTile>()).Where(f => f != null).ToArray();
+
+			Assert.Contains("sprite friend_frame UI Root/Menus/MapSelect/PanelMap/Map1/Tiles/UIFriendTile_1/Frame (320,550)", shown);
+			Assert.Equal(new[] { "UIFriendTile_1", "UIFriendTile_3" }, friends.Select(f => f.name));
+			Assert.All(friends, f => Assert.Equal(256, f.GetComponentInChildren<UITexture>().material.mainTexture.width));
+			host.Run("send ZoomButton", "wait 1.5", "send Map1/Tiles/Tile1", "wait 1", "send PreMatch/PlayButton", "wait 2");
+			Win(host);
+			shown = host.Run("show");
+
+			Assert.Contains("label \"PLAYER\" UI Root/Menus/FacebookSharePopUp/PlayerName", shown);
+			Assert.Contains("label \"ANN\" UI Root/Menus/FacebookSharePopUp/FriendName", shown);
+			Assert.False(Host.Screen("m_uiResultsWin").gameObject.activeSelf);
+			shown = host.Run("send FacebookSharePopUp/ShareButton", "wait 1", "show");
+
+			Assert.Contains("[Facebook] post: Player - 600 pts - bested Ann - 0 pts - score", log.ToString());
+			Assert.Contains("label \"SHARE SUCCESSFUL !\"", shown);
+			host.Run("send GenericPopUp/OkButton", "wait 1");
+			Assert.True(Host.Screen("m_uiResultsWin").gameObject.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void ABeatenFriendIsOfferedOnceAndNoThanksGoesToTheResults()
+	{
+		using (Host host = LogInWithFriends())
+		{
+			Play(host, 1);
+			Win(host);
+			host.Run("send FacebookSharePopUp/NoThanksButton", "wait 1");
+
+			Assert.True(Host.Screen("m_uiResultsWin").gameObject.activeSelf);
+			host.Run("send ResultsWin/Retry", "wait 3", "send PreMatch/PlayButton", "wait 2");
+			Win(host);
+			Assert.True(Host.Screen("m_uiResultsWin").gameObject.activeSelf);
+			Assert.False(Host.Screen("m_uiFacebookSharePopUp").gameObject.activeSelf);
+			Assert.DoesNotContain("[Facebook] post:", log.ToString());
+		}
+	}
+
+	/// <summary>
+	/// A hit as the Google Analytics stand-in logs it.
+	/// </summary>
+	static string Hit(string action, string label)
+	{
+		return "[GoogleAnalytics] event category=All action=" + action + " label=" + label + Environment.NewLine;
+	}
+
+	static void Lose(Host host)
+	{
+		host.Run("send ResultsLose/Retry", "wait 3", "send PreMatch/PlayButton", "wait 2");
+		StageManager.Instance.FinishCurrentStageWithLoss(NewFlowController.LoseGameReason.NoMoreMoves);
+		host.Run("wait 1");
+	}
+
+	[Fact]
+	public void LevelStartAndEndLevelUpLostLivesAndPurchasesGoToAnalytics()
+	{
+		using (Host host = Launch(new Host().Start()))
+		{
+			host.Run("wait 2");
+			Play(host, 1);
+			Assert.Contains(Hit("First Start Of A Level", "1_1"), log.ToString());
+			Assert.Contains(Hit("World Started", "1"), log.ToString());
+			Win(host);
+			Assert.Contains(Hit("First End Of A Level", "1_1"), log.ToString());
+			for (int i = 0; i < 2; i++)
+			{
+				host.Run("send ResultsWin/Retry", "wait 3", "send PreMatch/PlayButton", "wait 2");
+				Win(host);
+			}
+			Assert.Contains(Hit("Player Level Up - Level 1 and 2", "(0-10)"), log.ToString());
+			host.Run("send ResultsWin/Retry", "wait 3", "send PreMatch/PlayButton", "wait 2");
+			StageManager.Instance.FinishCurrentStageWithLoss(NewFlowController.LoseGameReason.NoMoreHealth);
+			host.Run("wait 1");
+			Assert.Contains(Hit("Lose a Level: Dead", "1_1"), log.ToString());
+			for (int i = 0; i < 4; i++) Lose(host);
+			Assert.Contains(Hit("Lose a Level: No More Movement", "1_1"), log.ToString());
+			Assert.Contains(Hit("The Player Has Lost All Their Lifes: For The First Time", "1_1"), log.ToString());
+
+			host.Run("send ResultsLose/Quit", "wait 1", "send ShopButton", "wait 1", "send PowerUpTab", "wait 1", "touch 320 825", "send WaitingPopUp/CoinsItemBought/Ok");
+			host.Run("send StoreItems/BackButton", "send LivesTab", "wait 1", "touch 320 825", "send WaitingPopUp/CoinsItemBought/Ok");
+			GoogleIAB.LetNextPurchaseSucceed();
+			host.Run("send StoreItems/BackButton", "send GoldCoinsTab", "wait 1", "touch 320 825", "wait 1");
+			Assert.Contains(Hit("First Power-up Purchase", "#value swtichtwotiles"), log.ToString());
+			Assert.Contains(Hit("Power-up Purchase: #value swtichtwotiles", "1_1"), log.ToString());
+			Assert.Contains(Hit("First Lifes Purchase", "1 lives"), log.ToString());
+			Assert.Contains(Hit("First IAP Purchase", "500 coins"), log.ToString());
+		}
+	}
+
+	[Fact]
+	public void AnalyticsCountersAreSavedSoEachFirstIsSentOnce()
+	{
+		using (Host host = Launch(new Host().Start()))
+		{
+			host.Run("wait 2");
+			Play(host, 1);
+			Win(host);
+			host.Run("send ResultsWin/Quit", "wait 1", "send ShopButton", "wait 1", "send LivesTab", "wait 1", "touch 320 825", "send WaitingPopUp/CoinsItemBought/Ok", "quit");
+			Launch(host.Start());
+			log.GetStringBuilder().Clear();
+			host.Run("wait 2");
+			Play(host, 1);
+			Win(host);
+			host.Run("send ResultsWin/Quit", "wait 1", "send ShopButton", "wait 1", "send LivesTab", "wait 1", "touch 320 825");
+
+			Assert.DoesNotContain("action=First Start Of A Level", log.ToString());
+			Assert.DoesNotContain("action=First End Of A Level", log.ToString());
+			Assert.DoesNotContain("action=First Lifes Purchase", log.ToString());
+			Assert.Contains(Hit("Second Lifes Purchase", "1 lives"), log.ToString());
+		}
+	}
+}
