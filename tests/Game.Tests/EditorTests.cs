@@ -215,10 +215,7 @@ public class BoardViewAndDebugTests
 {
 	static Host Play()
 	{
-		Host host = new Host().Start();
-		host.Run("wait 2", "send WelcomeScreen/PlayButton", "wait 1", "send Map1/Tiles/Tile1", "wait 1", "send PreMatch/PlayButton", "wait 3");
-		Engine.Seed = 1;
-		return host;
+		return PlayTests.Play();
 	}
 
 	static Vector2 At(string shown, string path)

@@ -9,7 +9,7 @@ using Xunit;
 /// </summary>
 public class PlayTests
 {
-	static Host Play()
+	internal static Host Play()
 	{
 		Host host = new Host().Start();
 		host.Run("wait 2", "send WelcomeScreen/PlayButton", "wait 1", "send Map1/Tiles/Tile1", "wait 1", "send PreMatch/PlayButton", "wait 3");
