@@ -3188,6 +3188,10 @@ public class GameGrid : MonoBehaviour
                 {
                     UIMenuManager.Instance.OpenSelectNumberPopUp (v_availableChoices);
                 }
+                else if (UIInGameLevelEditor.Instance != null)
+                {
+                    UIInGameLevelEditor.Instance.OpenSelectNumberPopUp (v_availableChoices);
+                }
             }
             else
 {

@@ -181,7 +181,7 @@ public class EditorTests : IDisposable
 	}
 
 	[Fact]
-	public void PlayTestingTwiceGivesTheSameGridAndLeavesTheStageWhole()
+	public void PlayTestingTwiceGivesTheSameGridAndLeavesTheStageWholeAndTheEndReturnsToTheEditor()
 	{
 		Load("Monde_1/level1-1");
 		host.Run("click 377 12", "click 370 162", "wait 3");
@@ -190,6 +190,11 @@ public class EditorTests : IDisposable
 
 		Assert.Equal(first, Rows());
 		Assert.Equal(saved, Saved("Monde_1/level1-1"));
+		host.Run("drag 561 561 481 561", "wait 3");
+		Assert.Contains("button sprite UIButtonNumber5 ", host.Run("drag 79 79 159 79", "wait 3", "show"));
+		string shown = host.Run("send SelectNumberPopUp/UIButtonNumber3", "wait 4", "show");
+		Assert.DoesNotContain("GameContent(Clone)", shown);
+		Assert.Contains("\"LoadXML\"", shown);
 	}
 
 	[Fact]
