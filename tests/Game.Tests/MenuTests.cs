@@ -58,7 +58,7 @@ public class MenuTests
 		{
 			string shown = host.Run("wait 2", "send PlayButton", "wait 1", "send Map1/Tiles/Tile1", "wait 1", "show");
 
-			foreach (string part in new[] { "label \"Level_Name 1-1\" UI Root/Menus/PreMatch/Title", "sprite goal_icon_normal UI Root/Menus/PreMatch/GoalIcon", "label \"LevelType_Normal_Description\" UI Root/Menus/PreMatch/Goal", "label \"0\" UI Root/Menus/PreMatch/BestScore", "sprite medal_empty UI Root/Menus/PreMatch/Grade3", "label \"MissionDescription_GetCoin\" UI Root/Menus/PreMatch/Mission1/Description", "sprite pre_match_mission_feedback_uncomplete UI Root/Menus/PreMatch/Mission2/Check" })
+			foreach (string part in new[] { "label \"Level 1-1\" UI Root/Menus/PreMatch/Title", "sprite goal_icon_normal UI Root/Menus/PreMatch/GoalIcon", "label \"Reach the exit.\" UI Root/Menus/PreMatch/Goal", "label \"0\" UI Root/Menus/PreMatch/BestScore", "sprite medal_empty UI Root/Menus/PreMatch/Grade3", "label \"Collect 5 coins\" UI Root/Menus/PreMatch/Mission1/Description", "sprite pre_match_mission_feedback_uncomplete UI Root/Menus/PreMatch/Mission2/Check" })
 			{
 				Assert.Contains(part, shown);
 			}
@@ -84,7 +84,7 @@ public class MenuTests
 			Assert.Equal(25.25f, PlayerDataController.Instance.CurrentXp);
 			Assert.Equal(2, PlayerDataController.Instance.CurrentStage);
 
-			Assert.Contains("label \"Level_Name 1-2\" UI Root/Menus/PreMatch/Title", host.Run("send ResultsWin/Continue", "wait 3", "show"));
+			Assert.Contains("label \"Level 1-2\" UI Root/Menus/PreMatch/Title", host.Run("send ResultsWin/Continue", "wait 3", "show"));
 			Assert.Equal(2, StageManager.Instance.CurrentStage);
 			host.Run("send PreMatch/PlayButton", "wait 1");
 			Win(host);

@@ -51,7 +51,7 @@ public class MetaTests
 			Assert.Contains("sound Loose", shown);
 			Assert.Equal(4, Player.CurrentLives);
 
-			Assert.Contains("label \"Level_Name 1-1\" UI Root/Menus/PreMatch/Title", host.Run("send ResultsLose/Retry", "wait 3", "show"));
+			Assert.Contains("label \"Level 1-1\" UI Root/Menus/PreMatch/Title", host.Run("send ResultsLose/Retry", "wait 3", "show"));
 			Assert.True(StageManager.Instance.IsPlaying);
 			Assert.Equal(4, Player.CurrentLives);
 			host.Run("send PreMatch/PlayButton", "wait 1");
@@ -114,7 +114,7 @@ public class MetaTests
 			NewFlowController.Instance.OnEndLevel += (w, s, win, r) => ended = r;
 			string shown = host.Run("send Hud/PauseButton", "wait 1", "show");
 
-			Assert.Contains("label \"MissionDescription_GetCoin\" UI Root/Menus/Pause/Mission1/Description", shown);
+			Assert.Contains("label \"Collect 5 coins\" UI Root/Menus/Pause/Mission1/Description", shown);
 			Assert.Contains("button sprite Resume UI Root/Menus/Pause/Resume", shown);
 			Assert.Equal(0f, Time.timeScale);
 			host.Run("send Pause/Resume", "wait 1");
@@ -122,7 +122,7 @@ public class MetaTests
 			Assert.Equal(1f, Time.timeScale);
 
 			shown = host.Run("send Hud/PauseButton", "wait 1", "send Pause/Restart", "show");
-			Assert.Contains("label \"PopUpPause_TitleRestart\" UI Root/Menus/PausePopUp/Title", shown);
+			Assert.Contains("label \"Restart the level?\" UI Root/Menus/PausePopUp/Title", shown);
 			host.Run("send PausePopUp/No", "wait 1");
 			Assert.Equal(5, Player.CurrentLives);
 			Assert.True(Open("m_uiPause"));
@@ -135,7 +135,7 @@ public class MetaTests
 			host.Run("send Shop/CloseButton", "wait 1");
 			Assert.True(Open("m_uiPause"));
 
-			Assert.Contains("label \"PopUpPause_TitleQuit\" UI Root/Menus/PausePopUp/Title", host.Run("send Pause/Quit", "show"));
+			Assert.Contains("label \"Quit the level?\" UI Root/Menus/PausePopUp/Title", host.Run("send Pause/Quit", "show"));
 			host.Run("send PausePopUp/Yes", "wait 1");
 			Assert.True(Open("m_uiMapSelect") && !StageManager.Instance.IsPlaying);
 			Assert.Equal(Reason.PlayerQuit, ended);
@@ -178,7 +178,7 @@ public class MetaTests
 			string shown = host.Run("send ResultsLose/Retry", "wait 1", "show");
 
 			Assert.Equal(0, Player.CurrentLives);
-			Assert.Contains("label \"NeedToBuyPopUp_LifeTitle\" UI Root/Menus/NeedToBuyPopUp/Title", shown);
+			Assert.Contains("label \"No lives left\" UI Root/Menus/NeedToBuyPopUp/Title", shown);
 			shown = host.Run("send NeedToBuyPopUp/ShopButton", "wait 1", "show");
 			Assert.Contains("label \"1 LIFE\" UI Root/Menus/Shop/StoreItems/Items/ShopItem(Clone)/Description/Text (280,825)", shown);
 			host.Run("touch 320 825", "send WaitingPopUp/CoinsItemBought/Ok", "send Shop/CloseButton", "wait 1");
@@ -257,13 +257,13 @@ public class MetaTests
 			host.Run("send PlayButton", "wait 1", "send ShopButton", "wait 1", "send LivesTab", "wait 1");
 			string shown = host.Run("touch 320 755", "show");
 
-			Assert.Contains("label \"NeedToBuyPopUp_CoinsTitle\" UI Root/Menus/NeedToBuyPopUp/Title", shown);
+			Assert.Contains("label \"Not enough coins\" UI Root/Menus/NeedToBuyPopUp/Title", shown);
 			Assert.Contains("sound PurchaseFail", shown);
 			Assert.Equal(3, Player.CurrentLives);
 			host.Run("send NeedToBuyPopUp/CloseButton", "send StoreItems/BackButton", "send PowerUpTab", "touch 320 825");
 			Assert.Equal(99, Player.Coins);
 			Assert.Equal(0, Player.GetPowerUpAmount(PowerUpType.SwtichTwoTiles));
-			Assert.Contains("label \"Shop_GoldCoins\" UI Root/Menus/Shop/StoreItems/Title", host.Run("send NeedToBuyPopUp/ShopButton", "wait 1", "show"));
+			Assert.Contains("label \"Gold coins\" UI Root/Menus/Shop/StoreItems/Title", host.Run("send NeedToBuyPopUp/ShopButton", "wait 1", "show"));
 		}
 	}
 
@@ -304,7 +304,7 @@ public class MetaTests
 			Player.SetCoins(5);
 
 			Assert.Contains("sprite pre_match_mission_feedback_complete" + check, host.Run("send Hud/PauseButton", "wait 1", "show"));
-			Assert.Contains("label \"MissionDescription_NoPower\" UI Root/Menus/Pause/Mission2/Description", host.Run("show"));
+			Assert.Contains("label \"Use no power-ups\" UI Root/Menus/Pause/Mission2/Description", host.Run("show"));
 		}
 	}
 
