@@ -88,7 +88,7 @@ public class MenuTests
 			Assert.Equal(2, StageManager.Instance.CurrentStage);
 			host.Run("send PreMatch/PlayButton", "wait 1");
 			Win(host);
-			Assert.Contains("label \"900\" UI Root/Menus/PreMatch/BestScore", host.Run("send ResultsWin/Retry", "wait 3", "show"));
+			Assert.Contains("label \"600\" UI Root/Menus/PreMatch/BestScore", host.Run("send ResultsWin/Retry", "wait 3", "show"));
 			Assert.Equal(2, StageManager.Instance.CurrentStage);
 			host.Run("send PreMatch/PlayButton", "wait 1");
 			Win(host);
@@ -141,6 +141,23 @@ public class MenuTests
 			Assert.Equal(grade, PontuationManager.Instance.Grade);
 			Assert.Equal(coins, PlayerDataController.Instance.Coins);
 			Assert.Equal(coinsTaken > 0, PlayerDataController.Instance.GetStagePerformance("level1-1").MissionComplete_0);
+		}
+	}
+
+	[Fact]
+	public void TheNoDamageBonusGoesOnlyToAStagePlayedWithoutDamage()
+	{
+		using (Host host = new Host().Start())
+		{
+			PlayStage1(host);
+			Win(host);
+			int unhurt = PontuationManager.Instance.Score;
+			host.Run("send ResultsWin/Retry", "wait 3", "send PreMatch/PlayButton", "wait 1");
+			PlayerDataController.Instance.SetHealth(-10);
+			PlayerDataController.Instance.SetHealth(10);
+			Win(host);
+
+			Assert.Equal(unhurt - 300, PontuationManager.Instance.Score);
 		}
 	}
 
