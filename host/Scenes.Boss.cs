@@ -106,17 +106,6 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// A tile member with its sprite from the tile art; with no parent it is a prefab.
-	/// </summary>
-	static TileMember Member(Transform tile, System.Type type, tk2dSpriteCollectionData tiles, string sprite)
-	{
-		TileMember member = (TileMember)Build.Obj(sprite, tile).AddComponent(type);
-		member.sprite = member.gameObject.AddComponent<tk2dSprite>();
-		member.sprite.SetSprite(tiles, tiles.GetSpriteIdByName(sprite));
-		return member;
-	}
-
-	/// <summary>
 	/// The boss HUD: each boss's face and up to five lives, drained as switches hurt the boss.
 	/// </summary>
 	static UIHud BossHud(UIHud hud)

@@ -94,10 +94,7 @@ public static partial class Scenes
 	/// </summary>
 	static void InGameLevelEditor()
 	{
-		UI_root = Build.Obj("UI Root", null, 0, 0, UIDepth);
-		UI_root.transform.localScale = Vector3.one * (2f / UnityEngine.Screen.height);
-		UICamera = Build.Add<Camera>("Camera", UI_root.transform, 0, 0, -1000);
-		UICamera.orthographicSize = 1f;
+		UIRoot();
 		UIInGameLevelEditor hud = Build.Add<UIInGameLevelEditor>("InGameLevelEditor", UI_root.transform);
 		hud.feedbackLabel = Build.Add<UILabel>("FeedbackLabel", hud.transform, 0, 300);
 		hud.timedLabel = Build.Add<UILabel>("TimedLabel", hud.transform, -240, 380);

@@ -80,13 +80,7 @@ public static partial class Scenes
 		board.tile.m_startSprite.gameObject.SetActive(false);
 		board.tile.m_endSprite.gameObject.SetActive(false);
 		Engine.MakeAsset(board.tile.gameObject);
-		TileMembers = MemberTypes.Select((type, i) =>
-		{
-			TileMember member = (TileMember)Build.Obj(i < 11 ? tiles.spriteDefinitions[i].name : "tileEmpty").AddComponent(type);
-			member.sprite = member.gameObject.AddComponent<tk2dSprite>();
-			member.sprite.SetSprite(tiles, tiles.GetSpriteIdByName(member.name));
-			return member;
-		}).ToList();
+		TileMembers = MemberTypes.Select((type, i) => Member(null, type, tiles, i < 11 ? tiles.spriteDefinitions[i].name : "tileEmpty")).ToList();
 		MemberParts(Sprites("TileIcons", 120, 80, "bonus_double", "bonus_gift", "crossroads", "door", "door_smoke", "mystery", "switch_button", "shortcut", "trap_snare", "trap_damage", "trap_slow", "treasure", "tile_broken", "follower"));
 		TileMembers.ForEach(member => Engine.MakeAsset(member.gameObject));
 		Build.Set(board, "m_tilesMember", TileMembers.Take(11));
@@ -105,6 +99,17 @@ public static partial class Scenes
 			animator.gameObject.SetActive(false);
 		}
 		Engine.MakeAsset(avatar.gameObject);
+	}
+
+	/// <summary>
+	/// A tile member with its sprite from the tile art; with no parent it is a prefab.
+	/// </summary>
+	static TileMember Member(Transform tile, System.Type type, tk2dSpriteCollectionData tiles, string sprite)
+	{
+		TileMember member = (TileMember)Build.Obj(sprite, tile).AddComponent(type);
+		member.sprite = member.gameObject.AddComponent<tk2dSprite>();
+		member.sprite.SetSprite(tiles, tiles.GetSpriteIdByName(sprite));
+		return member;
 	}
 
 	/// <summary>

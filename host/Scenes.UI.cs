@@ -13,12 +13,20 @@ public static partial class Scenes
 	/// </summary>
 	const float UIDepth = 5000f;
 
-	static void UI()
+	/// <summary>
+	/// NGUI's root, scaled so that a unit is a screen pixel, with its camera.
+	/// </summary>
+	static void UIRoot()
 	{
 		UI_root = Build.Obj("UI Root", null, 0, 0, UIDepth);
 		UI_root.transform.localScale = Vector3.one * (2f / UnityEngine.Screen.height);
 		UICamera = Build.Add<Camera>("Camera", UI_root.transform, 0, 0, -1000);
 		UICamera.orthographicSize = 1f;
+	}
+
+	static void UI()
+	{
+		UIRoot();
 		UIMenuManager menus = Build.Add<UIMenuManager>("Menus", UI_root.transform);
 		Transform m = menus.transform;
 
