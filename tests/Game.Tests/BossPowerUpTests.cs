@@ -28,16 +28,6 @@ public class BossPowerUpTests
 		return host;
 	}
 
-	static int Lines(string shown, string part)
-	{
-		return shown.Split('\n').Count(l => l.Contains(part));
-	}
-
-	static bool Open(string screen)
-	{
-		return Host.Screen(screen).gameObject.activeSelf;
-	}
-
 	[Fact]
 	public void SwitchesLandedOnHurtTheBossUntilItDiesAndTheStageIsWon()
 	{
@@ -46,19 +36,19 @@ public class BossPowerUpTests
 			string shown = host.Run("show");
 			Assert.Contains("sprite boss_1 Managers/BossController/BossStage1/Boss", shown);
 			Assert.Contains("sprite boss_face_1 UI Root/Menus/Hud/BossHud/boss_face_1", shown);
-			Assert.Equal(3, Lines(shown, "sprite boss_life UI Root"));
+			Assert.Equal(3, Host.Lines(shown, "sprite boss_life UI Root"));
 
 			shown = host.Run("drag 489 537 433 537", "wait 4", "show");
 			Assert.Contains("sprite tileSwitchOff Managers/BossController/BossStage1/Board/Row4/Tile_3_1", shown);
-			Assert.Equal(2, Lines(shown, "sprite boss_life UI Root"));
+			Assert.Equal(2, Host.Lines(shown, "sprite boss_life UI Root"));
 
 			host.Run("drag 151 199 207 199", "wait 3", "touch 520 540", "wait 4");
-			Assert.Equal(1, Lines(host.Run("show"), "sprite boss_life UI Root"));
+			Assert.Equal(1, Host.Lines(host.Run("show"), "sprite boss_life UI Root"));
 			host.Run("drag 320 255 376 255", "wait 6");
 			Assert.True(StageManager.Instance.IsPlaying);
 			host.Run("wait 4");
 
-			Assert.True(Open("m_uiResultsWin"));
+			Assert.True(Host.Open("m_uiResultsWin"));
 			Assert.False(BossController.Instance.IsBossStage());
 			Assert.Equal(100, PlayerDataController.Instance.CurrentCharacterHealth);
 			Assert.True(PlayerDataController.Instance.GetStagePerformance("level1-12").MissionComplete_0);
@@ -77,13 +67,13 @@ public class BossPowerUpTests
 			Assert.DoesNotContain("sprite flame", host.Run("show"));
 
 			host.Run("wait 24");
-			Assert.True(Open("m_uiResultsLose"));
+			Assert.True(Host.Open("m_uiResultsLose"));
 			Assert.Equal(4, PlayerDataController.Instance.CurrentLives);
 
 			shown = host.Run("send ResultsLose/Retry", "wait 4", "send PreMatch/PlayButton", "wait 1", "show");
 			Assert.True(StageManager.Instance.IsPlaying && BossController.Instance.IsBossStage());
 			Assert.Equal(100, PlayerDataController.Instance.CurrentCharacterHealth);
-			Assert.Equal(3, Lines(shown, "sprite boss_life UI Root"));
+			Assert.Equal(3, Host.Lines(shown, "sprite boss_life UI Root"));
 		}
 	}
 
@@ -93,7 +83,7 @@ public class BossPowerUpTests
 		using (Host host = new Host().Start())
 		{
 			host.Run("wait 2", "send WelcomeScreen/PlayButton", "wait 1", "send Map1/Tiles/Tile1", "wait 1", "touch 70 230", "wait 1");
-			Assert.True(Open("m_uiPowerUp"));
+			Assert.True(Host.Open("m_uiPowerUp"));
 			string shown = host.Run("drag 80 860 370 230", "wait 1", "show");
 			Assert.Contains("disabled button sprite slot_locked UI Root/Menus/PreMatch/Slot4", shown);
 			Assert.Contains("button sprite powerup_SwtichTwoTiles UI Root/Menus/PowerUp/SwtichTwoTiles (370,230)", shown);
@@ -123,7 +113,7 @@ public class BossPowerUpTests
 			host.Run("touch 45 650", "wait 1", "touch 151 537", "touch 489 199", "wait 1");
 			Assert.Equal(70, PlayerDataController.Instance.Coins);
 			Assert.Equal(4, ((NormalStone)StageManager.Instance.GameGrid.FindObjectByIndex(new Index(6, 0))).DiceNumber);
-			Assert.False(Open("m_uiPowerUpPopUp"));
+			Assert.False(Host.Open("m_uiPowerUpPopUp"));
 
 			shown = host.Run("send Hud/PowerUpButton", "wait 1", "show");
 			Assert.Contains("disabled button UI Root/Menus/PowerUpPopUp/Panel/UIPowerUpPopUpButton_0_SwtichTwoTiles", shown);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -42,6 +43,22 @@ public class Host : IDisposable
 	public static MonoBehaviour Screen(string field)
 	{
 		return (MonoBehaviour)Build.Get(UIMenuManager.Instance, field);
+	}
+
+	/// <summary>
+	/// Whether that screen or pop-up of UIMenuManager is open.
+	/// </summary>
+	public static bool Open(string field)
+	{
+		return Screen(field).gameObject.activeSelf;
+	}
+
+	/// <summary>
+	/// How many lines of what was shown hold the part.
+	/// </summary>
+	public static int Lines(string shown, string part)
+	{
+		return shown.Split('\n').Count(l => l.Contains(part));
 	}
 
 	public void Dispose()

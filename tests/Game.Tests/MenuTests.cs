@@ -5,11 +5,6 @@ public class MenuTests
 {
 	const string Tiles = "UI Root/Menus/MapSelect/PanelMap/Map";
 
-	static bool Open(string screen)
-	{
-		return Host.Screen(screen).gameObject.activeSelf;
-	}
-
 	/// <summary>
 	/// From the welcome screen to the map, stage 1 picked and played until its board is up.
 	/// </summary>
@@ -38,7 +33,7 @@ public class MenuTests
 			Assert.Contains("button sprite Tile1 " + Tiles + "1/Tiles/Tile1 (120,830)", shown);
 			Assert.Contains("disabled button sprite Tile2 " + Tiles + "1/Tiles/Tile2 (320,830)", shown);
 			host.Run("touch 320 830", "wait 1");
-			Assert.False(Open("m_uiPreMatch"));
+			Assert.False(Host.Open("m_uiPreMatch"));
 			host.Run("send ArrowRight", "wait 1");
 			Assert.Equal(1, map.SelectedMap);
 			Assert.Contains("sprite map_world_2 " + Tiles + "2 (320,480)", host.Run("show"));
@@ -47,7 +42,7 @@ public class MenuTests
 			Assert.Contains("button sprite Tile1 " + Tiles + "1/Tiles/Tile1 (320,480)", host.Run("send ZoomButton", "wait 1.5", "show"));
 			host.Run("send ZoomButton", "wait 1.5", "touch 120 830", "wait 1");
 			Assert.False(map.Zoom);
-			Assert.True(Open("m_uiPreMatch"));
+			Assert.True(Host.Open("m_uiPreMatch"));
 		}
 	}
 
@@ -63,7 +58,7 @@ public class MenuTests
 				Assert.Contains(part, shown);
 			}
 			host.Run("send PreMatch/CloseButton", "wait 1");
-			Assert.False(Open("m_uiPreMatch"));
+			Assert.False(Host.Open("m_uiPreMatch"));
 		}
 	}
 
@@ -94,7 +89,7 @@ public class MenuTests
 			Win(host);
 			shown = host.Run("send ResultsWin/Quit", "wait 1", "show");
 
-			Assert.True(Open("m_uiMapSelect"));
+			Assert.True(Host.Open("m_uiMapSelect"));
 			Assert.Contains("label \"2\" UI Root/Menus/LevelUpPopUp/Level", shown);
 			Assert.Contains("sprite tile_next " + Tiles + "1/Tiles/Tile3/Blink", shown);
 		}

@@ -12,11 +12,6 @@ public class MetaTests
 {
 	static PlayerDataController Player { get { return PlayerDataController.Instance; } }
 
-	static bool Open(string screen)
-	{
-		return Host.Screen(screen).gameObject.activeSelf;
-	}
-
 	static Host Play(int stage = 1)
 	{
 		Host host = new Host().Start();
@@ -33,11 +28,6 @@ public class MetaTests
 		return host.Run("wait 0.5", "show");
 	}
 
-	static int Count(string shown, string part)
-	{
-		return shown.Split('\n').Count(l => l.Contains(part));
-	}
-
 	[Fact]
 	public void LosingTakesALifeAndShowsTheResultsWithRetryAndQuit()
 	{
@@ -46,7 +36,7 @@ public class MetaTests
 			string shown = Lose(host);
 
 			Assert.Contains("label \"YOU LOSE 1 LIFE\" UI Root/Menus/ResultsLose/Lives", shown);
-			Assert.Equal(4, Count(shown, "sprite life_full UI Root/Menus/ResultsLose/"));
+			Assert.Equal(4, Host.Lines(shown, "sprite life_full UI Root/Menus/ResultsLose/"));
 			Assert.Contains("sprite life_empty UI Root/Menus/ResultsLose/Life5", shown);
 			Assert.Contains("sound Loose", shown);
 			Assert.Equal(4, Player.CurrentLives);
@@ -58,7 +48,7 @@ public class MetaTests
 			Lose(host);
 			shown = host.Run("send ResultsLose/Quit", "wait 1", "show");
 
-			Assert.True(Open("m_uiMapSelect"));
+			Assert.True(Host.Open("m_uiMapSelect"));
 			Assert.Contains("label \"3\" UI Root/Menus/MapSelect/Lives/LivesText", shown);
 		}
 	}
@@ -88,7 +78,7 @@ public class MetaTests
 
 			Assert.Equal(reason, ended);
 			Assert.Equal(4, Player.CurrentLives);
-			Assert.True(Open("m_uiResultsLose"));
+			Assert.True(Host.Open("m_uiResultsLose"));
 		}
 	}
 
@@ -118,26 +108,26 @@ public class MetaTests
 			Assert.Contains("button sprite Resume UI Root/Menus/Pause/Resume", shown);
 			Assert.Equal(0f, Time.timeScale);
 			host.Run("send Pause/Resume", "wait 1");
-			Assert.False(Open("m_uiPause"));
+			Assert.False(Host.Open("m_uiPause"));
 			Assert.Equal(1f, Time.timeScale);
 
 			shown = host.Run("send Hud/PauseButton", "wait 1", "send Pause/Restart", "show");
 			Assert.Contains("label \"Restart the level?\" UI Root/Menus/PausePopUp/Title", shown);
 			host.Run("send PausePopUp/No", "wait 1");
 			Assert.Equal(5, Player.CurrentLives);
-			Assert.True(Open("m_uiPause"));
+			Assert.True(Host.Open("m_uiPause"));
 			host.Run("send Pause/Restart", "send PausePopUp/Yes", "wait 3");
 			Assert.Equal(4, Player.CurrentLives);
-			Assert.True(Open("m_uiPreMatch") && StageManager.Instance.IsPlaying);
+			Assert.True(Host.Open("m_uiPreMatch") && StageManager.Instance.IsPlaying);
 
 			host.Run("send PreMatch/PlayButton", "wait 1", "send Hud/PauseButton", "wait 1", "send Pause/Shop", "wait 1");
-			Assert.True(Open("m_uiShop") && !Open("m_uiPause"));
+			Assert.True(Host.Open("m_uiShop") && !Host.Open("m_uiPause"));
 			host.Run("send Shop/CloseButton", "wait 1");
-			Assert.True(Open("m_uiPause"));
+			Assert.True(Host.Open("m_uiPause"));
 
 			Assert.Contains("label \"Quit the level?\" UI Root/Menus/PausePopUp/Title", host.Run("send Pause/Quit", "show"));
 			host.Run("send PausePopUp/Yes", "wait 1");
-			Assert.True(Open("m_uiMapSelect") && !StageManager.Instance.IsPlaying);
+			Assert.True(Host.Open("m_uiMapSelect") && !StageManager.Instance.IsPlaying);
 			Assert.Equal(Reason.PlayerQuit, ended);
 			Assert.Equal(3, Player.CurrentLives);
 		}
@@ -158,11 +148,11 @@ public class MetaTests
 			Assert.True(StageManager.Instance.IsPlaying);
 
 			host.Run("send Hud/PauseButton", "wait 1", "send Pause/Restart", "send PausePopUp/Yes", "wait 1");
-			Assert.True(Open("m_needToBuyPopUp"));
+			Assert.True(Host.Open("m_needToBuyPopUp"));
 			Assert.True(StageManager.Instance.IsPlaying);
 			host.Run("send NeedToBuyPopUp/CloseButton", "send Pause/Quit", "wait 1");
-			Assert.False(Open("m_uiPausePopUp"));
-			Assert.True(Open("m_uiMapSelect") && !StageManager.Instance.IsPlaying);
+			Assert.False(Host.Open("m_uiPausePopUp"));
+			Assert.True(Host.Open("m_uiMapSelect") && !StageManager.Instance.IsPlaying);
 			Assert.Equal(0, Player.CurrentLives);
 		}
 	}
@@ -183,13 +173,13 @@ public class MetaTests
 			Assert.Contains("label \"1 LIFE\" UI Root/Menus/Shop/StoreItems/Items/ShopItem(Clone)/Description/Text (280,825)", shown);
 			host.Run("touch 320 825", "send WaitingPopUp/CoinsItemBought/Ok", "send Shop/CloseButton", "wait 1");
 			Assert.Equal(1, Player.CurrentLives);
-			Assert.True(Open("m_uiResultsLose"));
+			Assert.True(Host.Open("m_uiResultsLose"));
 
 			host.Run("send ResultsLose/Retry", "wait 3", "send PreMatch/PlayButton", "wait 1");
 			Assert.True(StageManager.Instance.IsPlaying);
 			Lose(host);
 			host.Run("send ResultsLose/Quit", "wait 1", "send Map1/Tiles/Tile1", "wait 1", "send PreMatch/PlayButton", "wait 1");
-			Assert.True(Open("m_needToBuyPopUp"));
+			Assert.True(Host.Open("m_needToBuyPopUp"));
 			Assert.False(StageManager.Instance.IsPlaying);
 		}
 	}
@@ -229,7 +219,7 @@ public class MetaTests
 			Player.SetLives(-1);
 			string shown = host.Run("send PlayButton", "wait 1", "send ShopButton", "wait 1", "send PowerUpTab", "wait 1", "show");
 
-			Assert.Equal(11, Count(shown, "sprite icon_coin UI Root/Menus/Shop/"));
+			Assert.Equal(11, Host.Lines(shown, "sprite icon_coin UI Root/Menus/Shop/"));
 			Assert.Contains("label \"1 SWTICHTWOTILES\" UI Root/Menus/Shop/StoreItems/Items/ShopItem(Clone)/Description/Text (280,825)", shown);
 			shown = host.Run("touch 320 825", "show");
 			Assert.Contains("label \"300\" UI Root/Menus/WaitingPopUp/CoinsItemBought/Coins", shown);
@@ -337,7 +327,7 @@ public class MetaTests
 			Assert.Contains("label \"100.0%\" UI Root/Menus/Avatar/Profile/Silver", shown);
 			Assert.Contains("label \"0.0%\" UI Root/Menus/Avatar/Profile/Gold", shown);
 			host.Run("send Avatar/CloseButton", "wait 1");
-			Assert.False(Open("m_uiAvatar"));
+			Assert.False(Host.Open("m_uiAvatar"));
 		}
 	}
 
@@ -366,7 +356,7 @@ public class MetaTests
 			Assert.Contains("label \"CREDITS\" UI Root/Menus/Credits/Lines/line_0", shown);
 			Assert.Contains("label \"Thank you for playing!\" UI Root/Menus/Credits/Lines/line_7", shown);
 			host.Run("send Credits/CloseButton", "wait 1");
-			Assert.False(Open("m_uiCredits"));
+			Assert.False(Host.Open("m_uiCredits"));
 		}
 	}
 
