@@ -121,7 +121,7 @@ public class NewFlowController : MonoBehaviour
 	/// </summary>
 	public void OnWinGame()
 	{
-		PontuationManager.Instance.CalculateScoreAndGrade();
+		PontuationManager.Instance.CalculateScoreAndGrade(true);
 
 		PlayerPerformance pp = CreatePlayerPerformance();
 
@@ -148,12 +148,11 @@ public class NewFlowController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A loss also computes the grade and can grant a silver or gold reward, and always costs one
-	/// life.
+	/// A loss also computes the grade, without its reward, and always costs one life.
 	/// </summary>
 	public void OnLoseGame(LoseGameReason loseGameReason)
 	{
-		PontuationManager.Instance.CalculateScoreAndGrade();
+		PontuationManager.Instance.CalculateScoreAndGrade(false);
 		StageManager.Instance.GameGrid.AcceptClick = false;
 		MissionController.Instance.UnAssineEventsOnLevelClose();
 		PlayerDataController.Instance.SetLives(-1);

@@ -249,21 +249,21 @@ public class PontuationManager : MonoBehaviour
 	/// <summary>
 	/// Only the plain path runs; the moves and time variants have no caller here.
 	/// </summary>
-	public void CalculateScoreAndGrade()
+	public void CalculateScoreAndGrade(bool p_victory)
 	{
 		if(StageManager.Instance != null && StageManager.Instance.GameBoard != null)
 		{
-			CalculateScoreAndGradeNormal();
+			CalculateScoreAndGradeNormal(p_victory);
 		}
 	}
 	
 	/// <summary>
-	/// SetGrade runs inside this, so each call pays the silver or gold reward again.
+	/// SetGrade runs inside this, so each call of a victory pays the silver or gold reward again.
 	/// </summary>
-	private void CalculateScoreAndGradeNormal()
+	private void CalculateScoreAndGradeNormal(bool p_victory)
 	{
 		float t_finalScore = GetScore();
-		SetGrade();
+		SetGrade(p_victory);
 		m_score = (int)t_finalScore;
 	}
 	
@@ -271,7 +271,7 @@ public class PontuationManager : MonoBehaviour
 	{
 		float t_finalScore = GetScore();
 		
-		SetGrade();
+		SetGrade(true);
 		
 		m_movesBonusScore = GetBonusScore(p_availableMoves, p_remainingMoves);
 		t_finalScore = t_finalScore + t_finalScore * m_movesBonusScore;
@@ -283,7 +283,7 @@ public class PontuationManager : MonoBehaviour
 	{
 		float t_finalScore = GetScore();
 		
-		SetGrade();
+		SetGrade(true);
 		
 		m_timeBonusScore = GetBonusScore(p_availableTime, p_remainingTime);
 		t_finalScore = t_finalScore + t_finalScore * m_timeBonusScore;
@@ -298,7 +298,7 @@ public class PontuationManager : MonoBehaviour
 	{
 		float t_finalScore = GetScore();
 		
-		SetGrade();
+		SetGrade(true);
 		
 		m_movesBonusScore = GetBonusScore(p_availableMoves, p_remainingMoves);
 		m_timeBonusScore = GetBonusScore(p_availableTime, p_remainingTime);
@@ -312,17 +312,17 @@ public class PontuationManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Bronze gives nothing; a null reward is ignored in GiveReward.
+	/// Bronze and a loss give nothing; a null reward is ignored in GiveReward.
 	/// </summary>
-	private void SetGrade()
+	private void SetGrade(bool p_victory)
 	{
 		m_grade = GetGrade();
 		
-		if (m_grade == GradeType.Silver)
+		if (p_victory && m_grade == GradeType.Silver)
 		{
 			GiveReward(m_silverGradeReward);
 		}
-		else if (m_grade == GradeType.Gold)
+		else if (p_victory && m_grade == GradeType.Gold)
 		{
 			GiveReward(m_goldGradeReward);
 		}

@@ -29,7 +29,7 @@ public class MetaTests
 	}
 
 	[Fact]
-	public void LosingTakesALifeAndShowsTheResultsWithRetryAndQuit()
+	public void LosingTakesALifeGivesNoRewardAndShowsTheResultsWithRetryAndQuit()
 	{
 		using (Host host = Play())
 		{
@@ -40,6 +40,7 @@ public class MetaTests
 			Assert.Contains("sprite life_empty UI Root/Menus/ResultsLose/Life5", shown);
 			Assert.Contains("sound Loose", shown);
 			Assert.Equal(4, Player.CurrentLives);
+			Assert.Equal(0, Player.Coins);
 
 			Assert.Contains("label \"Level 1-1\" UI Root/Menus/PreMatch/Title", host.Run("send ResultsLose/Retry", "wait 3", "show"));
 			Assert.True(StageManager.Instance.IsPlaying);
