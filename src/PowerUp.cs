@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Base for every power-up. Subclasses call the base action first, so the stock is spent and the
-/// mission flag is set even when the board effect cannot be applied.
+/// Base for every power-up. Subclasses call the base action first, so the mission flag is set even
+/// when the board effect cannot be applied.
 /// </summary>
 public class PowerUp : MonoBehaviour
 {
@@ -99,7 +99,5 @@ public class PowerUp : MonoBehaviour
     {
         //check if the powerup requisition is done
         MissionController.Instance.PowerUpActivated = true;
-        // Removing from stock happens before the subclass effect runs.
-        PlayerDataController.Instance.RemovePowerUp( m_type );
     }
 }

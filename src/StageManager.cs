@@ -492,6 +492,7 @@ public class StageManager : MonoBehaviour
 			}
 			else if (PlayerDataController.Instance.GetPowerUpAmount(finalPowerUp.Type) > 0)
 			{
+				PlayerDataController.Instance.RemovePowerUp(finalPowerUp.Type);
 				finalPowerUp.DoPowerUpAction();
 				m_usedPowerUps.Add(p_powerUpType);
 				SetUsedPowerUp(p_powerUpType);

@@ -124,8 +124,8 @@ public class BossPowerUpTests
 	}
 
 	/// <summary>
-	/// Progress in world 6 opens every kind; stock is spent first, then a full gauge, then coins; a free use costs
-	/// nothing; too few coins open need-to-buy and leave the game paused.
+	/// Progress in world 6 opens every kind; stock is spent first, then a full gauge (leaving the stock), then coins; a
+	/// free use costs nothing; too few coins open need-to-buy and leave the game paused.
 	/// </summary>
 	[Fact]
 	public void EachWayOfPayingForAPowerUp()
@@ -143,9 +143,11 @@ public class BossPowerUpTests
 			StageManager.Instance.GameGrid.addInGauge(100f);
 			shown = host.Run("send Hud/PowerUpButton", "wait 1", "show");
 			Assert.Contains("label \"0\" UI Root/Menus/PowerUpPopUp/Panel/UIPowerUpPopUpButton_3_Shield/Amount", shown);
+			PlayerDataController.Instance.AddPowerUp(PowerUpType.Shield, 1);
 			shown = host.Run("send UIPowerUpPopUpButton_3_Shield", "wait 1", "show");
 			Assert.Contains("sprite jow_shield Managers/BossController/BossStage3/Avatar(Clone)/ShieldSprite", shown);
 			Assert.False(StageManager.Instance.GaugeFullFilled);
+			Assert.Equal(1, PlayerDataController.Instance.GetPowerUpAmount(PowerUpType.Shield));
 			Assert.Equal(100, PlayerDataController.Instance.Coins);
 
 			UIMenuManager.Instance.OpenPowerUpPopUp(new List<PowerUpType> { PowerUpType.FreeMove });
