@@ -10,7 +10,7 @@ public class GoToTresor : PowerUp
     {
         base.DoPowerUpAction();
 
-        if( ( StageManager.Instance != null ) && ( StageManager.Instance.GameBoard != null ) )
+        if( ( StageManager.Instance != null ) && ( StageManager.Instance.GameBoard is GameBoardNormal ) )
         {
             ( StageManager.Instance.GameBoard as GameBoardNormal ).GoToTresor();
         }

@@ -125,7 +125,7 @@ public class BossPowerUpTests
 
 	/// <summary>
 	/// Progress in world 6 opens every kind; stock is spent first, then a full gauge (leaving the stock), then coins; a
-	/// free use costs nothing; too few coins open need-to-buy and leave the game paused.
+	/// free use costs nothing; GoBack works in the arena too; too few coins open need-to-buy and leave the game paused.
 	/// </summary>
 	[Fact]
 	public void EachWayOfPayingForAPowerUp()
@@ -161,10 +161,13 @@ public class BossPowerUpTests
 			host.Run("send Hud/PowerUpButton", "wait 1", "send UIPowerUpPopUpButton_9_Invincible", "wait 1");
 			Assert.True(PlayerDataController.Instance.Invincible);
 			Assert.Equal(50, PlayerDataController.Instance.Coins);
+			host.Run("send Hud/PowerUpButton", "wait 1", "send UIPowerUpPopUpButton_4_GoBack", "wait 1");
+			Assert.False(Host.Open("m_uiPowerUpPopUp"));
+			Assert.Equal(1, StageManager.Instance.GetPowerUpCooldown(PowerUpType.GoBack));
 
 			host.Run("send Hud/PowerUpButton", "wait 1", "send UIPowerUpPopUpButton_10_GoToTresor", "wait 1");
 			Assert.True(Host.Screen("m_needToBuyPopUp").gameObject.activeSelf);
-			Assert.Equal(50, PlayerDataController.Instance.Coins);
+			Assert.Equal(30, PlayerDataController.Instance.Coins);
 			Assert.True(StageManager.Instance.IsPause);
 		}
 	}
