@@ -77,7 +77,7 @@ public class AvatarBoard : WalkBehaviour
         set
         {
             // Only negative values clear the snare, so setting 0 keeps the state; SlowedRounds
-            // below clears at 0 instead.
+            // below does the same.
             if (value < 0)
             {
                 snaredRounds = 0;
@@ -100,7 +100,7 @@ public class AvatarBoard : WalkBehaviour
         }
         set
         {
-            if (value <= 0)
+            if (value < 0)
             {
                 slowedRounds = 0;
                 AvatarInjured = InjuredState.None;

@@ -167,7 +167,7 @@ public class ContentTests
 	}
 
 	[Fact]
-	public void ASlowTrapTakesTwoOffEachRollAndTheDeathTileLoses()
+	public void ASlowTrapOfTwoRoundsTakesTwoOffTwoRollsAndTheDeathTileLoses()
 	{
 		using (Host host = Play(2, 5))
 		{
@@ -175,7 +175,9 @@ public class ContentTests
 			NewFlowController.Instance.OnEndLevel += (w, s, win, r) => reason = r;
 			Select(host, 6);
 			Assert.Equal(AvatarBoard.InjuredState.Slowed, Board.avatarInGame.AvatarInjured);
-			Select(host, 4);
+			Select(host, 3);
+			Assert.Equal("Tile_0_7", At());
+			Select(host, 3);
 
 			Assert.Equal("Tile_0_8", At());
 			Assert.Equal(NewFlowController.LoseGameReason.LandOnDeathTile, reason);
