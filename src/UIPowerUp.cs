@@ -166,7 +166,7 @@ public class UIPowerUp : UIScreen
     }
 
     /// <summary>
-    /// Clears only the stored types; sprites and the selected list stay as they are.
+    /// Clears the stored types and the selected list; sprites stay as they are.
     /// </summary>
     public void ClearPowerUpSlots()
     {
@@ -177,12 +177,14 @@ public class UIPowerUp : UIScreen
         {
             slot.MyPowerUpType = PowerUpType.None;
         }
+        m_selectedPowerUps.Clear();
     }
 
     public void RefreshUIPowerUpSlot()
     {
         if (m_powerUpSlots == null || m_powerUpSlots.Length <= 0)
             return;
+        m_selectedPowerUps.Clear();
 
         // Three slots start unlocked and one more opens per world after the first, capped at the
         // slot count. For example, world 1 gives 3 slots, and world 4 gives 6, or fewer if there

@@ -78,7 +78,7 @@ public class BossPowerUpTests
 	}
 
 	[Fact]
-	public void BoostersDraggedOntoOpenPreMatchSlotsReachTheMatchAndASlotTouchedEmpties()
+	public void BoostersDraggedOntoOpenPreMatchSlotsReachTheMatchOnlyAndASlotTouchedEmpties()
 	{
 		using (Host host = new Host().Start())
 		{
@@ -98,6 +98,9 @@ public class BossPowerUpTests
 			shown = host.Run("drag 70 230 170 230", "wait 1", "send PowerUp/CloseButton", "wait 1", "send PreMatch/PlayButton", "wait 3", "show");
 			Assert.Equal(new[] { PowerUpType.SwtichTwoTiles, PowerUpType.SwtichTwoTiles }, StageManager.Instance.SelectedPowerUps);
 			Assert.Contains("label \"2\" UI Root/Menus/Hud/PowerUpCounter", shown);
+
+			shown = host.Run("send Hud/PauseButton", "wait 1", "send Pause/Quit", "send PausePopUp/Yes", "wait 1", "send Map1/Tiles/Tile1", "wait 1", "send PreMatch/PlayButton", "wait 3", "show");
+			Assert.Contains("label \"1\" UI Root/Menus/Hud/PowerUpCounter", shown);
 		}
 	}
 
