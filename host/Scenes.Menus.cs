@@ -61,7 +61,7 @@ public static partial class Scenes
 
 	static UIPreMatch PreMatch(Transform parent)
 	{
-		UIPreMatch pre = Screen<UIPreMatch>(parent, "PreMatch", true);
+		UIPreMatch pre = Overlay<UIPreMatch>(parent, "PreMatch", "m_targetTransform", "m_screenBlocker");
 		Transform t = pre.transform;
 		Build.Set(pre, "m_tweenDuration", 0.3f);
 		Build.Set(pre, "m_titleLabel", Label(t, "Title", 0, 400));
@@ -137,7 +137,7 @@ public static partial class Scenes
 
 	/// <summary>
 	/// A screen that slides in over the others: it and its target stand nearer the camera than the screens
-	/// below, whose touches its blocker takes.
+	/// below, whose touches its blocker (if it has one) takes.
 	/// </summary>
 	static T Overlay<T>(Transform parent, string name, string targetField, string blockerField) where T : UIScreen
 	{
@@ -145,7 +145,7 @@ public static partial class Scenes
 		T screen = Screen<T>(parent, name, true);
 		screen.transform.localPosition = new Vector3(0, Offscreen, z);
 		Build.Set(screen, targetField, Build.Obj("Target", screen.transform, 0, 0, z));
-		Build.Set(screen, blockerField, Blocker(screen.transform, "Blocker"));
+		if (blockerField != null) Build.Set(screen, blockerField, Blocker(screen.transform, "Blocker"));
 		return screen;
 	}
 

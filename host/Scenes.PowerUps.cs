@@ -32,13 +32,14 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The booster screen slides over the pre-match panel: a button a kind, dragged onto a pre-match slot.
+	/// The booster screen slides over the pre-match panel, its buttons before the panel's slots and blocker: a button a
+	/// kind, dragged onto a pre-match slot.
 	/// </summary>
 	static UIPowerUp PowerUpScreen(Transform parent)
 	{
 		PowerUpPrefabs = PowerUpKinds();
 		Build.Set(UnityEngine.Object.FindObjectOfType(typeof(StageManager)), "m_powerUpsPrefabs", PowerUpPrefabs);
-		UIPowerUp screen = Screen<UIPowerUp>(parent, "PowerUp", true);
+		UIPowerUp screen = Overlay<UIPowerUp>(parent, "PowerUp", "m_targetTransform", null);
 		Transform t = screen.transform;
 		Build.Set(screen, "m_tweenDuration", 0.3f);
 		Build.Set(screen, "m_powerUpSlots", parent.GetComponentsInChildren<UIPowerUpSlot>(true));
