@@ -82,7 +82,7 @@ public class BossPowerUpTests
 	{
 		using (Host host = new Host().Start())
 		{
-			host.Run("wait 2", "send WelcomeScreen/PlayButton", "wait 1", "send Map1/Tiles/Tile1", "wait 1", "touch 70 230", "wait 1");
+			host.Run("wait 2", "send WelcomeScreen/PlayButton", "wait 1", "touch 120 830", "wait 1", "touch 70 230", "wait 1");
 			Assert.True(Host.Open("m_uiPowerUp"));
 			string shown = host.Run("drag 80 860 370 230", "wait 1", "show");
 			Assert.Contains("disabled button sprite slot_locked UI Root/Menus/PreMatch/Slot4", shown);
@@ -95,7 +95,7 @@ public class BossPowerUpTests
 			Assert.Contains("button sprite slot_free UI Root/Menus/PreMatch/Slot1", shown);
 			Assert.Empty(((UIPowerUp)Host.Screen("m_uiPowerUp")).SelectedPowerUps);
 
-			shown = host.Run("drag 70 230 170 230", "wait 1", "send PowerUp/CloseButton", "wait 1", "send PreMatch/PlayButton", "wait 3", "show");
+			shown = host.Run("drag 70 230 170 230", "wait 1", "touch 320 360", "wait 1", "touch 470 80", "wait 3", "show");
 			Assert.Equal(new[] { PowerUpType.SwtichTwoTiles, PowerUpType.SwtichTwoTiles }, StageManager.Instance.SelectedPowerUps);
 			Assert.Contains("label \"2\" UI Root/Menus/Hud/PowerUpCounter", shown);
 		}

@@ -51,13 +51,13 @@ public class MenuTests
 	{
 		using (Host host = new Host().Start())
 		{
-			string shown = host.Run("wait 2", "send PlayButton", "wait 1", "send Map1/Tiles/Tile1", "wait 1", "show");
+			string shown = host.Run("wait 2", "send PlayButton", "wait 1", "touch 120 830", "wait 1", "show");
 
 			foreach (string part in new[] { "label \"Level 1-1\" UI Root/Menus/PreMatch/Title", "sprite goal_icon_normal UI Root/Menus/PreMatch/GoalIcon", "label \"Reach the exit.\" UI Root/Menus/PreMatch/Goal", "label \"0\" UI Root/Menus/PreMatch/BestScore", "sprite medal_empty UI Root/Menus/PreMatch/Grade3", "label \"Collect 5 coins\" UI Root/Menus/PreMatch/Mission1/Description", "sprite pre_match_mission_feedback_uncomplete UI Root/Menus/PreMatch/Mission2/Check" })
 			{
 				Assert.Contains(part, shown);
 			}
-			host.Run("send PreMatch/CloseButton", "wait 1");
+			Assert.Contains("button sprite icon_sound_on UI Root/Menus/MapSelect/SoundButton", host.Run("touch 170 80", "wait 1", "show"));
 			Assert.False(Host.Open("m_uiPreMatch"));
 		}
 	}
