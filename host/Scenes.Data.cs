@@ -34,15 +34,16 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// Two missions a stage; the boss stage's first one is the fight.
+	/// Two missions a stage, each one its stage file lets a player meet: the boss stage's first one is the fight; coins
+	/// only on stage 3, the one whose file (in every world) holds a treasure and coin stones.
 	/// </summary>
 	static WorldContainer.Mission StageMission(int world, int stage)
 	{
-		CurrentMission[] first = { CurrentMission.GetCoin, CurrentMission.NoTraps, CurrentMission.ItemsCombination, CurrentMission.DontLoseLife };
-		CurrentMission[] second = { CurrentMission.NoPower, CurrentMission.WithoutUsing, CurrentMission.NoBonus, CurrentMission.GetCoin };
+		CurrentMission[] first = { CurrentMission.ItemsCombination, CurrentMission.NoTraps, CurrentMission.ItemsCombination, CurrentMission.DontLoseLife };
+		CurrentMission[] second = { CurrentMission.NoPower, CurrentMission.WithoutUsing, CurrentMission.NoBonus, CurrentMission.NoPower };
 		WorldContainer.Mission m = new WorldContainer.Mission
 		{
-			mission1_Id = stage == StagesPerWorld ? CurrentMission.FightTheBoss : first[(stage - 1) % 4],
+			mission1_Id = stage == StagesPerWorld ? CurrentMission.FightTheBoss : stage == 3 ? CurrentMission.GetCoin : first[(stage - 1) % 4],
 			mission2_Id = second[(stage - 1) % 4],
 			combinationValue2 = 1 + (stage + world) % 6,
 		};
@@ -55,7 +56,7 @@ public static partial class Scenes
 	{
 		switch (mission)
 		{
-			case CurrentMission.GetCoin: return 5 * world;
+			case CurrentMission.GetCoin: return System.Math.Min(5 * world, 20); // no more than the treasure's 20
 			case CurrentMission.DontLoseLife: return 25;
 			case CurrentMission.ItemsCombination: return 2;
 			case CurrentMission.WithoutUsing: return 6;

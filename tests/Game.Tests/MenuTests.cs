@@ -6,11 +6,14 @@ public class MenuTests
 	const string Tiles = "UI Root/Menus/MapSelect/PanelMap/Map";
 
 	/// <summary>
-	/// From the welcome screen to the map, stage 1 picked and played until its board is up.
+	/// From the welcome screen to the map, the stage (open as earlier play would leave it) picked and played until its
+	/// board is up.
 	/// </summary>
-	static void PlayStage1(Host host)
+	static void PlayStage(Host host, int stage = 1)
 	{
-		host.Run("wait 2", "send PlayButton", "wait 1", "send Map1/Tiles/Tile1", "wait 1", "send PreMatch/PlayButton", "wait 3");
+		host.Run("wait 2");
+		PlayerDataController.Instance.SetCurrentStage(stage);
+		host.Run("send PlayButton", "wait 1", "send Map1/Tiles/Tile" + stage, "wait 1", "send PreMatch/PlayButton", "wait 3");
 	}
 
 	/// <summary>
@@ -53,7 +56,7 @@ public class MenuTests
 		{
 			string shown = host.Run("wait 2", "send PlayButton", "wait 1", "touch 120 830", "wait 1", "show");
 
-			foreach (string part in new[] { "label \"Level 1-1\" UI Root/Menus/PreMatch/Title", "sprite goal_icon_normal UI Root/Menus/PreMatch/GoalIcon", "label \"Reach the exit.\" UI Root/Menus/PreMatch/Goal", "label \"0\" UI Root/Menus/PreMatch/BestScore", "sprite medal_empty UI Root/Menus/PreMatch/Grade3", "label \"Collect 5 coins\" UI Root/Menus/PreMatch/Mission1/Description", "sprite pre_match_mission_feedback_uncomplete UI Root/Menus/PreMatch/Mission2/Check" })
+			foreach (string part in new[] { "label \"Level 1-1\" UI Root/Menus/PreMatch/Title", "sprite goal_icon_normal UI Root/Menus/PreMatch/GoalIcon", "label \"Reach the exit.\" UI Root/Menus/PreMatch/Goal", "label \"0\" UI Root/Menus/PreMatch/BestScore", "sprite medal_empty UI Root/Menus/PreMatch/Grade3", "label \"Make 2 moves of 3\" UI Root/Menus/PreMatch/Mission1/Description", "sprite pre_match_mission_feedback_uncomplete UI Root/Menus/PreMatch/Mission2/Check" })
 			{
 				Assert.Contains(part, shown);
 			}
@@ -67,7 +70,7 @@ public class MenuTests
 	{
 		using (Host host = new Host().Start())
 		{
-			PlayStage1(host);
+			PlayStage(host);
 			string shown = Win(host);
 
 			Assert.Contains("label \"600\" UI Root/Menus/ResultsWin/Score", shown);
@@ -100,7 +103,7 @@ public class MenuTests
 	{
 		using (Host host = new Host().Start())
 		{
-			PlayStage1(host);
+			PlayStage(host);
 			Win(host);
 			host.Run("send ResultsWin/Quit", "wait 1", "quit");
 			host.Start();
@@ -117,25 +120,25 @@ public class MenuTests
 	}
 
 	/// <summary>
-	/// Stage 1-1 asks for 5 coins and no power-up: both give gold, one silver, none bronze; the reward
+	/// Stage 1-3 asks for 5 coins and no bonus: both give gold, one silver, none bronze; the reward
 	/// coins are not coins of the stage.
 	/// </summary>
 	[Theory]
 	[InlineData(5, false, GradeType.Gold, 105)]
 	[InlineData(0, false, GradeType.Silver, 50)]
 	[InlineData(0, true, GradeType.Bronze, 0)]
-	public void GradeAndRewardFollowTheMissionsDone(int coinsTaken, bool powerUpUsed, GradeType grade, int coins)
+	public void GradeAndRewardFollowTheMissionsDone(int coinsTaken, bool bonusTaken, GradeType grade, int coins)
 	{
 		using (Host host = new Host().Start())
 		{
-			PlayStage1(host);
+			PlayStage(host, 3);
 			PlayerDataController.Instance.SetCoins(coinsTaken);
-			MissionController.Instance.PowerUpActivated = powerUpUsed;
+			MissionController.Instance.BonusActivated = bonusTaken;
 			Win(host);
 
 			Assert.Equal(grade, PontuationManager.Instance.Grade);
 			Assert.Equal(coins, PlayerDataController.Instance.Coins);
-			Assert.Equal(coinsTaken > 0, PlayerDataController.Instance.GetStagePerformance("level1-1").MissionComplete_0);
+			Assert.Equal(coinsTaken > 0, PlayerDataController.Instance.GetStagePerformance("level1-3").MissionComplete_0);
 		}
 	}
 
@@ -144,7 +147,7 @@ public class MenuTests
 	{
 		using (Host host = new Host().Start())
 		{
-			PlayStage1(host);
+			PlayStage(host);
 			Win(host);
 			int unhurt = PontuationManager.Instance.Score;
 			host.Run("send ResultsWin/Retry", "wait 3", "send PreMatch/PlayButton", "wait 1");
@@ -182,10 +185,10 @@ public class MenuTests
 	{
 		using (Host host = new Host().Start())
 		{
-			PlayStage1(host);
+			PlayStage(host);
 			Win(host);
 			host.Run("send ResultsWin/Retry", "wait 3", "send PreMatch/PlayButton", "wait 1");
-			PlayerDataController.Instance.SetCoins(5);
+			MissionController.Instance.CombinationLimit = 2;
 			Win(host);
 			host.Run("send ResultsWin/Retry", "wait 3", "send PreMatch/PlayButton", "wait 1");
 			MissionController.Instance.PowerUpActivated = true;

@@ -104,7 +104,7 @@ public class MetaTests
 			NewFlowController.Instance.OnEndLevel += (w, s, win, r) => ended = r;
 			string shown = host.Run("send Hud/PauseButton", "wait 1", "show");
 
-			Assert.Contains("label \"Collect 5 coins\" UI Root/Menus/Pause/Mission1/Description", shown);
+			Assert.Contains("label \"Make 2 moves of 3\" UI Root/Menus/Pause/Mission1/Description", shown);
 			Assert.Contains("button sprite Resume UI Root/Menus/Pause/Resume", shown);
 			Assert.Equal(0f, Time.timeScale);
 			host.Run("send Pause/Resume", "wait 1");
@@ -281,12 +281,12 @@ public class MetaTests
 	}
 
 	/// <summary>
-	/// Stage 1-1 asks for 5 coins and no power-up: pause shows the coins as taken once they are.
+	/// Stage 1-3 asks for 5 coins and no bonus: pause shows the coins as taken once they are.
 	/// </summary>
 	[Fact]
 	public void PauseShowsTheStageMissionsAsPlayDoesThem()
 	{
-		using (Host host = Play())
+		using (Host host = Play(3))
 		{
 			const string check = " UI Root/Menus/Pause/Mission1/Check";
 			Assert.Contains("sprite pre_match_mission_feedback_uncomplete" + check, host.Run("send Hud/PauseButton", "wait 1", "show"));
@@ -294,7 +294,7 @@ public class MetaTests
 			Player.SetCoins(5);
 
 			Assert.Contains("sprite pre_match_mission_feedback_complete" + check, host.Run("send Hud/PauseButton", "wait 1", "show"));
-			Assert.Contains("label \"Use no power-ups\" UI Root/Menus/Pause/Mission2/Description", host.Run("show"));
+			Assert.Contains("label \"Take no bonus\" UI Root/Menus/Pause/Mission2/Description", host.Run("show"));
 		}
 	}
 

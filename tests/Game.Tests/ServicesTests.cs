@@ -104,6 +104,7 @@ public class ServicesTests : IDisposable
 			Win(host);
 			host.Run("send ResultsWin/Retry", "wait 3", "send PreMatch/PlayButton", "wait 2");
 			PlayerDataController.Instance.SetCoins(5);
+			MissionController.Instance.CombinationLimit = 2;
 			Win(host);
 			host.Run("send ResultsWin/Quit", "wait 1");
 
