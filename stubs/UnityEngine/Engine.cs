@@ -61,8 +61,12 @@ namespace UnityEngine
             get { foreach (var g in scene.ToArray()) if (!g.destroyed && g.transform.parent == null) yield return g; }
         }
 
+        /// <summary>Raised by each Reset, a start of the player: stand-ins drop the state a new process would not have.</summary>
+        public static event Action Resetting;
+
         public static void Reset()
         {
+            Resetting?.Invoke();
             foreach (var g in new List<GameObject>(Roots)) DestroyNow(g);
             scene.Clear(); pendingStarts.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroys.Clear();
             scenes.Clear(); resources.Clear(); Resources.cache.Clear();

@@ -9,24 +9,30 @@ using Xunit;
 
 /// <summary>
 /// Achievements, tutorials, Facebook login and cloud sync, friends and analytics, as a player meets them.
-/// The stand-ins' logs (Debug.Log) are read from the console; the Facebook session is closed after each test.
+/// The stand-ins' logs (Debug.Log) are read from the console. Each test's starts share a cloud store file of
+/// their own (PARSE_STORE); the settings are put back after each test.
 /// </summary>
 public class ServicesTests : IDisposable
 {
 	readonly StringWriter log = new StringWriter();
 	readonly TextWriter console = Console.Out;
+	static readonly string[] Settings = { "PARSE_STORE", "FACEBOOK_USER", "FACEBOOK_FRIENDS" };
+	readonly string[] settings = Settings.Select(Environment.GetEnvironmentVariable).ToArray();
+	readonly string store = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
 	public ServicesTests()
 	{
 		Console.SetOut(log);
+		Directory.CreateDirectory(store);
+		Environment.SetEnvironmentVariable("PARSE_STORE", Path.Combine(store, "cloud.json"));
 	}
 
 	public void Dispose()
 	{
 		Console.SetOut(console);
-		FacebookAndroid.logout();
+		for (int i = 0; i < Settings.Length; i++) Environment.SetEnvironmentVariable(Settings[i], settings[i]);
+		Directory.Delete(store, true);
 		Prime31.Facebook.friends.Clear();
-		Prime31.Facebook.localPlayerId = "local-player";
 		Engine.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 	}
 
@@ -47,11 +53,11 @@ public class ServicesTests : IDisposable
 	const BindingFlags Static = BindingFlags.Static | BindingFlags.NonPublic;
 
 	/// <summary>
-	/// The player's progress as the cloud holds it.
+	/// The local player's progress as the cloud holds it.
 	/// </summary>
-	static ParseObject Cloud(string fbid)
+	static ParseObject Cloud()
 	{
-		return ParseObject.GetQuery("Friends").WhereEqualTo("fbid", fbid).FirstAsync().Result;
+		return ParseObject.GetQuery("Friends").WhereEqualTo("fbid", "local-player").FirstAsync().Result;
 	}
 
 	static void Play(Host host, int stage)
@@ -182,19 +188,18 @@ public class ServicesTests : IDisposable
 	[Fact]
 	public void FacebookLoginFromTheWelcomeScreenPutsTheProgressInTheCloudAndReportsChanges()
 	{
-		Prime31.Facebook.localPlayerId = "player-login";
 		using (Host host = new Host().Start())
 		{
 			string shown = host.Run("wait 2", "send FacebookButton", "wait 1", "show");
 
 			Assert.DoesNotContain("FacebookButton", shown);
 			Assert.Equal("Player", PlayerDataController.Instance.PlayerName);
-			Assert.Equal(1, Cloud("player-login").Get<int>("stage"));
+			Assert.Equal(1, Cloud().Get<int>("stage"));
 			PlayerDataController.Instance.SetCoins(30);
-			Assert.Equal(30, Cloud("player-login").Get<int>("coins"));
+			Assert.Equal(30, Cloud().Get<int>("coins"));
 			Play(host, 1);
 			Win(host);
-			Assert.Equal(2, Cloud("player-login").Get<int>("stage"));
+			Assert.Equal(2, Cloud().Get<int>("stage"));
 		}
 	}
 
@@ -213,7 +218,7 @@ public class ServicesTests : IDisposable
 	}
 
 	/// <summary>
-	/// Stage 1-1 was won on another phone and saved in the cloud; this phone has a save of its own.
+	/// Stage 1-1 was won on another phone and saved in the cloud (the PARSE_STORE file); this phone has a save of its own.
 	/// </summary>
 	[Theory]
 	[InlineData("ServerButton", 2, 50)]
@@ -221,14 +226,13 @@ public class ServicesTests : IDisposable
 	[InlineData("NoThanksButton", 1, 0)]
 	public void ASyncConflictShowsBothProgressesAndKeepsTheOneChosen(string button, int stage, int coins)
 	{
-		Prime31.Facebook.localPlayerId = "player-sync-" + button;
 		using (Host phone = new Host().Start())
 		{
 			phone.Run("wait 2", "send FacebookButton", "wait 1");
 			Play(phone, 1);
 			Win(phone);
+			phone.Run("quit");
 		}
-		FacebookAndroid.logout();
 		using (Host host = new Host().Start())
 		{
 			host.Run("wait 2", "quit");
@@ -246,8 +250,8 @@ public class ServicesTests : IDisposable
 			Assert.Equal(stage, PlayerDataController.Instance.CurrentStage);
 			Assert.Equal(coins, PlayerDataController.Instance.Coins);
 			Assert.Equal(stage == 2 ? 600 : 0, PlayerDataController.Instance.GetStagePerformance("level1-1").BestScore);
-			Assert.Equal(stage, Cloud(Prime31.Facebook.localPlayerId).Get<int>("stage"));
-			Assert.Equal(coins, Cloud(Prime31.Facebook.localPlayerId).Get<int>("coins"));
+			Assert.Equal(stage, Cloud().Get<int>("stage"));
+			Assert.Equal(coins, Cloud().Get<int>("coins"));
 		}
 	}
 
@@ -256,7 +260,6 @@ public class ServicesTests : IDisposable
 	/// </summary>
 	static Host LogInWithFriends()
 	{
-		Prime31.Facebook.localPlayerId = "player-friends";
 		string[] names = { "Ann", "Bob", "Cy", "Dan" };
 		foreach (string name in names) Prime31.Facebook.friends.Add(new FacebookFriend { id = "friend-" + name, name = name });
 		ParseWrapper.ReportPogress(new FacebookData("friend-Ann", 1, 1, 1, 0, 5, 0));

@@ -1,7 +1,11 @@
-// Stand-in for the Parse SDK's ParseObject and ParseException: saves go to an in-process store shared by the whole process.
+// Stand-in for the Parse SDK's ParseObject and ParseException: saves go to a store in memory, or to the JSON file that PARSE_STORE names.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using UnityEngine;
 
 namespace Parse
 {
@@ -14,8 +18,46 @@ namespace Parse
 
 	public class ParseObject
 	{
-		static readonly Dictionary<string, List<ParseObject>> store = new Dictionary<string, List<ParseObject>>();
+		static readonly object gate = new object();
+		static Dictionary<string, List<ParseObject>> store;
+		static string file;
 		static int lastId;
+
+		static ParseObject() { Engine.Resetting += () => store = null; }
+
+		// Each start of the player reads the store on first use: the file PARSE_STORE names (class name -> objects
+		// of "objectId" and the fields), else an empty store in memory.
+		static Dictionary<string, List<ParseObject>> Store
+		{
+			get
+			{
+				if (store != null) return store;
+				store = new Dictionary<string, List<ParseObject>>();
+				file = Environment.GetEnvironmentVariable("PARSE_STORE");
+				if (!string.IsNullOrEmpty(file) && File.Exists(file))
+					foreach (var table in JsonSerializer.Deserialize<Dictionary<string, List<Dictionary<string, JsonElement>>>>(File.ReadAllText(file)))
+						store[table.Key] = table.Value.Select(fields => Read(table.Key, fields)).ToList();
+				lastId = store.Values.Sum(t => t.Count);
+				return store;
+			}
+		}
+
+		static ParseObject Read(string className, Dictionary<string, JsonElement> fields)
+		{
+			var o = new ParseObject(className);
+			foreach (var kv in fields)
+				if (kv.Key == "objectId") o.ObjectId = kv.Value.GetString();
+				else o.data[kv.Key] = kv.Value.ValueKind == JsonValueKind.Number ? (object)kv.Value.GetDouble() : kv.Value.GetString();
+			return o;
+		}
+
+		// Rewrites the whole file, when there is one, on each save.
+		static void Write()
+		{
+			if (string.IsNullOrEmpty(file)) return;
+			var tables = store.ToDictionary(t => t.Key, t => t.Value.Select(o => new Dictionary<string, object>(o.data) { { "objectId", o.ObjectId } }));
+			File.WriteAllText(file, JsonSerializer.Serialize(tables));
+		}
 
 		readonly Dictionary<string, object> data = new Dictionary<string, object>();
 
@@ -36,13 +78,14 @@ namespace Parse
 
 		public Task SaveAsync()
 		{
-			lock (store)
+			lock (gate)
 			{
-				if (ObjectId == null) ObjectId = (++lastId).ToString("D10");
 				List<ParseObject> table;
-				if (!store.TryGetValue(ClassName, out table)) store[ClassName] = table = new List<ParseObject>();
+				if (!Store.TryGetValue(ClassName, out table)) store[ClassName] = table = new List<ParseObject>();
+				if (ObjectId == null) ObjectId = (++lastId).ToString("D10");
 				int i = table.FindIndex(o => o.ObjectId == ObjectId);
 				if (i >= 0) table[i] = Copy(); else table.Add(Copy());
+				Write();
 			}
 			return new Task(null);
 		}
@@ -52,10 +95,10 @@ namespace Parse
 		internal static List<ParseObject> Find(string className, Func<ParseObject, bool> match, int limit)
 		{
 			var found = new List<ParseObject>();
-			lock (store)
+			lock (gate)
 			{
 				List<ParseObject> table;
-				if (store.TryGetValue(className, out table))
+				if (Store.TryGetValue(className, out table))
 					foreach (ParseObject o in table)
 						if (found.Count < limit && match(o)) found.Add(o.Copy());
 			}

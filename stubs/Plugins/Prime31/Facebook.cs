@@ -50,6 +50,9 @@ namespace Prime31
 		static bool sessionOpen;
 		static readonly List<object> permissions = new List<object>();
 
+		// A start of the player is a new process: no session is open.
+		static FacebookAndroid() { Engine.Resetting += logout; }
+
 		public static void init(bool printKeyHash) { }
 
 		// Opens the local session at once; no read permissions were asked for.
