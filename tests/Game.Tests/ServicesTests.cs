@@ -32,7 +32,6 @@ public class ServicesTests : IDisposable
 		Console.SetOut(console);
 		for (int i = 0; i < Settings.Length; i++) Environment.SetEnvironmentVariable(Settings[i], settings[i]);
 		Directory.Delete(store, true);
-		Prime31.Facebook.friends.Clear();
 		Engine.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 	}
 
@@ -256,15 +255,29 @@ public class ServicesTests : IDisposable
 	}
 
 	/// <summary>
-	/// Ann plays at 1-1 and Bob at 1-3, Dan in world 2; Cy does not play. The player logs in.
+	/// On phones of their own First logs in at 1-1 and Second wins 1-1; then the player logs in, whose friends
+	/// are First, Second and Third (who never played).
 	/// </summary>
-	static Host LogInWithFriends()
+	Host LogInWithFriends()
 	{
-		string[] names = { "Ann", "Bob", "Cy", "Dan" };
-		foreach (string name in names) Prime31.Facebook.friends.Add(new FacebookFriend { id = "friend-" + name, name = name });
-		ParseWrapper.ReportPogress(new FacebookData("friend-Ann", 1, 1, 1, 0, 5, 0));
-		ParseWrapper.ReportPogress(new FacebookData("friend-Bob", 1, 3, 1, 50, 5, 0));
-		ParseWrapper.ReportPogress(new FacebookData("friend-Dan", 2, 3, 3, 0, 5, 0));
+		LogIn("f1 First").Dispose();
+		using (Host second = LogIn("f2 Second"))
+		{
+			Play(second, 1);
+			Win(second);
+		}
+		string friends = Path.Combine(store, "friends.txt");
+		File.WriteAllLines(friends, new[] { "f1 First", "f2 Second", "f3 Third" });
+		Environment.SetEnvironmentVariable("FACEBOOK_FRIENDS", friends);
+		return LogIn("me Me");
+	}
+
+	/// <summary>
+	/// A start of the host, on a phone of its own, logged in from the welcome screen as the Facebook user named ("id name").
+	/// </summary>
+	static Host LogIn(string user)
+	{
+		Environment.SetEnvironmentVariable("FACEBOOK_USER", user);
 		Host host = new Host().Start();
 		host.Run("wait 2", "send FacebookButton", "wait 1");
 		return host;
@@ -279,18 +292,18 @@ public class ServicesTests : IDisposable
 			UIFriendTile[] friends = Commands.Live().Select(g => g.GetComponent<UIFriendTile>()).Where(f => f != null).ToArray();
 
 			Assert.Contains("sprite friend_frame UI Root/Menus/MapSelect/PanelMap/Map1/Tiles/UIFriendTile_1/Frame (320,550)", shown);
-			Assert.Equal(new[] { "UIFriendTile_1", "UIFriendTile_3" }, friends.Select(f => f.name));
+			Assert.Equal(new[] { "UIFriendTile_1", "UIFriendTile_2" }, friends.Select(f => f.name));
 			Assert.All(friends, f => Assert.Equal(256, f.GetComponentInChildren<UITexture>().material.mainTexture.width));
 			host.Run("send ZoomButton", "wait 1.5", "send Map1/Tiles/Tile1", "wait 1", "send PreMatch/PlayButton", "wait 2");
 			Win(host);
 			shown = host.Run("show");
 
-			Assert.Contains("label \"PLAYER\" UI Root/Menus/FacebookSharePopUp/PlayerName", shown);
-			Assert.Contains("label \"ANN\" UI Root/Menus/FacebookSharePopUp/FriendName", shown);
+			Assert.Contains("label \"ME\" UI Root/Menus/FacebookSharePopUp/PlayerName", shown);
+			Assert.Contains("label \"FIRST\" UI Root/Menus/FacebookSharePopUp/FriendName", shown);
 			Assert.False(Host.Screen("m_uiResultsWin").gameObject.activeSelf);
 			shown = host.Run("send FacebookSharePopUp/ShareButton", "wait 1", "show");
 
-			Assert.Contains("[Facebook] post: Player - 600 pts - bested Ann - 0 pts - score", log.ToString());
+			Assert.Contains("[Facebook] post: Me - 600 pts - bested First - 0 pts - score", log.ToString());
 			Assert.Contains("label \"SHARE SUCCESSFUL !\"", shown);
 			host.Run("send GenericPopUp/OkButton", "wait 1");
 			Assert.True(Host.Screen("m_uiResultsWin").gameObject.activeSelf);

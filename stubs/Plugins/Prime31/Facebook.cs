@@ -1,7 +1,8 @@
-// Stand-in for Prime31's Facebook plug-in (FacebookAndroid, FacebookManager, Facebook Graph calls): a local session for the local player, no network; Graph answers come on the next frame.
+// Stand-in for Prime31's Facebook plug-in (FacebookAndroid, FacebookManager, Facebook Graph calls): a local session for the user and friends that FACEBOOK_USER and FACEBOOK_FRIENDS name, no network; Graph answers come on the next frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 #pragma warning disable CS0067 // failure events that the stand-in never raises
 
@@ -55,9 +56,10 @@ namespace Prime31
 
 		public static void init(bool printKeyHash) { }
 
-		// Opens the local session at once; no read permissions were asked for.
+		// Opens the local session at once for the user the settings name; no read permissions were asked for.
 		public static void login()
 		{
+			Facebook.SignIn();
 			sessionOpen = true;
 			FacebookManager.SessionOpened();
 		}
@@ -98,9 +100,27 @@ namespace Prime31
 
 	public class Facebook
 	{
-		public static string localPlayerId = "local-player";
-		public static string localPlayerName = "Player";
-		public static readonly List<FacebookFriend> friends = new List<FacebookFriend>();
+		static FacebookFriend me;
+		static readonly List<FacebookFriend> friends = new List<FacebookFriend>();
+
+		// FACEBOOK_USER is the signed-in user, "id name" (else the local player); FACEBOOK_FRIENDS the path of a file of
+		// that user's friends, one "id name" a line (else none).
+		internal static void SignIn()
+		{
+			string user = Environment.GetEnvironmentVariable("FACEBOOK_USER");
+			me = Person(string.IsNullOrEmpty(user) ? "local-player Player" : user);
+			friends.Clear();
+			string path = Environment.GetEnvironmentVariable("FACEBOOK_FRIENDS");
+			if (!string.IsNullOrEmpty(path))
+				foreach (string line in File.ReadAllLines(path))
+					if (line.Trim() != "") friends.Add(Person(line));
+		}
+
+		static FacebookFriend Person(string line)
+		{
+			string[] parts = line.Trim().Split(new[] { ' ' }, 2);
+			return new FacebookFriend { id = parts[0], name = parts[parts.Length - 1] };
+		}
 
 		static readonly Facebook _instance = new Facebook();
 		public static Facebook instance { get { return _instance; } }
@@ -110,7 +130,7 @@ namespace Prime31
 		public void getMe(Action<string, FacebookMeResult> completionHandler)
 		{
 			bool valid = FacebookAndroid.isSessionValid();
-			FacebookRequests.Answer(() => completionHandler(valid ? null : NoSession, valid ? new FacebookMeResult { id = localPlayerId, name = localPlayerName } : null));
+			FacebookRequests.Answer(() => completionHandler(valid ? null : NoSession, valid ? new FacebookMeResult { id = me.id, name = me.name } : null));
 		}
 
 		public void getFriends(Action<string, FacebookFriendsResult> completionHandler)
