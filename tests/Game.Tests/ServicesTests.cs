@@ -9,24 +9,29 @@ using Xunit;
 
 /// <summary>
 /// Achievements, tutorials, Facebook login and cloud sync, friends and analytics, as a player meets them.
-/// The stand-ins' logs (Debug.Log) are read from the console; the Facebook session is closed after each test.
+/// The stand-ins' logs (Debug.Log) are read from the console. Each test's starts share a cloud store file of
+/// their own (PARSE_STORE); the settings are put back after each test.
 /// </summary>
 public class ServicesTests : IDisposable
 {
 	readonly StringWriter log = new StringWriter();
 	readonly TextWriter console = Console.Out;
+	static readonly string[] Settings = { "PARSE_STORE", "FACEBOOK_USER", "FACEBOOK_FRIENDS" };
+	readonly string[] settings = Settings.Select(Environment.GetEnvironmentVariable).ToArray();
+	readonly string store = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
 	public ServicesTests()
 	{
 		Console.SetOut(log);
+		Directory.CreateDirectory(store);
+		Environment.SetEnvironmentVariable("PARSE_STORE", Path.Combine(store, "cloud.json"));
 	}
 
 	public void Dispose()
 	{
 		Console.SetOut(console);
-		FacebookAndroid.logout();
-		Prime31.Facebook.friends.Clear();
-		Prime31.Facebook.localPlayerId = "local-player";
+		for (int i = 0; i < Settings.Length; i++) Environment.SetEnvironmentVariable(Settings[i], settings[i]);
+		Directory.Delete(store, true);
 		Engine.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 	}
 
@@ -47,11 +52,11 @@ public class ServicesTests : IDisposable
 	const BindingFlags Static = BindingFlags.Static | BindingFlags.NonPublic;
 
 	/// <summary>
-	/// The player's progress as the cloud holds it.
+	/// The local player's progress as the cloud holds it.
 	/// </summary>
-	static ParseObject Cloud(string fbid)
+	static ParseObject Cloud()
 	{
-		return ParseObject.GetQuery("Friends").WhereEqualTo("fbid", fbid).FirstAsync().Result;
+		return ParseObject.GetQuery("Friends").WhereEqualTo("fbid", "local-player").FirstAsync().Result;
 	}
 
 	static void Play(Host host, int stage)
@@ -183,19 +188,18 @@ public class ServicesTests : IDisposable
 	[Fact]
 	public void FacebookLoginFromTheWelcomeScreenPutsTheProgressInTheCloudAndReportsChanges()
 	{
-		Prime31.Facebook.localPlayerId = "player-login";
 		using (Host host = new Host().Start())
 		{
 			string shown = host.Run("wait 2", "send FacebookButton", "wait 1", "show");
 
 			Assert.DoesNotContain("FacebookButton", shown);
 			Assert.Equal("Player", PlayerDataController.Instance.PlayerName);
-			Assert.Equal(1, Cloud("player-login").Get<int>("stage"));
+			Assert.Equal(1, Cloud().Get<int>("stage"));
 			PlayerDataController.Instance.SetCoins(30);
-			Assert.Equal(30, Cloud("player-login").Get<int>("coins"));
+			Assert.Equal(30, Cloud().Get<int>("coins"));
 			Play(host, 1);
 			Win(host);
-			Assert.Equal(2, Cloud("player-login").Get<int>("stage"));
+			Assert.Equal(2, Cloud().Get<int>("stage"));
 		}
 	}
 
@@ -214,7 +218,7 @@ public class ServicesTests : IDisposable
 	}
 
 	/// <summary>
-	/// Stage 1-1 was won on another phone and saved in the cloud; this phone has a save of its own.
+	/// Stage 1-1 was won on another phone and saved in the cloud (the PARSE_STORE file); this phone has a save of its own.
 	/// </summary>
 	[Theory]
 	[InlineData("ServerButton", 2, 50)]
@@ -222,14 +226,13 @@ public class ServicesTests : IDisposable
 	[InlineData("NoThanksButton", 1, 0)]
 	public void ASyncConflictShowsBothProgressesAndKeepsTheOneChosen(string button, int stage, int coins)
 	{
-		Prime31.Facebook.localPlayerId = "player-sync-" + button;
 		using (Host phone = new Host().Start())
 		{
 			phone.Run("wait 2", "send FacebookButton", "wait 1");
 			Play(phone, 1);
 			Win(phone);
+			phone.Run("quit");
 		}
-		FacebookAndroid.logout();
 		using (Host host = new Host().Start())
 		{
 			host.Run("wait 2", "quit");
@@ -247,22 +250,35 @@ public class ServicesTests : IDisposable
 			Assert.Equal(stage, PlayerDataController.Instance.CurrentStage);
 			Assert.Equal(coins, PlayerDataController.Instance.Coins);
 			Assert.Equal(stage == 2 ? 600 : 0, PlayerDataController.Instance.GetStagePerformance("level1-1").BestScore);
-			Assert.Equal(stage, Cloud(Prime31.Facebook.localPlayerId).Get<int>("stage"));
-			Assert.Equal(coins, Cloud(Prime31.Facebook.localPlayerId).Get<int>("coins"));
+			Assert.Equal(stage, Cloud().Get<int>("stage"));
+			Assert.Equal(coins, Cloud().Get<int>("coins"));
 		}
 	}
 
 	/// <summary>
-	/// Ann plays at 1-1 and Bob at 1-3, Dan in world 2; Cy does not play. The player logs in.
+	/// On phones of their own First logs in at 1-1 and Second wins 1-1; then the player logs in, whose friends
+	/// are First, Second and Third (who never played).
 	/// </summary>
-	static Host LogInWithFriends()
+	Host LogInWithFriends()
 	{
-		Prime31.Facebook.localPlayerId = "player-friends";
-		string[] names = { "Ann", "Bob", "Cy", "Dan" };
-		foreach (string name in names) Prime31.Facebook.friends.Add(new FacebookFriend { id = "friend-" + name, name = name });
-		ParseWrapper.ReportPogress(new FacebookData("friend-Ann", 1, 1, 1, 0, 5, 0));
-		ParseWrapper.ReportPogress(new FacebookData("friend-Bob", 1, 3, 1, 50, 5, 0));
-		ParseWrapper.ReportPogress(new FacebookData("friend-Dan", 2, 3, 3, 0, 5, 0));
+		LogIn("f1 First").Dispose();
+		using (Host second = LogIn("f2 Second"))
+		{
+			Play(second, 1);
+			Win(second);
+		}
+		string friends = Path.Combine(store, "friends.txt");
+		File.WriteAllLines(friends, new[] { "f1 First", "f2 Second", "f3 Third" });
+		Environment.SetEnvironmentVariable("FACEBOOK_FRIENDS", friends);
+		return LogIn("me Me");
+	}
+
+	/// <summary>
+	/// A start of the host, on a phone of its own, logged in from the welcome screen as the Facebook user named ("id name").
+	/// </summary>
+	static Host LogIn(string user)
+	{
+		Environment.SetEnvironmentVariable("FACEBOOK_USER", user);
 		Host host = new Host().Start();
 		host.Run("wait 2", "send FacebookButton", "wait 1");
 		return host;
@@ -277,18 +293,18 @@ public class ServicesTests : IDisposable
 			UIFriendTile[] friends = Commands.Live().Select(g => g.GetComponent<UIFriendTile>()).Where(f => f != null).ToArray();
 
 			Assert.Contains("sprite friend_frame UI Root/Menus/MapSelect/PanelMap/Map1/Tiles/UIFriendTile_1/Frame (320,550)", shown);
-			Assert.Equal(new[] { "UIFriendTile_1", "UIFriendTile_3" }, friends.Select(f => f.name));
+			Assert.Equal(new[] { "UIFriendTile_1", "UIFriendTile_2" }, friends.Select(f => f.name));
 			Assert.All(friends, f => Assert.Equal(256, f.GetComponentInChildren<UITexture>().material.mainTexture.width));
 			host.Run("send ZoomButton", "wait 1.5", "send Map1/Tiles/Tile1", "wait 1", "send PreMatch/PlayButton", "wait 2");
 			Win(host);
 			shown = host.Run("show");
 
-			Assert.Contains("label \"PLAYER\" UI Root/Menus/FacebookSharePopUp/PlayerName", shown);
-			Assert.Contains("label \"ANN\" UI Root/Menus/FacebookSharePopUp/FriendName", shown);
+			Assert.Contains("label \"ME\" UI Root/Menus/FacebookSharePopUp/PlayerName", shown);
+			Assert.Contains("label \"FIRST\" UI Root/Menus/FacebookSharePopUp/FriendName", shown);
 			Assert.False(Host.Screen("m_uiResultsWin").gameObject.activeSelf);
 			shown = host.Run("send FacebookSharePopUp/ShareButton", "wait 1", "show");
 
-			Assert.Contains("[Facebook] post: Player - 600 pts - bested Ann - 0 pts - score", log.ToString());
+			Assert.Contains("[Facebook] post: Me - 600 pts - bested First - 0 pts - score", log.ToString());
 			Assert.Contains("label \"SHARE SUCCESSFUL !\"", shown);
 			host.Run("send GenericPopUp/OkButton", "wait 1");
 			Assert.True(Host.Screen("m_uiResultsWin").gameObject.activeSelf);
