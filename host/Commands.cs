@@ -42,40 +42,23 @@ public class Commands
 	}
 
 	/// <summary>
-	/// "send Path" presses the object as NGUI does on a click; "send Path Method [value]" sends that message.
+	/// "send Path" presses the object as NGUI does on a click.
 	/// </summary>
 	void Send(string[] a)
 	{
+		if (a.Length != 2)
+		{
+			output.WriteLine("usage: send PATH");
+			return;
+		}
 		GameObject target = Find(a[1]);
 		if (target == null)
 		{
 			output.WriteLine("no active object " + a[1]);
 			return;
 		}
-		if (a.Length == 2)
-		{
-			target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		}
-		else if (a.Length == 3)
-		{
-			target.SendMessage(a[2]);
-		}
-		else
-		{
-			target.SendMessage(a[2], Value(string.Join(" ", a.Skip(3))));
-		}
+		target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		Engine.Step();
-	}
-
-	static object Value(string s)
-	{
-		int i;
-		float f;
-		bool b;
-		if (int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out i)) return i;
-		if (float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out f)) return f;
-		if (bool.TryParse(s, out b)) return b;
-		return s;
 	}
 
 	/// <summary>
