@@ -354,7 +354,7 @@ public class MetaTests
 			string shown = host.Run("wait 2", "send InfoButton", "wait 1", "show");
 
 			Assert.Contains("label \"CREDITS\" UI Root/Menus/Credits/Lines/line_0", shown);
-			Assert.Contains("label \"Thank you for playing!\" UI Root/Menus/Credits/Lines/line_7", shown);
+			Assert.Contains("label \"Thank you for playing!\" UI Root/Menus/Credits/Lines/line_5", shown);
 			host.Run("send Credits/CloseButton", "wait 1");
 			Assert.False(Host.Open("m_uiCredits"));
 		}
