@@ -38,7 +38,7 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        public static int systemMemorySize => 2048;
+        public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
     }
 
     public static class Debug
