@@ -21,8 +21,6 @@ namespace UnityEngine
             }
         }
         public Rect pixelRect => new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height);
-        public float pixelWidth => pixelRect.width;
-        public float pixelHeight => pixelRect.height;
 
         public Vector3 ScreenToWorldPoint(Vector3 p)
         {
@@ -142,12 +140,10 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         string state = "";
-        [NonSerialized] readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public void Play(string stateName) => state = stateName;
         public void CrossFade(string stateName, float transitionDuration) => state = stateName;
-        public void SetBool(string name, bool value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
-        public void SetTrigger(string name) => parameters[name] = true;
+        public void SetBool(string name, bool value) { }
+        public void SetTrigger(string name) { }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = state };
     }
 

@@ -118,7 +118,6 @@ namespace UnityEngine
             for (int i = 0; i < n; i++) Step();
         }
 
-        public static void Pause(bool paused) => Broadcast("OnApplicationPause", paused);
         internal static void Broadcast(string name, params object[] args)
         {
             foreach (var g in scene.ToArray())
@@ -130,7 +129,6 @@ namespace UnityEngine
         public static void TouchMove(Vector2 p) => Input.Queue(TouchPhase.Moved, p);
         public static void TouchUp(Vector2 p) => Input.Queue(TouchPhase.Ended, p);
         public static void KeyDown(KeyCode key) => Input.queuedKeys.Add(key);
-        public static void SetAxis(string name, float value) => Input.axes[name] = value;
         public static void GuiClick(Vector2 p) => GUI.pendingClick = p;
         public static void TypeText(string text) => GUI.pendingText += text;
 

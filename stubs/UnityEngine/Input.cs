@@ -1,4 +1,4 @@
-// Stand-in for Unity's Input: one touch that also drives mouse button 0, keys and axes, all fed by the host through Engine.
+// Stand-in for Unity's Input: one touch that also drives mouse button 0, and keys, fed by the host through Engine (no axes: GetAxis answers 0).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -27,7 +27,6 @@ namespace UnityEngine
     {
         static readonly Queue<(TouchPhase phase, Vector2 p)> queued = new Queue<(TouchPhase, Vector2)>();
         internal static readonly List<KeyCode> queuedKeys = new List<KeyCode>();
-        internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         static bool held, down, up, touchThisFrame;
         static Touch touch;
@@ -36,7 +35,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            queued.Clear(); queuedKeys.Clear(); axes.Clear(); keysDown.Clear();
+            queued.Clear(); queuedKeys.Clear(); keysDown.Clear();
             held = down = up = touchThisFrame = false; touch = default; mousePosition = Vector3.zero;
         }
 
@@ -61,14 +60,12 @@ namespace UnityEngine
         }
 
         public static Vector3 mousePosition { get; private set; }
-        public static bool GetMouseButton(int button) => button == 0 && held;
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
         public static bool GetMouseButtonUp(int button) => button == 0 && up;
         public static int touchCount => touchThisFrame ? 1 : 0;
         public static Touch[] touches => touchThisFrame ? new[] { touch } : new Touch[0];
-        public static Touch GetTouch(int index) => touches[index];
         public static bool GetKey(KeyCode key) => keysDown.Contains(key);
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-        public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out var v) ? v : 0f;
+        public static float GetAxis(string axisName) => 0f;
     }
 }

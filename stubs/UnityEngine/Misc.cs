@@ -118,7 +118,6 @@ namespace UnityEngine
         public byte[] bytes { get; }
         public string text => System.Text.Encoding.UTF8.GetString(bytes);
         public string error { get; }
-        public bool isDone => true;
         public AssetBundle assetBundle => null;
     }
 

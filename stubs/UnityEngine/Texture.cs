@@ -23,7 +23,6 @@ namespace UnityEngine
         public override int height { get => h; set { } }
 
         internal override Object CloneObject() { var t = (Texture2D)MemberwiseClone(); t.pixels = (Color[])pixels.Clone(); return t; }
-        public Color GetPixel(int x, int y) => pixels[Math.Clamp(y, 0, h - 1) * w + Math.Clamp(x, 0, w - 1)];
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = c; }
         public Color[] GetPixels() => (Color[])pixels.Clone();
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
@@ -74,15 +73,13 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        [NonSerialized] readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         [NonSerialized] readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
         public Material() { }
         internal override Object CloneObject() => new Material(this);
-        public Material(Material source) { color = source.color; name = source.name; foreach (var kv in source.floats) floats[kv.Key] = kv.Value; foreach (var kv in source.textures) textures[kv.Key] = kv.Value; }
+        public Material(Material source) { color = source.color; name = source.name; foreach (var kv in source.textures) textures[kv.Key] = kv.Value; }
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-        public void SetFloat(string propertyName, float value) => floats[propertyName] = value;
-        public float GetFloat(string propertyName) => floats.TryGetValue(propertyName, out var v) ? v : 0f;
+        public void SetFloat(string propertyName, float value) { }
         public void SetTexture(string propertyName, Texture texture) => textures[propertyName] = texture;
         public Texture GetTexture(string propertyName) => textures.TryGetValue(propertyName, out var t) ? t : null;
     }

@@ -54,7 +54,6 @@ namespace UnityEngine
         }
 
         public Transform root { get { var t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public Transform Find(string name)
         {
