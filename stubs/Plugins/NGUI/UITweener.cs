@@ -3,11 +3,9 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-	public enum Method { Linear, EaseIn, EaseOut, EaseInOut, BounceIn, BounceOut }
-	public enum Style { Once, Loop, PingPong }
+	public enum Method { Linear, EaseIn, EaseOut, EaseInOut }
 
 	public Method method = Method.Linear;
-	public Style style = Style.Once;
 	public float delay = 0f;
 	public float duration = 1f;
 	public GameObject eventReceiver;
@@ -29,8 +27,6 @@ public abstract class UITweener : MonoBehaviour
 		}
 	}
 
-	public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
-
 	protected virtual void OnEnable() { mLastReal = Time.realtimeSinceStartup; }
 	void Start() { Update(); }
 
@@ -42,17 +38,7 @@ public abstract class UITweener : MonoBehaviour
 		if (now < mStartTime) return;
 
 		mFactor += amountPerDelta * delta;
-		if (style == Style.Loop)
-		{
-			if (mFactor > 1f) mFactor -= Mathf.Floor(mFactor);
-		}
-		else if (style == Style.PingPong)
-		{
-			if (mFactor > 1f) { mFactor = 1f - (mFactor - Mathf.Floor(mFactor)); mAmountPerDelta = -mAmountPerDelta; }
-			else if (mFactor < 0f) { mFactor = -mFactor; mFactor -= Mathf.Floor(mFactor); mAmountPerDelta = -mAmountPerDelta; }
-		}
-
-		if (style == Style.Once && (mFactor > 1f || mFactor < 0f))
+		if (mFactor > 1f || mFactor < 0f)
 		{
 			mFactor = Mathf.Clamp01(mFactor);
 			Sample(mFactor, true);
@@ -71,32 +57,8 @@ public abstract class UITweener : MonoBehaviour
 			case Method.EaseIn: val = 1f - Mathf.Sin(0.5f * Mathf.PI * (1f - val)); break;
 			case Method.EaseOut: val = Mathf.Sin(0.5f * Mathf.PI * val); break;
 			case Method.EaseInOut: val = val - Mathf.Sin(val * 2f * Mathf.PI) / (2f * Mathf.PI); break;
-			case Method.BounceIn: val = Bounce(val); break;
-			case Method.BounceOut: val = 1f - Bounce(1f - val); break;
 		}
 		OnUpdate(val, isFinished);
-	}
-
-	static float Bounce(float v)
-	{
-		if (v < 0.363636f) return 7.5685f * v * v;
-		if (v < 0.727272f) { v -= 0.545454f; return 7.5625f * v * v + 0.75f; }
-		if (v < 0.90909f) { v -= 0.818181f; return 7.5625f * v * v + 0.9375f; }
-		v -= 0.9545454f; return 7.5625f * v * v + 0.984375f;
-	}
-
-	public void Play(bool forward)
-	{
-		mAmountPerDelta = Mathf.Abs(amountPerDelta);
-		if (!forward) mAmountPerDelta = -mAmountPerDelta;
-		enabled = true;
-	}
-
-	public void Reset()
-	{
-		mStarted = false;
-		mFactor = mAmountPerDelta < 0f ? 1f : 0f;
-		Sample(mFactor, false);
 	}
 
 	protected abstract void OnUpdate(float factor, bool isFinished);
@@ -109,7 +71,6 @@ public abstract class UITweener : MonoBehaviour
 		comp.duration = duration;
 		comp.mFactor = 0f;
 		comp.mAmountPerDelta = Mathf.Abs(comp.amountPerDelta);
-		comp.style = Style.Once;
 		comp.eventReceiver = null;
 		comp.callWhenFinished = null;
 		comp.enabled = true;

@@ -8,8 +8,7 @@ namespace Parse
 	public class ParseException : Exception
 	{
 		public enum ErrorCode { ObjectNotFound = 101 }
-		public ParseException(ErrorCode code, string message) : base(message) { Code = code; }
-		public ErrorCode Code { get; private set; }
+		public ParseException(ErrorCode code, string message) : base(message) { }
 	}
 
 	public class ParseObject

@@ -8,8 +8,6 @@ namespace Parse
 		internal Task(Exception error) { Exception = error == null ? null : error as AggregateException ?? new AggregateException(error); }
 
 		public AggregateException Exception { get; private set; }
-		public bool IsCompleted { get { return true; } }
-		public bool IsCanceled { get { return false; } }
 		public bool IsFaulted { get { return Exception != null; } }
 
 		public Task ContinueWith(Action<Task> continuation) { return Run(() => { continuation(this); return 0; }); }

@@ -42,14 +42,10 @@ public class tk2dSpriteAnimator : MonoBehaviour
 	bool playing;
 
 	public tk2dSpriteAnimation Library { get { return library; } set { library = value; } }
-	public int DefaultClipId { get { return defaultClipId; } set { defaultClipId = value; } }
 	public tk2dSpriteAnimationClip DefaultClip
 	{
 		get { return library != null && defaultClipId >= 0 && defaultClipId < library.clips.Length ? library.clips[defaultClipId] : null; }
 	}
-	public tk2dSpriteAnimationClip CurrentClip { get { return currentClip; } }
-	public bool Playing { get { return playing; } }
-	public bool IsPlaying(string name) { return playing && currentClip != null && currentClip.name == name; }
 
 	public tk2dSpriteAnimationClip GetClipByName(string name) { return library != null ? library.GetClipByName(name) : null; }
 
