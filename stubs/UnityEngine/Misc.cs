@@ -38,7 +38,7 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        public static int systemMemorySize => 2048;
+        public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
     }
 
     public static class Debug
@@ -118,7 +118,6 @@ namespace UnityEngine
         public byte[] bytes { get; }
         public string text => System.Text.Encoding.UTF8.GetString(bytes);
         public string error { get; }
-        public bool isDone => true;
         public AssetBundle assetBundle => null;
     }
 
