@@ -7,8 +7,8 @@ using Xunit;
 /// Special stones (G7), tiles (G8) and stage kinds (G9) as a player meets them. Stone (x, y) is at screen
 /// point (79 + 80.3 x, 79 + 80.3 y). Stages 1-5 and 1-6 list their grids: the pattern (x + 2y) % 6 + 1
 /// with, in 1-5, twos at (0,6) and (2,5); in 1-6, bombs at (3,6) (4,6) (5,5) (2,5), a breakable wall at
-/// (1,4), a wall at (3,4), a bubble at (0,3) and coins at (0,0) (1,0) (2,1). World 2 repeats world 1's
-/// stages with stones by chance and no tutorials. A number chosen in the number pop-up is
+/// (1,4), a wall at (3,4), a bubble at (0,3) and coins at (0,0) (1,0) (2,1). The player has seen the
+/// tutorials. A number chosen in the number pop-up is
 /// GameGrid.SelectNumber.
 /// </summary>
 public class ContentTests
@@ -19,6 +19,7 @@ public class ContentTests
 		host.Run("wait 2");
 		PlayerDataController.Instance.SetCurrentWorld(world);
 		PlayerDataController.Instance.SetCurrentStage(12);
+		for (int i = 0; i < Player.TutorialsSeen.Length; i++) Player.SetSeenTutorial(i);
 		host.Run("send WelcomeScreen/PlayButton", "wait 1");
 		UIMapSelect map = (UIMapSelect)Host.Screen("m_uiMapSelect");
 		while (map.SelectedMap < world - 1) host.Run("send ArrowRight", "wait 1");
@@ -114,7 +115,7 @@ public class ContentTests
 	[Fact]
 	public void AKeyMatchedWithTheLockThatADoorBringsOpensTheDoor()
 	{
-		using (Host host = Play(2, 8))
+		using (Host host = Play(1, 8))
 		{
 			Select(host, 2);
 			GameStone key = Enumerable.Range(0, 49).Select(i => Stone(i % 7, i / 7)).Single(s => s is KeyStone);
@@ -154,7 +155,7 @@ public class ContentTests
 	[Fact]
 	public void ASnareHoldsTheAvatarUntilItsRoundsRunOut()
 	{
-		using (Host host = Play(2, 5))
+		using (Host host = Play(1, 5))
 		{
 			Assert.Contains("sprite Start UI Root/Menus/Hud/TrapSnare/Vines", Select(host, 4));
 			Assert.Equal(AvatarBoard.InjuredState.Snared, Board.avatarInGame.AvatarInjured);
@@ -169,7 +170,7 @@ public class ContentTests
 	[Fact]
 	public void ASlowTrapTakesTwoOffEachRollAndTheDeathTileLoses()
 	{
-		using (Host host = Play(2, 5))
+		using (Host host = Play(1, 5))
 		{
 			NewFlowController.LoseGameReason reason = NewFlowController.LoseGameReason.None;
 			NewFlowController.Instance.OnEndLevel += (w, s, win, r) => reason = r;
@@ -186,7 +187,7 @@ public class ContentTests
 	[Fact]
 	public void ABonusGivesItsShieldAndATreasureItsCoinsOnce()
 	{
-		using (Host host = Play(2, 3))
+		using (Host host = Play(1, 3))
 		{
 			Assert.Contains("sprite bonus_lifePlus UI Root/Menus/Hud/BonusAnimator/bonusSplash(Clone)/Badge/lifePlusObject(Clone)", Select(host, 3, 2));
 			Assert.Contains("sprite jow_shield", host.Run("wait 1", "show"));
@@ -203,7 +204,7 @@ public class ContentTests
 	[Fact]
 	public void TheMysteryRouletteShowsItsResultAndAppliesIt()
 	{
-		using (Host host = Play(2, 10))
+		using (Host host = Play(1, 10))
 		{
 			MysteryTile.MysteryResult result = MysteryTile.MysteryResult.None;
 			Board.OnSolveMystery += r => result = r;
@@ -222,7 +223,7 @@ public class ContentTests
 	[Fact]
 	public void AShortcutTakesTheAvatarToItsTargetOnTheFirstRow()
 	{
-		using (Host host = Play(2, 10))
+		using (Host host = Play(1, 10))
 		{
 			Select(host, 2);
 
@@ -233,7 +234,7 @@ public class ContentTests
 	[Fact]
 	public void AnOddRollTakesTheCrossroadsBranch()
 	{
-		using (Host host = Play(2, 10))
+		using (Host host = Play(1, 10))
 		{
 			Assert.Contains("Tile_0_6/tileCrossroads(Clone)/BottomRight_TopRight/Icon", Select(host, 6));
 			Assert.Equal("Tile_0_6", At());
@@ -246,7 +247,7 @@ public class ContentTests
 	[Fact]
 	public void APressureSwitchOpensItsDoorForAWhileAndAPressureTrapHitsTheAvatarInItsArea()
 	{
-		using (Host host = Play(2, 11))
+		using (Host host = Play(1, 11))
 		{
 			Select(host, 2);
 			Assert.False(TileAt(0, 4).Locked);
@@ -267,7 +268,7 @@ public class ContentTests
 	[Fact]
 	public void LimitedMovesCountDownOnTheHudAndRunningOutLoses()
 	{
-		using (Host host = Play(2, 4))
+		using (Host host = Play(1, 4))
 		{
 			NewFlowController.LoseGameReason reason = NewFlowController.LoseGameReason.None;
 			NewFlowController.Instance.OnEndLevel += (w, s, win, r) => reason = r;
@@ -288,7 +289,7 @@ public class ContentTests
 	[Fact]
 	public void StaminaMovesOnAFullGaugeAndAnEarthquakeShakesTheAvatarBack()
 	{
-		using (Host host = Play(2, 7))
+		using (Host host = Play(1, 7))
 		{
 			host.Run("key F5", "key F5", "wait 2");
 			Assert.Equal("Tile_0_1", At());
@@ -305,7 +306,7 @@ public class ContentTests
 	[Fact]
 	public void TheFollowerSetsOffAfterItsWaitAndCatchingTheAvatarLoses()
 	{
-		using (Host host = Play(2, 9))
+		using (Host host = Play(1, 9))
 		{
 			NewFlowController.LoseGameReason reason = NewFlowController.LoseGameReason.None;
 			NewFlowController.Instance.OnEndLevel += (w, s, win, r) => reason = r;
@@ -324,7 +325,7 @@ public class ContentTests
 	[Fact]
 	public void TheGroundFallsBehindTheAvatarAndTakesItIfItStays()
 	{
-		using (Host host = Play(2, 11))
+		using (Host host = Play(1, 11))
 		{
 			NewFlowController.LoseGameReason reason = NewFlowController.LoseGameReason.None;
 			NewFlowController.Instance.OnEndLevel += (w, s, win, r) => reason = r;
