@@ -580,6 +580,7 @@ public class PlayerDataController : MonoBehaviour
             this.PlayerData.XpToNextLevel = this.PlayerData.XpToNextLevel * Mathf.Pow( 1.2f, this.PlayerData.PlayerLevel );
             this.PlayerData.PlayerLevel++;
             OnChangeLevel( this.PlayerData.PlayerLevel );
+            CharacterSheet.Instance.StatPoints++;
         }
 
         this.PlayerData.CurrentXp = v_currentXp;

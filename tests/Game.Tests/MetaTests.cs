@@ -332,7 +332,7 @@ public class MetaTests
 	}
 
 	[Fact]
-	public void CharacterSheetSpendsSkillPointsOnlyWhileThereAreSome()
+	public void CharacterSheetGetsAPointALevelAndSpendsPointsOnlyWhileThereAreSome()
 	{
 		using (Host host = new Host().Start())
 		{
@@ -343,6 +343,8 @@ public class MetaTests
 			Assert.Contains("text \"1\" UI Root/Menus/Avatar/CharacterSheet/Attack/Value", shown);
 			Assert.Contains("text \"0\" UI Root/Menus/Avatar/CharacterSheet/StatPoints/Value", shown);
 			Assert.Equal(0, CharacterSheet.Instance.StatPoints);
+			Player.SetExperience(50);
+			Assert.Contains("text \"1\" UI Root/Menus/Avatar/CharacterSheet/StatPoints/Value", host.Run("send Avatar/CloseButton", "wait 1", "send ProfileButton", "wait 1", "show"));
 		}
 	}
 
