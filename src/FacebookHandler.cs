@@ -34,7 +34,7 @@ public class FacebookHandler : MonoBehaviour
     private List< string > m_permissions = new List< string >();
     private bool m_sharing = false;
     private List< FacebookFriendData > m_fbFriendData = new List< FacebookFriendData >();
-    private List< string > debugs = new List< string >();
+    private List< string > debugs = IlsDebug.debugs;
 
     private bool m_haveLocalSave = false;
     public bool HaveLocalSave { get { return m_haveLocalSave; } set { m_haveLocalSave = value; } }

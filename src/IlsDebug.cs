@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 public class IlsDebug : MonoBehaviour {
-	static List<string> debugs = new List<string>();
+	public static List<string> debugs = new List<string>();
 
 	public static void Insert(string text) {
 		debugs.Add(text);

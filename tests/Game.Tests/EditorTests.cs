@@ -289,9 +289,8 @@ public class BoardViewAndDebugTests
 			host.Run("key B", "wait 2");
 			Assert.NotEqual(rows.Split('\n').Where(l => l.Contains("GameGrid")), host.Run("show").Split('\n').Where(l => l.Contains("GameGrid")));
 
-			IlsDebug.Insert("debug line");
-			Assert.Contains("gui Label (x:0.00, y:22.00, width:200.00, height:22.00) \"debug line\"", host.Run("wait 0.1", "show"));
-			Assert.DoesNotContain("debug line", host.Run("click 50 5", "wait 0.1", "show"));
+			Assert.Matches(@"gui Label \(.*\) ""\[FacebookHandler\] Initialize""", shown);
+			Assert.DoesNotContain("gui Label", host.Run("click 50 5", "wait 0.1", "show"));
 		}
 	}
 }
