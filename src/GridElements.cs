@@ -66,8 +66,8 @@ public class GridElements {
 	
 	public void FillGameStones () {
 		// Pads or trims the outer list to Size.X and each inner list to Size.Y, keeping existing
-		// entries; with a null or non-positive size nothing changes.
-		if(m_size != null && m_size.X > 0 && m_size.Y > 0) {
+		// entries; a size of 0 empties it, with a null or negative size nothing changes.
+		if(m_size != null && m_size.X >= 0 && m_size.Y >= 0) {
 			while(m_gameStones.Count != m_size.X) {
 				if(m_gameStones.Count > m_size.X) {
 					m_gameStones.RemoveAt(m_gameStones.Count -1);

@@ -84,6 +84,12 @@ public class EditorTests : IDisposable
 		shown = host.Run("show");
 		Assert.DoesNotContain("GameBoardEditor/Tiles", shown);
 		Assert.Contains("gui TextField (x:422.00, y:115.00, width:50.00, height:30.00) \"0\"", shown);
+		host.Run("click 602 12");
+		Field(447, 40, "7");
+		Field(547, 40, "7");
+		host.Run("click 597 40", "wait 0.1");
+		Save("new");
+		Assert.DoesNotContain("NormalStone", Saved("new"));
 
 		string art = Path.Combine(assets, "Resources/ExternalAssets/TileAssets/");
 		File.Copy(art + "newTilesSprites.txt", art + "forest.txt");
