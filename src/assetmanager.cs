@@ -383,18 +383,19 @@ public class AssetManager : MonoBehaviour
 			
 			// The loop breaks right after Remove, so the list is never enumerated after it
 			// changes. At most one existing entry per key is replaced.
+			int at = tileList.Count;
 			foreach (SpriteCollectionDictionaryElement element in tileList) 
 			{
 				if (element.Key == dicElement.Key)
 				{
+					at = tileList.IndexOf (element);
 					tileList.Remove (element);
 					break;
 				}
 			}
 			
-			// A replaced key moves to the end of the list. This shifts the indices that
-			// m_tileSpriteTextures is paired with.
-			tileList.Add (dicElement);
+			// A replaced key keeps its place in the list; a new key goes at the end.
+			tileList.Insert (at, dicElement);
 		}
 	}
 

@@ -95,7 +95,10 @@ public class EditorTests : IDisposable
 		File.Copy(art + "newTilesSprites.txt", art + "forest.txt");
 		File.Copy(art + "newTilesSprites.png", art + "forest.png");
 		host.Run("click 377 12", "click 370 137", "click 527 12", "click 609 157", "wait 0.1");
-		Assert.Contains("[forest|newTilesSprites]", host.Run("show"));
+		Assert.Contains("[newTilesSprites|forest]", host.Run("show"));
+		host.Run("click 497 207", "wait 0.1");
+		Save("forest");
+		Assert.Contains("name=\"TilesSpriteCollectionKey\" value=\"forest\"", Saved("forest"));
 	}
 
 	[Fact]
