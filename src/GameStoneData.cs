@@ -88,7 +88,7 @@ public class GameStoneData {
 	}
 
 	/// <summary>
-	/// The tint is applied only when the stone object also carries a tk2dSprite.
+	/// The tint is applied only when the stone object or a child of it carries a tk2dSprite.
 	/// </summary>
 	public virtual void SetInOriginalStone( GameStone p_stone )
 	{
@@ -96,7 +96,7 @@ public class GameStoneData {
 		{
 			p_stone.ObjectType = this.SpecializationType;
 
-			tk2dSprite stoneSprite = p_stone.gameObject.GetComponent<tk2dSprite>();
+			tk2dSprite stoneSprite = p_stone.gameObject.GetComponentInChildren<tk2dSprite>();
 			if ( stoneSprite != null )
 			{
 				stoneSprite.color = BlendColor;

@@ -167,7 +167,7 @@ public class GameStoneEditor : TouchableObject
                     if (gameStonePrefab != null)
                     {
                         child.gameObject.active = true;
-                        tk2dSprite sprite = gameStonePrefab.GetComponent<tk2dSprite>();
+                        tk2dSprite sprite = gameStonePrefab.GetComponentInChildren<tk2dSprite>();
                         if (sprite != null)
                         {
                             // The child scale is reset before the sprite id is swapped so that

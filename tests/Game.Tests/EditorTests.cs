@@ -72,7 +72,7 @@ public class EditorTests : IDisposable
 		Load("Monde_1/level1-1");
 		string shown = host.Run("show");
 
-		Assert.Equal(49, Regex.Matches(shown, @"sprite NormalOne GameGridEditor/GameStone\d_\d/Stone").Count);
+		Assert.Equal(49, Regex.Matches(shown, @"sprite Normal\w+ GameGridEditor/GameStone\d_\d/Stone").Count);
 		Assert.Contains("gui TextField (x:422.00, y:25.00, width:50.00, height:30.00) \"7\"", shown);
 		Save("copy");
 		Load("copy");
@@ -137,7 +137,9 @@ public class EditorTests : IDisposable
 		host.Run("click 472 67", "wait 0.1");
 		Field(572, 242, "5");
 		host.Run("click 372 705", "wait 0.1", "touch 39 289", "click 370 442", "touch 39 289", "wait 0.1");
-		Assert.Contains("gui TextField (x:522.00, y:455.00, width:100.00, height:25.00) \"Bomb\"", host.Run("show"));
+		string shown = host.Run("show");
+		Assert.Contains("gui TextField (x:522.00, y:455.00, width:100.00, height:25.00) \"Bomb\"", shown);
+		Assert.Contains("sprite Bomb GameGridEditor/GameStone0_0/Stone", shown);
 
 		host.Run("click 452 12", "click 584 37", "wait 0.1", "click 400 87", "click 584 37", "wait 0.1");
 		Field(572, 77, "12");
