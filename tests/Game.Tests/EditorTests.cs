@@ -72,7 +72,7 @@ public class EditorTests : IDisposable
 		Load("Monde_1/level1-1");
 		string shown = host.Run("show");
 
-		Assert.Equal(49, Regex.Matches(shown, @"sprite NormalOne GameGridEditor/GameStone\d_\d/Stone").Count);
+		Assert.Equal(49, Regex.Matches(shown, @"sprite Normal\w+ GameGridEditor/GameStone\d_\d/Stone").Count);
 		Assert.Contains("gui TextField (x:422.00, y:25.00, width:50.00, height:30.00) \"7\"", shown);
 		Save("copy");
 		Load("copy");
@@ -84,12 +84,21 @@ public class EditorTests : IDisposable
 		shown = host.Run("show");
 		Assert.DoesNotContain("GameBoardEditor/Tiles", shown);
 		Assert.Contains("gui TextField (x:422.00, y:115.00, width:50.00, height:30.00) \"0\"", shown);
+		host.Run("click 602 12");
+		Field(447, 40, "7");
+		Field(547, 40, "7");
+		host.Run("click 597 40", "wait 0.1");
+		Save("new");
+		Assert.DoesNotContain("NormalStone", Saved("new"));
 
 		string art = Path.Combine(assets, "Resources/ExternalAssets/TileAssets/");
 		File.Copy(art + "newTilesSprites.txt", art + "forest.txt");
 		File.Copy(art + "newTilesSprites.png", art + "forest.png");
 		host.Run("click 377 12", "click 370 137", "click 527 12", "click 609 157", "wait 0.1");
-		Assert.Contains("[forest|newTilesSprites]", host.Run("show"));
+		Assert.Contains("[newTilesSprites|forest]", host.Run("show"));
+		host.Run("click 497 207", "wait 0.1");
+		Save("forest");
+		Assert.Contains("name=\"TilesSpriteCollectionKey\" value=\"forest\"", Saved("forest"));
 	}
 
 	[Fact]
@@ -128,7 +137,9 @@ public class EditorTests : IDisposable
 		host.Run("click 472 67", "wait 0.1");
 		Field(572, 242, "5");
 		host.Run("click 372 705", "wait 0.1", "touch 39 289", "click 370 442", "touch 39 289", "wait 0.1");
-		Assert.Contains("gui TextField (x:522.00, y:455.00, width:100.00, height:25.00) \"Bomb\"", host.Run("show"));
+		string shown = host.Run("show");
+		Assert.Contains("gui TextField (x:522.00, y:455.00, width:100.00, height:25.00) \"Bomb\"", shown);
+		Assert.Contains("sprite Bomb GameGridEditor/GameStone0_0/Stone", shown);
 
 		host.Run("click 452 12", "click 584 37", "wait 0.1", "click 400 87", "click 584 37", "wait 0.1");
 		Field(572, 77, "12");
@@ -289,9 +300,8 @@ public class BoardViewAndDebugTests
 			host.Run("key B", "wait 2");
 			Assert.NotEqual(rows.Split('\n').Where(l => l.Contains("GameGrid")), host.Run("show").Split('\n').Where(l => l.Contains("GameGrid")));
 
-			IlsDebug.Insert("debug line");
-			Assert.Contains("gui Label (x:0.00, y:22.00, width:200.00, height:22.00) \"debug line\"", host.Run("wait 0.1", "show"));
-			Assert.DoesNotContain("debug line", host.Run("click 50 5", "wait 0.1", "show"));
+			Assert.Matches(@"gui Label \(.*\) ""\[FacebookHandler\] Initialize""", shown);
+			Assert.DoesNotContain("gui Label", host.Run("click 50 5", "wait 0.1", "show"));
 		}
 	}
 }
