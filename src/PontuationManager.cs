@@ -368,7 +368,7 @@ public class PontuationManager : MonoBehaviour
 		t_finalScore += t_finalMatchScore;
 		m_completeAllQuests = CheckCompleteAllQuests();
 
-		// Complete Level Without Taking Any Damage Bonus; damage is taken through PlayerDataController.
+		// Complete Level Without Taking Any Damage Bonus
 		if(m_tookDamage == false && PlayerDataController.Instance.GetLostHealthPercent() == 0)
 		{
 			t_finalScore += m_completeLevelWithoutTakingDamageBonus;
