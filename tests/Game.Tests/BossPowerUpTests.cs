@@ -10,28 +10,10 @@ using Xunit;
 /// </summary>
 public class BossPowerUpTests
 {
-	/// <summary>
-	/// A player whose progress reached the last stage of the world, with the coins given, from the welcome screen into
-	/// the boss stage of world boss.
-	/// </summary>
-	static Host Play(int world, int coins = 0, int boss = 1)
-	{
-		Host host = new Host().Start();
-		host.Run("wait 2");
-		PlayerDataController.Instance.SetCurrentWorld(world);
-		PlayerDataController.Instance.SetCurrentStage(12);
-		PlayerDataController.Instance.SetCoins(coins);
-		host.Run("send WelcomeScreen/PlayButton", "wait 1");
-		for (int w = 1; w < boss; w++) host.Run("send ArrowRight", "wait 1");
-		host.Run("send Map" + boss + "/Tiles/Tile12", "wait 1", "send PreMatch/PlayButton", "wait 3");
-		Engine.Seed = 1;
-		return host;
-	}
-
 	[Fact]
 	public void SwitchesLandedOnHurtTheBossUntilItDiesAndTheStageIsWon()
 	{
-		using (Host host = Play(1))
+		using (Host host = new Host().Start().Play(12))
 		{
 			string shown = host.Run("show");
 			Assert.Contains("sprite boss_1 Managers/BossController/BossStage1/Boss", shown);
@@ -58,7 +40,7 @@ public class BossPowerUpTests
 	[Fact]
 	public void BossFlamesReachingThePlayerTakeAThirdOfHealthAndTheThirdLosesTheStageAndRetryStartsAfresh()
 	{
-		using (Host host = Play(1))
+		using (Host host = new Host().Start().Play(12))
 		{
 			string shown = host.Run("wait 12", "show");
 			Assert.Contains("sprite flame Managers/BossController/BossStage1/Flame(Clone)/Sprite", shown);
@@ -107,8 +89,9 @@ public class BossPowerUpTests
 	[Fact]
 	public void APowerUpBoughtInPlaySwapsTwoStonesAndWaitsTwoCombinationsBeforeTheNextUse()
 	{
-		using (Host host = Play(3, 100, 3))
+		using (Host host = new Host().Start().Play(12, 3))
 		{
+			PlayerDataController.Instance.SetCoins(100);
 			string shown = host.Run("touch 570 620", "wait 1", "show");
 			Assert.Contains("label \"30\" UI Root/Menus/PowerUpPopUp/Panel/UIPowerUpPopUpButton_0_SwtichTwoTiles/Amount", shown);
 			Assert.Contains("sprite powerup_slot_locked UI Root/Menus/PowerUpPopUp/Panel/UIPowerUpPopUpButton_10_TrapCancel/Sprite", shown);
@@ -133,8 +116,12 @@ public class BossPowerUpTests
 	[Fact]
 	public void EachWayOfPayingForAPowerUp()
 	{
-		using (Host host = Play(6, 100, 3))
+		using (Host host = new Host().Start())
 		{
+			host.Run("wait 2");
+			PlayerDataController.Instance.SetCurrentWorld(6);
+			host.Play(12, 3);
+			PlayerDataController.Instance.SetCoins(100);
 			PlayerDataController.Instance.AddPowerUp(PowerUpType.BonusAddOrSub, 1);
 			string shown = host.Run("send Hud/PowerUpButton", "wait 1", "show");
 			Assert.Contains("label \"1\" UI Root/Menus/PowerUpPopUp/Panel/UIPowerUpPopUpButton_5_BonusAddOrSub/Amount", shown);
@@ -169,7 +156,7 @@ public class BossPowerUpTests
 			Assert.Equal(1, StageManager.Instance.GetPowerUpCooldown(PowerUpType.GoBack));
 
 			host.Run("send Hud/PowerUpButton", "wait 1", "send UIPowerUpPopUpButton_10_GoToTresor", "wait 1");
-			Assert.True(Host.Screen("m_needToBuyPopUp").gameObject.activeSelf);
+			Assert.True(Host.Open("m_needToBuyPopUp"));
 			Assert.Equal(30, PlayerDataController.Instance.Coins);
 			Assert.True(StageManager.Instance.IsPause);
 		}
@@ -178,8 +165,9 @@ public class BossPowerUpTests
 	[Fact]
 	public void APerStageLimitHoldsThroughCombinationsUntilTheStageStartsAgain()
 	{
-		using (Host host = Play(3, 100, 3))
+		using (Host host = new Host().Start().Play(12, 3))
 		{
+			PlayerDataController.Instance.SetCoins(100);
 			host.Run("send Hud/PowerUpButton", "wait 1", "send UIPowerUpPopUpButton_1_LifeRestore", "wait 1", "drag 489 537 433 537", "wait 4");
 			Assert.Equal(60, PlayerDataController.Instance.Coins);
 			Assert.False(StageManager.Instance.CanUsePowerUp(PowerUpType.LifeRestore));

@@ -13,21 +13,12 @@ using Xunit;
 /// </summary>
 public class ContentTests
 {
-	static Host Play(int world, int stage)
+	static Host Play(int stage)
 	{
 		Host host = new Host().Start();
 		host.Run("wait 2");
-		PlayerDataController.Instance.SetCurrentWorld(world);
-		PlayerDataController.Instance.SetCurrentStage(12);
 		for (int i = 0; i < Player.TutorialsSeen.Length; i++) Player.SetSeenTutorial(i);
-		host.Run("send WelcomeScreen/PlayButton", "wait 1");
-		UIMapSelect map = (UIMapSelect)Host.Screen("m_uiMapSelect");
-		while (map.SelectedMap < world - 1) host.Run("send ArrowRight", "wait 1");
-		while (map.SelectedMap > world - 1) host.Run("send ArrowLeft", "wait 1");
-		host.Run("send Map" + world + "/Tiles/Tile" + stage, "wait 1");
-		Engine.Seed = 1;
-		host.Run("send PreMatch/PlayButton", "wait 3");
-		return host;
+		return host.Play(stage);
 	}
 
 	static GameGrid Grid { get { return StageManager.Instance.GameGrid; } }
@@ -85,7 +76,7 @@ public class ContentTests
 	[Fact]
 	public void MatchedBombsBlowTheirNeighboursAndABombTheyHitBlowsOn()
 	{
-		using (Host host = Play(1, 6))
+		using (Host host = Play(6))
 		{
 			host.Run(Drag(5, 5, 5, 6), "wait 0.1");
 
@@ -97,14 +88,14 @@ public class ContentTests
 			string shown = host.Run("wait 2", "show");
 			Assert.Contains("button sprite UIButtonNumber1", shown);
 			Assert.Contains("sprite Wall GameCamera/GridContent/GameGrid/Wall(Clone)/Sprite (320,400)", shown);
-			Assert.Equal(49, shown.Split('\n').Count(l => l.Contains("GameCamera/GridContent/GameGrid/")));
+			Assert.Equal(49, Host.Lines(shown, "GameCamera/GridContent/GameGrid/"));
 		}
 	}
 
 	[Fact]
 	public void ThreeCoinsMatchedGiveACoinEach()
 	{
-		using (Host host = Play(1, 6))
+		using (Host host = Play(6))
 		{
 			Assert.Contains("label \"3\" UI Root/Menus/Hud/CoinsLabel", host.Run(Drag(2, 1, 2, 0), "wait 2", "show"));
 			Assert.Equal(3, Player.Coins);
@@ -115,7 +106,7 @@ public class ContentTests
 	[Fact]
 	public void AKeyMatchedWithTheLockThatADoorBringsOpensTheDoor()
 	{
-		using (Host host = Play(1, 8))
+		using (Host host = Play(8))
 		{
 			Select(host, 2);
 			GameStone key = Enumerable.Range(0, 49).Select(i => Stone(i % 7, i / 7)).Single(s => s is KeyStone);
@@ -138,7 +129,7 @@ public class ContentTests
 	[Fact]
 	public void LandingOnATrapHurtsAndPlayGoesOnAfterItsSplash()
 	{
-		using (Host host = Play(1, 5))
+		using (Host host = Play(5))
 		{
 			string shown = host.Run(Drag(2, 5, 2, 6), "wait 1.5", "show");
 
@@ -155,7 +146,7 @@ public class ContentTests
 	[Fact]
 	public void ASnareHoldsTheAvatarUntilItsRoundsRunOut()
 	{
-		using (Host host = Play(1, 5))
+		using (Host host = Play(5))
 		{
 			Assert.Contains("sprite Start UI Root/Menus/Hud/TrapSnare/Vines", Select(host, 4));
 			Assert.Equal(AvatarBoard.InjuredState.Snared, Board.avatarInGame.AvatarInjured);
@@ -170,7 +161,7 @@ public class ContentTests
 	[Fact]
 	public void ASlowTrapOfTwoRoundsTakesTwoOffTwoRollsAndTheDeathTileLoses()
 	{
-		using (Host host = Play(1, 5))
+		using (Host host = Play(5))
 		{
 			NewFlowController.LoseGameReason reason = NewFlowController.LoseGameReason.None;
 			NewFlowController.Instance.OnEndLevel += (w, s, win, r) => reason = r;
@@ -182,14 +173,14 @@ public class ContentTests
 
 			Assert.Equal("Tile_0_8", At());
 			Assert.Equal(NewFlowController.LoseGameReason.LandOnDeathTile, reason);
-			Assert.True(Host.Screen("m_uiResultsLose").gameObject.activeSelf);
+			Assert.True(Host.Open("m_uiResultsLose"));
 		}
 	}
 
 	[Fact]
 	public void ABonusGivesItsShieldAndATreasureItsCoinsOnce()
 	{
-		using (Host host = Play(1, 3))
+		using (Host host = Play(3))
 		{
 			Assert.Contains("sprite bonus_lifePlus UI Root/Menus/Hud/BonusAnimator/bonusSplash(Clone)/Badge/lifePlusObject(Clone)", Select(host, 3, 2));
 			Assert.Contains("sprite jow_shield", host.Run("wait 1", "show"));
@@ -206,7 +197,7 @@ public class ContentTests
 	[Fact]
 	public void TheMysteryRouletteShowsItsResultAndAppliesIt()
 	{
-		using (Host host = Play(1, 10))
+		using (Host host = Play(10))
 		{
 			MysteryTile.MysteryResult result = MysteryTile.MysteryResult.None;
 			Board.OnSolveMystery += r => result = r;
@@ -225,7 +216,7 @@ public class ContentTests
 	[Fact]
 	public void AShortcutTakesTheAvatarToItsTargetOnTheFirstRow()
 	{
-		using (Host host = Play(1, 10))
+		using (Host host = Play(10))
 		{
 			Select(host, 2);
 
@@ -236,7 +227,7 @@ public class ContentTests
 	[Fact]
 	public void AnOddRollTakesTheCrossroadsBranch()
 	{
-		using (Host host = Play(1, 10))
+		using (Host host = Play(10))
 		{
 			Assert.Contains("Tile_0_6/tileCrossroads(Clone)/BottomRight_TopRight/Icon", Select(host, 6));
 			Assert.Equal("Tile_0_6", At());
@@ -249,7 +240,7 @@ public class ContentTests
 	[Fact]
 	public void APressureSwitchOpensItsDoorForAWhileAndAPressureTrapHitsTheAvatarInItsArea()
 	{
-		using (Host host = Play(1, 11))
+		using (Host host = Play(11))
 		{
 			Select(host, 2);
 			Assert.False(TileAt(0, 4).Locked);
@@ -270,7 +261,7 @@ public class ContentTests
 	[Fact]
 	public void LimitedMovesCountDownOnTheHudAndRunningOutLoses()
 	{
-		using (Host host = Play(1, 4))
+		using (Host host = Play(4))
 		{
 			NewFlowController.LoseGameReason reason = NewFlowController.LoseGameReason.None;
 			NewFlowController.Instance.OnEndLevel += (w, s, win, r) => reason = r;
@@ -284,14 +275,14 @@ public class ContentTests
 
 			Assert.Equal(0, Grid.CurrentAmountOfMoves);
 			Assert.Equal(NewFlowController.LoseGameReason.NoMoreMoves, reason);
-			Assert.True(Host.Screen("m_uiResultsLose").gameObject.activeSelf);
+			Assert.True(Host.Open("m_uiResultsLose"));
 		}
 	}
 
 	[Fact]
 	public void StaminaMovesOnAFullGaugeAndAnEarthquakeShakesTheAvatarBack()
 	{
-		using (Host host = Play(1, 7))
+		using (Host host = Play(7))
 		{
 			host.Run("key F5", "key F5", "wait 2");
 			Assert.Equal("Tile_0_1", At());
@@ -308,7 +299,7 @@ public class ContentTests
 	[Fact]
 	public void TheFollowerSetsOffAfterItsWaitAndCatchingTheAvatarLoses()
 	{
-		using (Host host = Play(1, 9))
+		using (Host host = Play(9))
 		{
 			NewFlowController.LoseGameReason reason = NewFlowController.LoseGameReason.None;
 			NewFlowController.Instance.OnEndLevel += (w, s, win, r) => reason = r;
@@ -320,14 +311,14 @@ public class ContentTests
 			host.Run("wait 4");
 
 			Assert.Equal(NewFlowController.LoseGameReason.FollowerHit, reason);
-			Assert.True(Host.Screen("m_uiResultsLose").gameObject.activeSelf);
+			Assert.True(Host.Open("m_uiResultsLose"));
 		}
 	}
 
 	[Fact]
 	public void TheGroundFallsBehindTheAvatarAndTakesItIfItStays()
 	{
-		using (Host host = Play(1, 11))
+		using (Host host = Play(11))
 		{
 			NewFlowController.LoseGameReason reason = NewFlowController.LoseGameReason.None;
 			NewFlowController.Instance.OnEndLevel += (w, s, win, r) => reason = r;

@@ -160,7 +160,7 @@ public class EditorTests : IDisposable
 		host.Run("click 377 12", "click 370 162", "wait 3");
 		string shown = host.Run("show");
 
-		Assert.Equal(49, shown.Split('\n').Count(l => l.Contains("GameContent(Clone)/GameCamera/GridContent/GameGrid/Normal")));
+		Assert.Equal(49, Host.Lines(shown, "GameContent(Clone)/GameCamera/GridContent/GameGrid/Normal"));
 		Assert.Equal("5323662", Rows().Substring(0, 7));
 		Assert.Contains("gui Button (x:322.00, y:25.00, width:300.00, height:25.00) \"BackToEditor\"", shown);
 		host.Run("drag 561 561 481 561", "wait 3");
@@ -229,11 +229,6 @@ public class EditorTests : IDisposable
 /// </summary>
 public class BoardViewAndDebugTests
 {
-	static Host Play()
-	{
-		return PlayTests.Play();
-	}
-
 	static Vector2 At(string shown, string path)
 	{
 		Match m = Regex.Match(shown, Regex.Escape(path) + @" \((-?\d+),(-?\d+)\)");
@@ -245,7 +240,7 @@ public class BoardViewAndDebugTests
 	[Fact]
 	public void DraggingMovesTheBoardUnderTheFingerAndTheSignHidesAndShowsTheGrid()
 	{
-		using (Host host = Play())
+		using (Host host = new Host().Start().Play())
 		{
 			Vector2 before = At(host.Run("show"), Start);
 			Vector2 after = At(host.Run("drag 300 750 100 550", "wait 2", "show"), Start);
@@ -258,14 +253,14 @@ public class BoardViewAndDebugTests
 			Assert.True(((UIHud)Host.Screen("m_uiHud")).HideGameGridContent);
 			string shown = host.Run("drag 320 620 320 800", "wait 1", "show");
 			Assert.Contains("label \"HIDE GRID\"", shown);
-			Assert.Equal(49, shown.Split('\n').Count(l => l.Contains("GameGrid/Normal")));
+			Assert.Equal(49, Host.Lines(shown, "GameGrid/Normal"));
 		}
 	}
 
 	[Fact]
 	public void AMatchEndsTheDragAndTheCameraFollowsTheAvatarAgain()
 	{
-		using (Host host = Play())
+		using (Host host = new Host().Start().Play())
 		{
 			Vector2 avatar = At(host.Run("show"), Avatar);
 			host.Run("drag 300 750 100 550", "wait 1", "drag 561 561 481 561", "wait 4");
@@ -279,7 +274,7 @@ public class BoardViewAndDebugTests
 	public void DebugPanelKeysCheatsAndOverlaysWork()
 	{
 		Scenes.Development = true;
-		using (Host host = Play())
+		using (Host host = new Host().Start().Play())
 		{
 			string shown = host.Run("show");
 			Assert.Contains("gui Box (x:0.00, y:10.00, width:100.00, height:20.00) \"version 1.2\"", shown);

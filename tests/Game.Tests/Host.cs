@@ -32,6 +32,46 @@ public class Host : IDisposable
 		return Output.ToString();
 	}
 
+	/// <summary>
+	/// From the welcome screen, with progress up to the stage as earlier play would leave it: the map turned to the world,
+	/// the stage's tile picked and Play pressed, until the board is up. Refills are random: seeded here, they do not hang on
+	/// what ran before play.
+	/// </summary>
+	public Host Play(int stage = 1, int world = 1)
+	{
+		Run("wait 2");
+		PlayerDataController player = PlayerDataController.Instance;
+		if (player.CurrentWorld < world || player.CurrentWorld == world && player.CurrentStage < stage)
+		{
+			player.SetCurrentWorld(world);
+			player.SetCurrentStage(stage);
+		}
+		Run("send WelcomeScreen/PlayButton", "wait 1");
+		for (int w = 1; w < world; w++) Run("send ArrowRight", "wait 1");
+		Run("send Map" + world + "/Tiles/Tile" + stage, "wait 1");
+		Engine.Seed = 1;
+		Run("send PreMatch/PlayButton", "wait 3");
+		return this;
+	}
+
+	/// <summary>
+	/// The stage ends won, as play ends it; what shows then.
+	/// </summary>
+	public string Win()
+	{
+		StageManager.Instance.FinishCurrentStageWithVictory();
+		return Run("wait 0.5", "show");
+	}
+
+	/// <summary>
+	/// The stage ends lost for the reason, as play ends it; what shows then.
+	/// </summary>
+	public string Lose(NewFlowController.LoseGameReason reason = NewFlowController.LoseGameReason.NoMoreMoves)
+	{
+		StageManager.Instance.FinishCurrentStageWithLoss(reason);
+		return Run("wait 0.5", "show");
+	}
+
 	public static T Find<T>() where T : UnityEngine.Object
 	{
 		return (T)UnityEngine.Object.FindObjectOfType(typeof(T));

@@ -5,26 +5,6 @@ public class MenuTests
 {
 	const string Tiles = "UI Root/Menus/MapSelect/PanelMap/Map";
 
-	/// <summary>
-	/// From the welcome screen to the map, the stage (open as earlier play would leave it) picked and played until its
-	/// board is up.
-	/// </summary>
-	static void PlayStage(Host host, int stage = 1)
-	{
-		host.Run("wait 2");
-		PlayerDataController.Instance.SetCurrentStage(stage);
-		host.Run("send PlayButton", "wait 1", "send Map1/Tiles/Tile" + stage, "wait 1", "send PreMatch/PlayButton", "wait 3");
-	}
-
-	/// <summary>
-	/// The stage reaches its end as play does, and the results come up.
-	/// </summary>
-	static string Win(Host host)
-	{
-		StageManager.Instance.FinishCurrentStageWithVictory();
-		return host.Run("wait 1", "show");
-	}
-
 	[Fact]
 	public void MapArrowsSwipeAndZoomChangeTheWorldAndOnlyOpenStagesTakeATouch()
 	{
@@ -68,10 +48,9 @@ public class MenuTests
 	[Fact]
 	public void WinShowsScoreAndGradeGivesRewardsOpensTheNextStageAndContinueRetryQuitWork()
 	{
-		using (Host host = new Host().Start())
+		using (Host host = new Host().Start().Play())
 		{
-			PlayStage(host);
-			string shown = Win(host);
+			string shown = host.Win();
 
 			Assert.Contains("label \"600\" UI Root/Menus/ResultsWin/Score", shown);
 			Assert.Contains("sprite medal_silver UI Root/Menus/ResultsWin/Grade2", shown);
@@ -85,11 +64,11 @@ public class MenuTests
 			Assert.Contains("label \"Level 1-2\" UI Root/Menus/PreMatch/Title", host.Run("send ResultsWin/Continue", "wait 3", "show"));
 			Assert.Equal(2, StageManager.Instance.CurrentStage);
 			host.Run("send PreMatch/PlayButton", "wait 1");
-			Win(host);
+			host.Win();
 			Assert.Contains("label \"600\" UI Root/Menus/PreMatch/BestScore", host.Run("send ResultsWin/Retry", "wait 3", "show"));
 			Assert.Equal(2, StageManager.Instance.CurrentStage);
 			host.Run("send PreMatch/PlayButton", "wait 1");
-			Win(host);
+			host.Win();
 			shown = host.Run("send ResultsWin/Quit", "wait 1", "show");
 
 			Assert.True(Host.Open("m_uiMapSelect"));
@@ -101,10 +80,9 @@ public class MenuTests
 	[Fact]
 	public void ProgressIsSavedAndLoadedOnTheNextStart()
 	{
-		using (Host host = new Host().Start())
+		using (Host host = new Host().Start().Play())
 		{
-			PlayStage(host);
-			Win(host);
+			host.Win();
 			host.Run("send ResultsWin/Quit", "wait 1", "quit");
 			host.Start();
 			string shown = host.Run("wait 2", "send PlayButton", "wait 1", "send Map1/Tiles/Tile1", "wait 1", "show");
@@ -129,12 +107,11 @@ public class MenuTests
 	[InlineData(0, true, GradeType.Bronze, 0)]
 	public void GradeAndRewardFollowTheMissionsDone(int coinsTaken, bool bonusTaken, GradeType grade, int coins)
 	{
-		using (Host host = new Host().Start())
+		using (Host host = new Host().Start().Play(3))
 		{
-			PlayStage(host, 3);
 			PlayerDataController.Instance.SetCoins(coinsTaken);
 			MissionController.Instance.BonusActivated = bonusTaken;
-			Win(host);
+			host.Win();
 
 			Assert.Equal(grade, PontuationManager.Instance.Grade);
 			Assert.Equal(coins, PlayerDataController.Instance.Coins);
@@ -145,15 +122,14 @@ public class MenuTests
 	[Fact]
 	public void TheNoDamageBonusGoesOnlyToAStagePlayedWithoutDamage()
 	{
-		using (Host host = new Host().Start())
+		using (Host host = new Host().Start().Play())
 		{
-			PlayStage(host);
-			Win(host);
+			host.Win();
 			int unhurt = PontuationManager.Instance.Score;
 			host.Run("send ResultsWin/Retry", "wait 3", "send PreMatch/PlayButton", "wait 1");
 			PlayerDataController.Instance.SetHealth(-10);
 			PlayerDataController.Instance.SetHealth(10);
-			Win(host);
+			host.Win();
 
 			Assert.Equal(unhurt - 300, PontuationManager.Instance.Score);
 		}
@@ -183,16 +159,15 @@ public class MenuTests
 	[Fact]
 	public void BestResultsAreKeptOnlyWhenBetterAndTheNextStageOpensOnce()
 	{
-		using (Host host = new Host().Start())
+		using (Host host = new Host().Start().Play())
 		{
-			PlayStage(host);
-			Win(host);
+			host.Win();
 			host.Run("send ResultsWin/Retry", "wait 3", "send PreMatch/PlayButton", "wait 1");
 			MissionController.Instance.CombinationLimit = 2;
-			Win(host);
+			host.Win();
 			host.Run("send ResultsWin/Retry", "wait 3", "send PreMatch/PlayButton", "wait 1");
 			MissionController.Instance.PowerUpActivated = true;
-			Win(host);
+			host.Win();
 			PlayerPerformance best = PlayerDataController.Instance.GetStagePerformance("level1-1");
 
 			Assert.Equal(GradeType.Bronze, PontuationManager.Instance.Grade);

@@ -12,28 +12,12 @@ public class MetaTests
 {
 	static PlayerDataController Player { get { return PlayerDataController.Instance; } }
 
-	static Host Play(int stage = 1)
-	{
-		Host host = new Host().Start();
-		host.Run("wait 2");
-		Player.SetCurrentStage(stage);
-		host.Run("send PlayButton", "wait 1", "send Map1/Tiles/Tile" + stage, "wait 1", "send PreMatch/PlayButton", "wait 3");
-		Engine.Seed = 1;
-		return host;
-	}
-
-	static string Lose(Host host, Reason reason = Reason.NoMoreMoves)
-	{
-		StageManager.Instance.FinishCurrentStageWithLoss(reason);
-		return host.Run("wait 0.5", "show");
-	}
-
 	[Fact]
 	public void LosingTakesALifeGivesNoRewardAndShowsTheResultsWithRetryAndQuit()
 	{
-		using (Host host = Play())
+		using (Host host = new Host().Start().Play())
 		{
-			string shown = Lose(host);
+			string shown = host.Lose();
 
 			Assert.Contains("label \"YOU LOSE 1 LIFE\" UI Root/Menus/ResultsLose/Lives", shown);
 			Assert.Equal(4, Host.Lines(shown, "sprite life_full UI Root/Menus/ResultsLose/"));
@@ -46,7 +30,7 @@ public class MetaTests
 			Assert.True(StageManager.Instance.IsPlaying);
 			Assert.Equal(4, Player.CurrentLives);
 			host.Run("send PreMatch/PlayButton", "wait 1");
-			Lose(host);
+			host.Lose();
 			shown = host.Run("send ResultsLose/Quit", "wait 1", "show");
 
 			Assert.True(Host.Open("m_uiMapSelect"));
@@ -66,7 +50,7 @@ public class MetaTests
 	[InlineData(Reason.LandOnDeathTile)]
 	public void EachWayOfLosingTakesOneLife(Reason reason)
 	{
-		using (Host host = Play())
+		using (Host host = new Host().Start().Play())
 		{
 			Reason ended = Reason.None;
 			NewFlowController.Instance.OnEndLevel += (w, s, win, r) => ended = r;
@@ -86,7 +70,7 @@ public class MetaTests
 	[Fact]
 	public void LeavingTheGameMidStageCostsALife()
 	{
-		using (Host host = Play())
+		using (Host host = new Host().Start().Play())
 		{
 			host.Run("quit");
 			host.Start();
@@ -99,7 +83,7 @@ public class MetaTests
 	[Fact]
 	public void PauseResumesAndAsksBeforeARestartThatCostsALifeOrAQuitThatCountsAsALoss()
 	{
-		using (Host host = Play())
+		using (Host host = new Host().Start().Play())
 		{
 			Reason ended = Reason.None;
 			NewFlowController.Instance.OnEndLevel += (w, s, win, r) => ended = r;
@@ -141,7 +125,7 @@ public class MetaTests
 	[Fact]
 	public void WithNoLifeLeftRestartAsksToBuyAndQuitDoesNotAsk()
 	{
-		using (Host host = Play())
+		using (Host host = new Host().Start().Play())
 		{
 			Player.SetLives(-4);
 			host.Run("send Hud/PauseButton", "wait 1", "send Pause/Restart", "send PausePopUp/Yes", "wait 3", "send PreMatch/PlayButton", "wait 1");
@@ -161,10 +145,10 @@ public class MetaTests
 	[Fact]
 	public void WithNoLifeLeftRetryAndPlayAskToBuyOneAndTheShopSellsIt()
 	{
-		using (Host host = Play())
+		using (Host host = new Host().Start().Play())
 		{
 			Player.SetLives(-4);
-			Lose(host);
+			host.Lose();
 			Player.SetCoins(50);
 			string shown = host.Run("send ResultsLose/Retry", "wait 1", "show");
 
@@ -178,7 +162,7 @@ public class MetaTests
 
 			host.Run("send ResultsLose/Retry", "wait 3", "send PreMatch/PlayButton", "wait 1");
 			Assert.True(StageManager.Instance.IsPlaying);
-			Lose(host);
+			host.Lose();
 			host.Run("send ResultsLose/Quit", "wait 1", "send Map1/Tiles/Tile1", "wait 1", "send PreMatch/PlayButton", "wait 1");
 			Assert.True(Host.Open("m_needToBuyPopUp"));
 			Assert.False(StageManager.Instance.IsPlaying);
@@ -287,7 +271,7 @@ public class MetaTests
 	[Fact]
 	public void PauseShowsTheStageMissionsAsPlayDoesThem()
 	{
-		using (Host host = Play(3))
+		using (Host host = new Host().Start().Play(3))
 		{
 			const string check = " UI Root/Menus/Pause/Mission1/Check";
 			Assert.Contains("sprite pre_match_mission_feedback_uncomplete" + check, host.Run("send Hud/PauseButton", "wait 1", "show"));
@@ -305,7 +289,7 @@ public class MetaTests
 	[Fact]
 	public void UsingTheForbiddenDiceFailsTheMission()
 	{
-		using (Host host = Play(2))
+		using (Host host = new Host().Start().Play(2))
 		{
 			host.Run("send Tutorial/CloseButton", "wait 1");
 			Assert.Equal(CurrentMission.WithoutUsing, MissionController.Instance.CurrentMission_1);
@@ -319,10 +303,10 @@ public class MetaTests
 	[Fact]
 	public void ProfileShowsProgressAndGrades()
 	{
-		using (Host host = Play())
+		using (Host host = new Host().Start().Play())
 		{
-			StageManager.Instance.FinishCurrentStageWithVictory();
-			string shown = host.Run("wait 1", "send ResultsWin/Quit", "wait 1", "send ProfileButton", "wait 1", "show");
+			host.Win();
+			string shown = host.Run("send ResultsWin/Quit", "wait 1", "send ProfileButton", "wait 1", "show");
 
 			Assert.Contains("label \"WORLD 1 - LEVEL 2\" UI Root/Menus/Avatar/Profile/WorldLevel", shown);
 			Assert.Contains("label \"100.0%\" UI Root/Menus/Avatar/Profile/Silver", shown);
@@ -366,10 +350,10 @@ public class MetaTests
 	[Fact]
 	public void TheBossStagePlaysItsThemeUntilTheMapTakesTheThemeBack()
 	{
-		using (Host host = Play(12))
+		using (Host host = new Host().Start().Play(12))
 		{
 			Assert.Contains("music BossTheme", host.Run("show"));
-			Lose(host);
+			host.Lose();
 			Assert.Contains("music Theme", host.Run("send ResultsLose/Quit", "wait 1", "show"));
 		}
 	}
@@ -377,18 +361,17 @@ public class MetaTests
 	[Fact]
 	public void MusicAndEffectsPlayByNameAndTheMapTurnsThemOffAndOn()
 	{
-		using (Host host = Play())
+		using (Host host = new Host().Start().Play())
 		{
 			Assert.Contains("music Theme", host.Run("show"));
-			StageManager.Instance.FinishCurrentStageWithVictory();
-			Assert.Contains("sound Win", host.Run("wait 0.5", "show"));
+			Assert.Contains("sound Win", host.Win());
 			host.Run("send ResultsWin/Quit", "wait 1");
 			Player.SetExperience(60);
 			Assert.Contains("sound LevelUp", host.Run("show"));
 
 			string shown = host.Run("wait 1", "send SoundButton", "send Map1/Tiles/Tile1", "wait 1", "send PreMatch/PlayButton", "wait 3", "show");
 			Assert.DoesNotContain("music", shown);
-			Assert.DoesNotContain("sound", Lose(host));
+			Assert.DoesNotContain("sound", host.Lose());
 			shown = host.Run("send ResultsLose/Quit", "wait 1", "send SoundButton", "show");
 			Assert.Contains("button sprite icon_sound_on UI Root/Menus/MapSelect/SoundButton", shown);
 			Assert.Contains("music Theme", shown);

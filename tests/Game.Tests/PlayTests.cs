@@ -9,15 +9,6 @@ using Xunit;
 /// </summary>
 public class PlayTests
 {
-	internal static Host Play()
-	{
-		Host host = new Host().Start();
-		host.Run("wait 2", "send WelcomeScreen/PlayButton", "wait 1", "send Map1/Tiles/Tile1", "wait 1", "send PreMatch/PlayButton", "wait 3");
-		// Refills are random: seeded here, they do not hang on what ran before play.
-		Engine.Seed = 1;
-		return host;
-	}
-
 	static GameGrid Grid { get { return StageManager.Instance.GameGrid; } }
 
 	static string Row(int y)
@@ -33,16 +24,16 @@ public class PlayTests
 	[Fact]
 	public void PlayFillsTheStageGridAndAMatchingDragBlowsAndRefills()
 	{
-		using (Host host = Play())
+		using (Host host = new Host().Start().Play())
 		{
-			Assert.Equal(49, host.Run("show").Split('\n').Count(l => l.Contains("GameGrid/Normal")));
+			Assert.Equal(49, Host.Lines(host.Run("show"), "GameGrid/Normal"));
 			Assert.Equal("4124414", Row(6));
 			Assert.Equal("5323662", Row(0));
 			Assert.Equal(Tile.TileType.Start, StageManager.Instance.GameBoard.avatarInGame.MyBoardPosition.m_type);
 
 			string shown = host.Run("drag 561 561 481 561", "wait 3", "show");
 
-			Assert.Equal(49, shown.Split('\n').Count(l => l.Contains("GameGrid/Normal")));
+			Assert.Equal(49, Host.Lines(shown, "GameGrid/Normal"));
 			Assert.Contains("sprite NormalOne GameCamera/GridContent/GameGrid/NormalOne(Clone)/Sprite (561,561)", shown);
 			Assert.NotEqual("444", Row(6).Substring(3, 3));
 			Assert.Equal("2421343", Row(5));
@@ -52,21 +43,21 @@ public class PlayTests
 	[Fact]
 	public void OneDiceValueWalksTheAvatarThatManyTilesAndFillsTheGauge()
 	{
-		using (Host host = Play())
+		using (Host host = new Host().Start().Play())
 		{
 			host.Run("drag 561 561 481 561", "wait 3");
 
 			Assert.Equal("Tile_0_4", AvatarTile());
 			Assert.Equal(4f, Grid.GaugeValue);
 			Assert.True(Grid.FilledBar.GetComponentInChildren<tk2dUIProgressBar>().Value > 0f);
-			Assert.False(Host.Screen("m_uiSelectNumberPopUp").gameObject.activeSelf);
+			Assert.False(Host.Open("m_uiSelectNumberPopUp"));
 		}
 	}
 
 	[Fact]
 	public void ASwapWithoutAMatchBouncesBackAndCostsNothing()
 	{
-		using (Host host = Play())
+		using (Host host = new Host().Start().Play())
 		{
 			string before = host.Run("show");
 			string during = host.Run("drag 240 320 240 400 4", "show");
@@ -83,7 +74,7 @@ public class PlayTests
 	[Fact]
 	public void StonesFallingIntoAMatchBlowInTheSameMove()
 	{
-		using (Host host = Play())
+		using (Host host = new Host().Start().Play())
 		{
 			int blows = 0;
 			Grid.OnExplodeStones += e => blows++;
@@ -98,21 +89,21 @@ public class PlayTests
 	[Fact]
 	public void TwoDiceValuesAreChosenInThePopUpAndTheChoiceReachesTheEnd()
 	{
-		using (Host host = Play())
+		using (Host host = new Host().Start().Play())
 		{
 			host.Run("drag 561 561 481 561", "wait 3");
 			string shown = host.Run("drag 79 79 159 79", "wait 3", "show");
 
 			Assert.Contains("button sprite UIButtonNumber3", shown);
 			Assert.Contains("button sprite UIButtonNumber5", shown);
-			Assert.Equal(4, shown.Split('\n').Count(l => l.StartsWith("sprite number_off")));
+			Assert.Equal(4, Host.Lines(shown, "sprite number_off"));
 			Assert.False(Grid.AcceptClick);
 
 			host.Run("touch 520 540", "wait 4");
 
 			Assert.Equal("Tile_2_3", AvatarTile());
 			Assert.False(StageManager.Instance.IsPlaying);
-			Assert.True(Host.Screen("m_uiResultsWin").gameObject.activeSelf);
+			Assert.True(Host.Open("m_uiResultsWin"));
 			Assert.True(PontuationManager.Instance.Score > 0);
 		}
 	}

@@ -59,17 +59,6 @@ public class ServicesTests : IDisposable
 		return ParseObject.GetQuery("Friends").WhereEqualTo("fbid", "local-player").FirstAsync().Result;
 	}
 
-	static void Play(Host host, int stage)
-	{
-		host.Run("send WelcomeScreen/PlayButton", "wait 1", "send Map1/Tiles/Tile" + stage, "wait 1", "send PreMatch/PlayButton", "wait 2");
-	}
-
-	static void Win(Host host)
-	{
-		StageManager.Instance.FinishCurrentStageWithVictory();
-		host.Run("wait 1");
-	}
-
 	static GPGAchievementMetadata PlayGames(string id)
 	{
 		return PlayGameServices.getAllAchievementMetadata().Find(a => a.achievementId == id);
@@ -84,11 +73,9 @@ public class ServicesTests : IDisposable
 	[Fact]
 	public void AWinCountsAchievementsReportsThemToPlayGamesAndTheProfileShowsTheLast()
 	{
-		using (Host host = new Host().Start())
+		using (Host host = new Host().Start().Play())
 		{
-			host.Run("wait 2");
-			Play(host, 1);
-			Win(host);
+			host.Win();
 			host.Run("send ResultsWin/Quit", "wait 1");
 
 			Assert.Contains("[PlayGameServices] unlockAchievement achievement_first_victory", log.ToString());
@@ -101,16 +88,14 @@ public class ServicesTests : IDisposable
 	[Fact]
 	public void TheLastAchievementAndTheProgressOfEachAreSavedAndReloaded()
 	{
-		using (Host host = new Host().Start())
+		using (Host host = new Host().Start().Play())
 		{
-			host.Run("wait 2");
-			Play(host, 1);
 			PlayerDataController.Instance.SetCoins(4);
-			Win(host);
+			host.Win();
 			host.Run("send ResultsWin/Retry", "wait 3", "send PreMatch/PlayButton", "wait 2");
 			PlayerDataController.Instance.SetCoins(5);
 			MissionController.Instance.CombinationLimit = 2;
-			Win(host);
+			host.Win();
 			host.Run("send ResultsWin/Quit", "wait 1");
 
 			Assert.Equal("GOLDEN", Profile(host));
@@ -128,20 +113,12 @@ public class ServicesTests : IDisposable
 	/// <summary>
 	/// Stage 1-2 has a tutorial of three pages at its start.
 	/// </summary>
-	static string PlayStage2(Host host)
-	{
-		host.Run("wait 2");
-		PlayerDataController.Instance.SetCurrentStage(2);
-		Play(host, 2);
-		return host.Run("show");
-	}
-
 	[Fact]
 	public void TutorialPagesGoOnAndBackAndCloseOnTheStageThatHasThem()
 	{
 		using (Host host = new Host().Start())
 		{
-			string shown = PlayStage2(host);
+			string shown = host.Play(2).Run("show");
 
 			Assert.Contains("label \"Your health\" UI Root/Menus/Tutorial/Title", shown);
 			Assert.Contains("sprite tutorial_health1 UI Root/Menus/Tutorial/Pages/Health1(Clone) (320,480)", shown);
@@ -162,11 +139,10 @@ public class ServicesTests : IDisposable
 	{
 		using (Host host = new Host().Start())
 		{
-			PlayStage2(host);
-			host.Run("send Tutorial/CloseButton", "wait 1", "quit");
+			host.Play(2).Run("send Tutorial/CloseButton", "wait 1", "quit");
 			host.Start();
 
-			Assert.DoesNotContain("Tutorial/", PlayStage2(host));
+			Assert.DoesNotContain("Tutorial/", host.Play(2).Run("show"));
 			Assert.False(StageManager.Instance.IsPause);
 		}
 	}
@@ -174,11 +150,8 @@ public class ServicesTests : IDisposable
 	[Fact]
 	public void ClosingThePowerUpTutorialOffersAFreeMove()
 	{
-		using (Host host = new Host().Start())
+		using (Host host = new Host().Start().Play(3))
 		{
-			host.Run("wait 2");
-			PlayerDataController.Instance.SetCurrentStage(3);
-			Play(host, 3);
 
 			Assert.Contains("label \"Power-ups\" UI Root/Menus/Tutorial/Title", host.Run("show"));
 			Assert.Contains("UI Root/Menus/PowerUpPopUp/Panel/UIPowerUpPopUpButton_0_FreeMove", host.Run("send Tutorial/CloseButton", "wait 1", "show"));
@@ -197,8 +170,7 @@ public class ServicesTests : IDisposable
 			Assert.Equal(1, Cloud().Get<int>("stage"));
 			PlayerDataController.Instance.SetCoins(30);
 			Assert.Equal(30, Cloud().Get<int>("coins"));
-			Play(host, 1);
-			Win(host);
+			host.Play().Win();
 			Assert.Equal(2, Cloud().Get<int>("stage"));
 		}
 	}
@@ -229,8 +201,7 @@ public class ServicesTests : IDisposable
 		using (Host phone = new Host().Start())
 		{
 			phone.Run("wait 2", "send FacebookButton", "wait 1");
-			Play(phone, 1);
-			Win(phone);
+			phone.Play().Win();
 			phone.Run("quit");
 		}
 		using (Host host = new Host().Start())
@@ -264,8 +235,7 @@ public class ServicesTests : IDisposable
 		LogIn("f1 First").Dispose();
 		using (Host second = LogIn("f2 Second"))
 		{
-			Play(second, 1);
-			Win(second);
+			second.Play().Win();
 		}
 		string friends = Path.Combine(store, "friends.txt");
 		File.WriteAllLines(friends, new[] { "f1 First", "f2 Second", "f3 Third" });
@@ -296,18 +266,17 @@ public class ServicesTests : IDisposable
 			Assert.Equal(new[] { "UIFriendTile_1", "UIFriendTile_2" }, friends.Select(f => f.name));
 			Assert.All(friends, f => Assert.Equal(256, f.GetComponentInChildren<UITexture>().material.mainTexture.width));
 			host.Run("send ZoomButton", "wait 1.5", "send Map1/Tiles/Tile1", "wait 1", "send PreMatch/PlayButton", "wait 2");
-			Win(host);
-			shown = host.Run("show");
+			shown = host.Win();
 
 			Assert.Contains("label \"ME\" UI Root/Menus/FacebookSharePopUp/PlayerName", shown);
 			Assert.Contains("label \"FIRST\" UI Root/Menus/FacebookSharePopUp/FriendName", shown);
-			Assert.False(Host.Screen("m_uiResultsWin").gameObject.activeSelf);
+			Assert.False(Host.Open("m_uiResultsWin"));
 			shown = host.Run("send FacebookSharePopUp/ShareButton", "wait 1", "show");
 
 			Assert.Contains("[Facebook] post: Me - 600 pts - bested First - 0 pts - score", log.ToString());
 			Assert.Contains("label \"SHARE SUCCESSFUL !\"", shown);
 			host.Run("send GenericPopUp/OkButton", "wait 1");
-			Assert.True(Host.Screen("m_uiResultsWin").gameObject.activeSelf);
+			Assert.True(Host.Open("m_uiResultsWin"));
 		}
 	}
 
@@ -316,15 +285,14 @@ public class ServicesTests : IDisposable
 	{
 		using (Host host = LogInWithFriends())
 		{
-			Play(host, 1);
-			Win(host);
+			host.Play().Win();
 			host.Run("send FacebookSharePopUp/NoThanksButton", "wait 1");
 
-			Assert.True(Host.Screen("m_uiResultsWin").gameObject.activeSelf);
+			Assert.True(Host.Open("m_uiResultsWin"));
 			host.Run("send ResultsWin/Retry", "wait 3", "send PreMatch/PlayButton", "wait 2");
-			Win(host);
-			Assert.True(Host.Screen("m_uiResultsWin").gameObject.activeSelf);
-			Assert.False(Host.Screen("m_uiFacebookSharePopUp").gameObject.activeSelf);
+			host.Win();
+			Assert.True(Host.Open("m_uiResultsWin"));
+			Assert.False(Host.Open("m_uiFacebookSharePopUp"));
 			Assert.DoesNotContain("[Facebook] post:", log.ToString());
 		}
 	}
@@ -337,35 +305,30 @@ public class ServicesTests : IDisposable
 		return "[GoogleAnalytics] event category=All action=" + action + " label=" + label + Environment.NewLine;
 	}
 
-	static void Lose(Host host)
-	{
-		host.Run("send ResultsLose/Retry", "wait 3", "send PreMatch/PlayButton", "wait 2");
-		StageManager.Instance.FinishCurrentStageWithLoss(NewFlowController.LoseGameReason.NoMoreMoves);
-		host.Run("wait 1");
-	}
-
 	[Fact]
 	public void LevelStartAndEndLevelUpLostLivesAndPurchasesGoToAnalytics()
 	{
 		using (Host host = Launch(new Host().Start()))
 		{
-			host.Run("wait 2");
-			Play(host, 1);
+			host.Play();
 			Assert.Contains(Hit("First Start Of A Level", "1_1"), log.ToString());
 			Assert.Contains(Hit("World Started", "1"), log.ToString());
-			Win(host);
+			host.Win();
 			Assert.Contains(Hit("First End Of A Level", "1_1"), log.ToString());
 			for (int i = 0; i < 2; i++)
 			{
 				host.Run("send ResultsWin/Retry", "wait 3", "send PreMatch/PlayButton", "wait 2");
-				Win(host);
+				host.Win();
 			}
 			Assert.Contains(Hit("Player Level Up - Level 1 and 2", "(0-10)"), log.ToString());
 			host.Run("send ResultsWin/Retry", "wait 3", "send PreMatch/PlayButton", "wait 2");
-			StageManager.Instance.FinishCurrentStageWithLoss(NewFlowController.LoseGameReason.NoMoreHealth);
-			host.Run("wait 1");
+			host.Lose(NewFlowController.LoseGameReason.NoMoreHealth);
 			Assert.Contains(Hit("Lose a Level: Dead", "1_1"), log.ToString());
-			for (int i = 0; i < 4; i++) Lose(host);
+			for (int i = 0; i < 4; i++)
+			{
+				host.Run("send ResultsLose/Retry", "wait 3", "send PreMatch/PlayButton", "wait 2");
+				host.Lose();
+			}
 			Assert.Contains(Hit("Lose a Level: No More Movement", "1_1"), log.ToString());
 			Assert.Contains(Hit("The Player Has Lost All Their Lifes: For The First Time", "1_1"), log.ToString());
 
@@ -385,15 +348,11 @@ public class ServicesTests : IDisposable
 	{
 		using (Host host = Launch(new Host().Start()))
 		{
-			host.Run("wait 2");
-			Play(host, 1);
-			Win(host);
+			host.Play().Win();
 			host.Run("send ResultsWin/Quit", "wait 1", "send ShopButton", "wait 1", "send LivesTab", "wait 1", "touch 320 825", "send WaitingPopUp/CoinsItemBought/Ok", "quit");
 			Launch(host.Start());
 			log.GetStringBuilder().Clear();
-			host.Run("wait 2");
-			Play(host, 1);
-			Win(host);
+			host.Play().Win();
 			host.Run("send ResultsWin/Quit", "wait 1", "send ShopButton", "wait 1", "send LivesTab", "wait 1", "touch 320 825");
 
 			Assert.DoesNotContain("action=First Start Of A Level", log.ToString());

@@ -14,10 +14,10 @@ public class StartTests
 			Assert.Equal("Game", Application.loadedLevelName);
 			Assert.Contains("WelcomeScreen/PlayButton", shown);
 			Assert.Contains("music Theme", shown);
-			Assert.True(Host.Screen("m_uiWelcomeScreen").gameObject.activeSelf);
+			Assert.True(Host.Open("m_uiWelcomeScreen"));
 			foreach (string screen in new[] { "m_uiMapSelect", "m_uiHud", "m_uiPreMatch", "m_uiShop", "m_uiResultsWin" })
 			{
-				Assert.False(Host.Screen(screen).gameObject.activeSelf);
+				Assert.False(Host.Open(screen));
 			}
 			Assert.True(File.Exists(Path.Combine(host.DataPath, "playerData.txt")));
 		}
