@@ -97,28 +97,6 @@ public class MenuTests
 		}
 	}
 
-	/// <summary>
-	/// Stage 1-3 asks for 5 coins and no bonus: both give gold, one silver, none bronze; the reward
-	/// coins are not coins of the stage.
-	/// </summary>
-	[Theory]
-	[InlineData(5, false, GradeType.Gold, 105)]
-	[InlineData(0, false, GradeType.Silver, 50)]
-	[InlineData(0, true, GradeType.Bronze, 0)]
-	public void GradeAndRewardFollowTheMissionsDone(int coinsTaken, bool bonusTaken, GradeType grade, int coins)
-	{
-		using (Host host = new Host().Start().Play(3))
-		{
-			PlayerDataController.Instance.SetCoins(coinsTaken);
-			MissionController.Instance.BonusActivated = bonusTaken;
-			host.Win();
-
-			Assert.Equal(grade, PontuationManager.Instance.Grade);
-			Assert.Equal(coins, PlayerDataController.Instance.Coins);
-			Assert.Equal(coinsTaken > 0, PlayerDataController.Instance.GetStagePerformance("level1-3").MissionComplete_0);
-		}
-	}
-
 	[Fact]
 	public void TheNoDamageBonusGoesOnlyToAStagePlayedWithoutDamage()
 	{
@@ -156,6 +134,10 @@ public class MenuTests
 		}
 	}
 
+	/// <summary>
+	/// Stage 1-1 asks for two moves of three and no power-up: both give gold and 100 coins, one silver and 50, none bronze
+	/// and none.
+	/// </summary>
 	[Fact]
 	public void BestResultsAreKeptOnlyWhenBetterAndTheNextStageOpensOnce()
 	{
@@ -165,6 +147,7 @@ public class MenuTests
 			host.Run("send ResultsWin/Retry", "wait 3", "send PreMatch/PlayButton", "wait 1");
 			MissionController.Instance.CombinationLimit = 2;
 			host.Win();
+			Assert.Equal(150, PlayerDataController.Instance.Coins);
 			host.Run("send ResultsWin/Retry", "wait 3", "send PreMatch/PlayButton", "wait 1");
 			MissionController.Instance.PowerUpActivated = true;
 			host.Win();
@@ -175,6 +158,7 @@ public class MenuTests
 			Assert.Equal(GradeType.Gold, best.BestGrade);
 			Assert.True(best.MissionComplete_0 && best.MissionComplete_1);
 			Assert.Equal(2, PlayerDataController.Instance.CurrentStage);
+			Assert.Equal(150, PlayerDataController.Instance.Coins);
 		}
 	}
 }

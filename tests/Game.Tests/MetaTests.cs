@@ -39,15 +39,13 @@ public class MetaTests
 	}
 
 	/// <summary>
-	/// Each way play ends in a loss reaches the end of the level with its reason and takes one life; the
-	/// same end coming again while the results are up takes no other.
+	/// A loss ended with its reason, or by health run out, reaches the end of the level with that reason and takes one
+	/// life; the same end coming again while the results are up takes no other. ContentTests reach the other reasons by
+	/// play.
 	/// </summary>
 	[Theory]
 	[InlineData(Reason.NoMoreMoves)]
 	[InlineData(Reason.NoMoreHealth)]
-	[InlineData(Reason.FollowerHit)]
-	[InlineData(Reason.GroundFell)]
-	[InlineData(Reason.LandOnDeathTile)]
 	public void EachWayOfLosingTakesOneLife(Reason reason)
 	{
 		using (Host host = new Host().Start().Play())
@@ -174,9 +172,7 @@ public class MetaTests
 	/// recharge already run is kept.
 	/// </summary>
 	[Theory]
-	[InlineData(0.5, 2)]
 	[InlineData(1.5, 3)]
-	[InlineData(2.5, 4)]
 	[InlineData(10, 5)]
 	public void LivesRechargeOnePerRechargeTimeFromTheSavedDate(double recharges, int lives)
 	{

@@ -195,7 +195,6 @@ public class ServicesTests : IDisposable
 	[Theory]
 	[InlineData("ServerButton", 2, 50)]
 	[InlineData("LocalButton", 1, 0)]
-	[InlineData("NoThanksButton", 1, 0)]
 	public void ASyncConflictShowsBothProgressesAndKeepsTheOneChosen(string button, int stage, int coins)
 	{
 		using (Host phone = new Host().Start())

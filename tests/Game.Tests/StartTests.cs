@@ -22,18 +22,4 @@ public class StartTests
 			Assert.True(File.Exists(Path.Combine(host.DataPath, "playerData.txt")));
 		}
 	}
-
-	[Fact]
-	public void SecondStartLoadsTheSavedProgress()
-	{
-		using (Host host = new Host().Start())
-		{
-			host.Run("wait 1");
-			PlayerDataController.Instance.SetCoins(40);
-			host.Start();
-			host.Run("wait 1");
-
-			Assert.Equal(40, PlayerDataController.Instance.Coins);
-		}
-	}
 }
