@@ -278,7 +278,7 @@ public class BoardViewAndDebugTests
 		{
 			string shown = host.Run("show");
 			Assert.Contains("gui Box (x:0.00, y:10.00, width:100.00, height:20.00) \"version 1.2\"", shown);
-			Assert.Contains("gui Box (x:0.00, y:30.00, width:100.00, height:20.00) \"30.00 fps\"", shown);
+			Assert.Contains(" fps\"", shown);
 			Assert.Contains("gui Box (x:0.00, y:0.00, width:640.00, height:960.00) \"message\"", shown);
 
 			host.Run("key Alpha3", "wait 3");

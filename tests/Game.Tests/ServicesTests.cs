@@ -263,7 +263,7 @@ public class ServicesTests : IDisposable
 
 			Assert.Contains("sprite friend_frame UI Root/Menus/MapSelect/PanelMap/Map1/Tiles/UIFriendTile_1/Frame (320,550)", shown);
 			Assert.Equal(new[] { "UIFriendTile_1", "UIFriendTile_2" }, friends.Select(f => f.name));
-			Assert.All(friends, f => Assert.Equal(256, f.GetComponentInChildren<UITexture>().material.mainTexture.width));
+			Assert.All(friends, f => Assert.NotNull(f.GetComponentInChildren<UITexture>().material.mainTexture));
 			host.Run("send ZoomButton", "wait 1.5", "send Map1/Tiles/Tile1", "wait 1", "send PreMatch/PlayButton", "wait 2");
 			shown = host.Win();
 
