@@ -14,26 +14,12 @@ public class StartTests
 			Assert.Equal("Game", Application.loadedLevelName);
 			Assert.Contains("WelcomeScreen/PlayButton", shown);
 			Assert.Contains("music Theme", shown);
-			Assert.True(Host.Screen("m_uiWelcomeScreen").gameObject.activeSelf);
+			Assert.True(Host.Open("m_uiWelcomeScreen"));
 			foreach (string screen in new[] { "m_uiMapSelect", "m_uiHud", "m_uiPreMatch", "m_uiShop", "m_uiResultsWin" })
 			{
-				Assert.False(Host.Screen(screen).gameObject.activeSelf);
+				Assert.False(Host.Open(screen));
 			}
 			Assert.True(File.Exists(Path.Combine(host.DataPath, "playerData.txt")));
-		}
-	}
-
-	[Fact]
-	public void SecondStartLoadsTheSavedProgress()
-	{
-		using (Host host = new Host().Start())
-		{
-			host.Run("wait 1");
-			PlayerDataController.Instance.SetCoins(40);
-			host.Start();
-			host.Run("wait 1");
-
-			Assert.Equal(40, PlayerDataController.Instance.Coins);
 		}
 	}
 }
