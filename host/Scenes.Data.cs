@@ -35,7 +35,7 @@ public static partial class Scenes
 
 	/// <summary>
 	/// Two missions a stage, each one its stage file lets a player meet: the boss stage's first one is the fight; coins
-	/// only on stage 3, the one whose file (in every world) holds a treasure and coin stones.
+	/// only on world 1's stage 3, the one stage file that holds a treasure and coin stones.
 	/// </summary>
 	static WorldContainer.Mission StageMission(int world, int stage)
 	{
@@ -43,7 +43,7 @@ public static partial class Scenes
 		CurrentMission[] second = { CurrentMission.NoPower, CurrentMission.WithoutUsing, CurrentMission.NoBonus, CurrentMission.NoPower };
 		WorldContainer.Mission m = new WorldContainer.Mission
 		{
-			mission1_Id = stage == StagesPerWorld ? CurrentMission.FightTheBoss : stage == 3 ? CurrentMission.GetCoin : first[(stage - 1) % 4],
+			mission1_Id = stage == StagesPerWorld ? CurrentMission.FightTheBoss : world == 1 && stage == 3 ? CurrentMission.GetCoin : first[(stage - 1) % 4],
 			mission2_Id = second[(stage - 1) % 4],
 			combinationValue2 = 1 + (stage + world) % 6,
 		};
