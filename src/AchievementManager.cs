@@ -68,6 +68,8 @@ public class AchievementManager : MonoBehaviour {
 		foreach(var achievementData in data.achievementsData) {
 			// Find returns null when the save has a name that no child achievement has.
 			var achievement = achievements.Find(ach => ach.Name == achievementData.name);
+			if(achievement == null)
+				continue;
 			achievement.CurrentData = achievementData;
 		}
 
