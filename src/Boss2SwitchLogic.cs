@@ -28,14 +28,14 @@ public class Boss2SwitchLogic : MonoBehaviour
         if(firstTile != null)
         {
             firstTile.ReplaceTileMember(prefabOriginalTile);
-            // Switched tiles are restored and then hidden when this is disabled.
-            firstTile.gameObject.SetActive(false);
+            // Switched tiles are restored and kept visible when this is disabled.
+            firstTile.gameObject.SetActive(true);
         }
 
         if(secondTile != null)
         {
             secondTile.ReplaceTileMember(prefabOriginalTile);
-            secondTile.gameObject.SetActive(false);
+            secondTile.gameObject.SetActive(true);
         }
 
         firstTile = null;
