@@ -173,6 +173,7 @@ public class BossAvatarMove : MonoBehaviour {
 		        else
 		        {
 			        directionIsForward = false;
+			        if (target.previousTile == null) break;
 			        target = target.previousTile;
 			        movementTiles.Add(target);
 		        }
@@ -181,6 +182,7 @@ public class BossAvatarMove : MonoBehaviour {
 		    {
 		        // At the end of the path, or once turned back, the walk goes backward.
 		        directionIsForward = false;
+		        if (target.previousTile == null) break;
 		        target = target.previousTile;
 		        movementTiles.Add(target);
 		    }
