@@ -167,6 +167,7 @@ public class BossController : MonoBehaviour {
 	{
 		if(StageManager.Instance != null && StageManager.Instance.GameGrid != null)
 		{
+			StageManager.Instance.GameGrid.OnExplodeStones -= OnExplodeStones;
 			StageManager.Instance.GameGrid.OnExplodeStones += OnExplodeStones;	
 		}
 		
@@ -180,7 +181,8 @@ public class BossController : MonoBehaviour {
 		
 		if(StageManager.Instance != null && StageManager.Instance.GameGrid != null)
 		{
-			// Added again on every restart; removing it is left to OnDestroy.
+			// Added again on every restart after removing any earlier copy; OnDestroy removes the last one.
+			StageManager.Instance.GameGrid.OnExplodeStones -= OnExplodeStones;
 			StageManager.Instance.GameGrid.OnExplodeStones += OnExplodeStones;	
 		}
 		
@@ -234,8 +236,8 @@ public class BossController : MonoBehaviour {
 		}
 		float aux = lifeCount;
 		aux *= m_liveDecreseAmount;
-		// Truncation: 7 lives at 0.5 gives 3 icons, while 7 hits are needed to empty them.
-		lifeCount = (int)aux;
+		// Rounded up: 7 lives at 0.5 gives 4 icons, so 7 hits never run past them.
+		lifeCount = Mathf.CeilToInt(aux);
 		
 		// The icon index starts at the last shown icon and counts down.
 		m_liveCounter = lifeCount -1 ;
