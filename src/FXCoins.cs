@@ -58,10 +58,11 @@ public class FXCoins : FXSequence
 		}
 		if (this.m_isAddCoins)
 		{
-			// Counting only goes upward, one coin per step, so the target must not be below the
-			// shown count.
-			if (this.m_currentCoinsCount == this.m_desiredCoinsCount)
+			// Counting only goes upward, one coin per step; a target below the shown count is
+			// shown at once.
+			if (this.m_currentCoinsCount >= this.m_desiredCoinsCount)
 			{
+				this.UpdateCoinsLabel(this.m_desiredCoinsCount);
 				this.m_isAddCoins = false;
 			}
 			else
