@@ -154,6 +154,16 @@ public class GameBoardArena : GameBoard
     public void MarkAttackTiles( int quantidadeTiles, List<Tile> tiles, bool tint )
     {
         List<Vector2> indexList = new List<Vector2>();
+        for ( int i = 0; i < sizeX; i++ )
+        {
+            for ( int j = 0; j < sizeY; j++ )
+            {
+                if ( board[ i ][ j ] != null )
+                {
+                    indexList.Add( new Vector2( i, j ) );
+                }
+            }
+        }
         List<int> index = new List<int>();
         int s = 0;
         while ( s < quantidadeTiles )
