@@ -585,6 +585,8 @@ public class GameBoardEditor : MonoBehaviour
                 else if (nextTileToEvaluate.Count > 2)
                 {
                     Debug.LogError("GENERIC ERROR!!!...");
+                    tilesToEvaluate.RemoveAt(0);
+                    previousList.RemoveAt(0);
                 }
                 else
                 {
