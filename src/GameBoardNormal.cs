@@ -180,15 +180,25 @@ public class GameBoardNormal : GameBoard
 				// keeps the main nextTile and an odd roll takes the alternative. For example, a 4
 				// stays on the main path and a 3 branches off.
 				bool isEvenRoll = moves.initNumber % 2 == 0;
-				if (isEvenRoll)
+				if (isEvenRoll && avatarPosition.nextTile != null && !avatarPosition.nextTile.Locked)
 				{
 					tile = avatarPosition.nextTile;
+					this.isForward = true;
+				}
+				else if (isEvenRoll)
+				{
+					if (avatarPosition.previousTile != null && !avatarPosition.previousTile.Fallen)
+					{
+						moves.currentNumber = -moves.currentNumber;
+						tile = avatarPosition.previousTile;
+						this.isForward = false;
+					}
 				}
 				else
 				{
 					tile = crossroadsTile.AlternativeNextTile;
+					this.isForward = true;
 				}
-				this.isForward = true;
 			}
 			else if (avatarPosition.nextTile != null && !avatarPosition.nextTile.Locked)
 			{
@@ -358,8 +368,9 @@ public class GameBoardNormal : GameBoard
 					{
 						if (neighbors.Count > 2)
 						{
-							// More than two open neighbours leaves the head unchanged and loops
-							// again. This only ends if a revisit clears the mark.
+							// More than two open neighbours is no path: the head is dropped.
+							pendingTiles.RemoveAt(0);
+							pendingPrevious.RemoveAt(0);
 							continue;
 						}
 						// A dead end joins itself to the next queued head when that head is
@@ -776,6 +787,7 @@ public class GameBoardNormal : GameBoard
 			{
 				neighbors[0].previousTile = tile;
 				tile.nextTile = neighbors[0];
+				p_currentTile = tile;
 				tile = tile.nextTile;
 			}
 			else
