@@ -1277,6 +1277,12 @@ public class GameGrid : MonoBehaviour
     private void ShowPossibleMoves()
     {
         m_possibleMoves = ListPossibleMoves();
+
+        if (m_possibleMoves == null)
+        {
+            m_possibleMoves = new List<GameStone>();
+            return;
+        }
         
         foreach (var item in m_possibleMoves)
         {
@@ -3534,8 +3540,8 @@ public class GameGrid : MonoBehaviour
     }
 
     /// <summary>
-    /// Replaces every CoinStone with one of the first five possible stones, and runs an explosion
-    /// pass after each replacement.
+    /// Replaces every CoinStone with one of the first five possible stones, and runs one explosion
+    /// pass after all replacements.
     /// </summary>
     public void GoldToMovement()
     {
@@ -3565,6 +3571,10 @@ public class GameGrid : MonoBehaviour
                 newStone.transform.parent = v_goldStoneList[i].transform.parent;
                 m_grid[v_goldStoneIndexsList[i].X][v_goldStoneIndexsList[i].Y] = newStone;
                 Destroy (v_goldStoneList[i].gameObject);
+            }
+
+            if (v_goldStoneIndexsList.Count > 0)
+            {
                 ExplodeStones();
             }
     }
