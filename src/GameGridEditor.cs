@@ -40,7 +40,7 @@ public class GameGridEditor : MonoBehaviour
 		{
 			// Returns 0 by 0 when stage data is missing, which makes FillToMatchSize empty the
 			// grid.
-			if (StageManager.Instance != null && StageEditorManager.Instance.StageData != null && StageEditorManager.Instance.StageData.GridElements != null)
+			if (StageEditorManager.Instance != null && StageEditorManager.Instance.StageData != null && StageEditorManager.Instance.StageData.GridElements != null)
 			{
 				return StageEditorManager.Instance.StageData.GridElements.Size;
 			}
@@ -59,10 +59,7 @@ public class GameGridEditor : MonoBehaviour
 		{
 			m_showWhoWillBeVisibleInGame = value;
 			
-			if (m_showWhoWillBeVisibleInGame)
-			{
-				RevealVisibleMembers();
-			}
+			RevealVisibleMembers();
 		}
 	}
 	
@@ -183,7 +180,14 @@ public class GameGridEditor : MonoBehaviour
 		{
 			if (m_gridStones.Count > Size.X)
 			{
-				// Surplus columns are removed without destroying their stones.
+				// Surplus columns are removed after destroying their stones.
+				foreach (GameStoneEditor e in m_gridStones[m_gridStones.Count - 1])
+				{
+					if (e != null)
+					{
+						DestroyImmediate(e.gameObject);
+					}
+				}
 				m_gridStones.RemoveAt(m_gridStones.Count - 1);
 			}
 			else
