@@ -543,7 +543,7 @@ public abstract class GameStone : TouchableObject {
         else
         {
             // In pick-two mode the selection tint is kept after release.
-            if (!Owner.SwitchTwoTiles)
+            if (Owner != null && !Owner.SwitchTwoTiles)
             {
                 PaintSprite(new Color(1f, 1f, 1f, 1f));
             }
