@@ -52,12 +52,11 @@ public class GeneralAnimations : MonoBehaviour {
     {
         if(setColorDisappear)
         {
-            if(timeCounterDisappear >= sideStretchInDuration)
+            if(timeCounterDisappear >= 1f)
                 setColorDisappear = false;
                        
-            // The counter is normalised by the duration, yet the stop test compares it with the
-            // raw duration, so the stop point moves if sideStretchInDuration is not 1; SetAlfa
-            // clamps anything past 1.
+            // The counter is normalised by the duration, and the stop test compares it with 1;
+            // SetAlfa clamps anything past 1.
             SetAlfa(timeCounterDisappear += Time.deltaTime/sideStretchInDuration);
         }
 
