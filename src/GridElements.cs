@@ -89,8 +89,8 @@ public class GridElements {
 	}
 	
 	/// <summary>
-	/// Returns true only when the grid has at least one key and one lock and, for the last door
-	/// checked, every key and every lock matches that door's type.
+	/// Returns true only when the grid has at least one key and one lock and every door has at
+	/// least one key and one lock of that door's type.
 	/// </summary>
 	public bool CheckKeysAndLocks (List<DoorTileMemberData> p_doorsInBoard) {
 		bool haveKeysAndLocks = true;
@@ -118,15 +118,15 @@ public class GridElements {
 			Debug.Log("HAVE KEY AND LOCK ON GRID");
 			//	Checks gate availables.
 			foreach (DoorTileMemberData gate in p_doorsInBoard) {
+				someKey = false;
+				someLock = false;
 				//	Checks a correspondent key.
 				foreach(GameStoneData key in keys) {
-					// The first key of another type stops the loop with someKey false.
+					// Stops at the first key of this door's type.
 					if(gate.ObjectType == key.SpecializationType) {
 						Debug.Log("HAVE CORRESPONDENT KEY");
 						someKey = true;
-					} else {
-						someKey = false;
-						break;							
+						break;
 					}
 				}
 				//	Checks a correspondent lock.
@@ -134,10 +134,11 @@ public class GridElements {
 					if(gate.ObjectType == lockS.SpecializationType) {
 						Debug.Log("HAVE CORRESPONDENT LOCK");
 						someLock = true;
-					} else {
-						someLock = false;
-						break;							
+						break;
 					}
+				}
+				if(!someKey || !someLock) {
+					haveKeysAndLocks = false;
 				}
 			}
 		} else {
