@@ -196,8 +196,8 @@ public class MissionController : MonoBehaviour
 	private void OnAfterSelectDice(GameGrid.ExplodeStonesEventArgs p_eventArgs)
 	{
 		Debug.Log("Missao 0: " + m_currentMission_0 + " Missao 1: " + m_currentMission_1);
-			// ItemsCombination in either slot takes priority: while it is active, slot 0 is not
-			// checked for WithoutUsing, though slot 1 still is below.
+			// ItemsCombination in either slot is counted here; each slot is still checked for
+			// WithoutUsing on its own.
 			if (m_currentMission_0 == CurrentMission.ItemsCombination || m_currentMission_1 == CurrentMission.ItemsCombination)
 			{
 				// Each selection of combinationValue2 raises CombinationLimit by one;
@@ -207,7 +207,7 @@ public class MissionController : MonoBehaviour
 					CombinationLimit++;
 				}
 			}
-			else if (m_currentMission_0 == CurrentMission.WithoutUsing)
+			if (m_currentMission_0 == CurrentMission.WithoutUsing)
 			{
 				if (p_eventArgs.SelectedNumber == (int)m_currentValue_0)
 				{
