@@ -329,7 +329,7 @@ public class MysteryTileMemberData : TileMemberData {
 						tempTile.bonusTileChance = this.BonusTileChance;
 						tempTile.doubleDiceChance = this.DoubleDiceChance;
 						// Checking if there are chances for all bonus types, if not fixing the value to the default ones
-						if(this.HealthBonusChance == 0f && this.ShieldBonusChance == 0f){
+						if(this.HealthBonusChance == 0f && this.ShieldBonusChance == 0f && this.DoubleGaugeChance == 0f){
 							tempTile.healthBonusChance = tempTile.shieldBonusChance = tempTile.doubleGaugeBonusChance = 1f;
 						}else{
 							tempTile.healthBonusChance = this.HealthBonusChance;
