@@ -54,7 +54,7 @@ public class ParseWrapper : MonoBehaviour {
 		dataQuery.FindAsync().ContinueWith(t => {
 			List<FacebookData> result = new List<FacebookData>();
 
-			foreach(var r in t.Result) {
+			if(!t.IsFaulted) foreach(var r in t.Result) {
 				FacebookData d = new FacebookData();
 				d.id = r.Get<string>("fbid");
 				d.world = r.Get<int>("world");
@@ -71,7 +71,10 @@ public class ParseWrapper : MonoBehaviour {
 				d.second = r.Get<int>("second");
 				result.Add(d);
 			}
-			callback(result);
+			InnerData data = new InnerData();
+			data.callback = callback;
+			data.data = result;
+			innerData.Add(data);
 		});
 	}
 	
@@ -94,7 +97,7 @@ public class ParseWrapper : MonoBehaviour {
 		dataQuery.FindAsync().ContinueWith(t => {
 			Debug.Log("QueryProgress_Method2_Split  -- ASYNC RESULT!!!");
 
-			foreach(var r in t.Result) {
+			if(!t.IsFaulted) foreach(var r in t.Result) {
 				FacebookData d = new FacebookData();
 				d.id = r.Get<string>("fbid");
 				d.world = r.Get<int>("world");
@@ -164,10 +167,10 @@ public class ParseWrapper : MonoBehaviour {
 			.WhereEqualTo("fbid", fbid);
 		
 		dataQuery.FirstAsync().ContinueWith(t => {
-			var r = t.Result;
+			var r = t.IsFaulted ? null : t.Result;
 			List<string> result = new List<string>();
 			
-			result.Add(r.Get<string>("Performance"));
+			if(r != null) result.Add(r.Get<string>("Performance"));
 			callback(result);
 		});
 	}
