@@ -51,7 +51,8 @@ public class PressureTile : TileMember {
 		Debug.Log("Activating Switch...");
 		frontButton.SetActive(false);
 		sprite.SetSprite("tileSwitchOff");
-		TimerSounds++;
+		if(!activated)
+			TimerSounds++;
 		callTime = Time.time;
 		activated = true;
 	}
