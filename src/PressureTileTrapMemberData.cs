@@ -180,6 +180,7 @@ public class PressureTileTrapMemberData : TileMemberData {
 			Index aux = new Index(index);
 			clone.AreaOfEffectIndex.Add(aux);
 		}
+		clone.m_trapAmout = m_trapAmout;
 
 		return clone;
 	}
