@@ -38,9 +38,9 @@ public class SpriteElementEditor : TouchableObject
 				int maxCollectionSize = StageEditorManager.Instance.StageData.BoardElements.SceneSpriteCollection.spriteDefinitions.Length;
 				
 				m_spriteIndex = value;
-				// The clamp upper bound is the definition count itself, so the stored index can
-				// reach one past the last valid sprite; a negative value becomes 0.
-				m_spriteIndex = Mathf.Clamp(m_spriteIndex, 0, maxCollectionSize);
+				// The clamp upper bound is the index of the last definition; a negative value
+				// becomes 0.
+				m_spriteIndex = Mathf.Clamp(m_spriteIndex, 0, maxCollectionSize - 1);
 				
 				Refresh();
 			}
