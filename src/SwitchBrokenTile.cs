@@ -19,7 +19,7 @@ public class SwitchBrokenTile : MonoBehaviour
         GameObject animBrokenTile = Instantiate(AssetManager.Instance.prefabBrokenTileAnimation) as GameObject;
         animBrokenTile.transform.parent = transform;
         animBrokenTile.transform.localPosition = Vector3.zero;
-        animBrokenTile.transform.localScale = animBrokenTile.transform.parent.localScale;
+        animBrokenTile.transform.localScale = Vector3.one;
 
         tk2dSprite animSprite = animBrokenTile.GetComponent<tk2dSprite>();
         animSprite.SortingOrder = 0;
