@@ -269,7 +269,7 @@ public class TileEditor : TouchableObject
 	
 	protected virtual void OnTileEditorTouchBegan(TouchableObject.TouchEventArgs p_touchEventArgs)
 	{
-		if (StageEditorManager.Instance != null || UIEditorManager.Instance != null)
+		if (StageEditorManager.Instance != null && UIEditorManager.Instance != null)
 		{
 			// Tile editing only works while the Board layer is editable and the UI is in Board
 			// state.
@@ -301,7 +301,7 @@ public class TileEditor : TouchableObject
 	
 	protected virtual void OnTileEditorTouchMoved(TouchableObject.TouchEventArgs p_touchEventArgs)
 	{
-		if (StageEditorManager.Instance != null || UIEditorManager.Instance != null)
+		if (StageEditorManager.Instance != null && UIEditorManager.Instance != null)
 		{
 			if (StageEditorManager.ContainsEnumType(StageEditorManager.Instance.EditableLayers, BoardEditMode.Board) && UIEditorManager.Instance.State == UIManagerState.Board && UIEditorManager.Instance.EditState == UIEditState.Pencil)
 			{
