@@ -123,9 +123,14 @@ public class TouchableObject : MonoBehaviour {
             if (m_touchEventArgs.PressedButtons.Contains(MouseButtons.LeftButton)) {
                 // Only the first touch is followed. If it is released while other fingers stay
                 // down, index 0 may refer to a different finger.
+                if (UnityEngine.Input.touchCount == 0) {
+                    TouchEnded(m_touchEventArgs);
+                    m_touchEventArgs.RemovePressedButton(MouseButtons.LeftButton);
+                    return;
+                }
                 m_touchEventArgs.CurrentPosition = UnityEngine.Input.touches[0].position;
                 // mouse button released?
-                if (UnityEngine.Input.touches[0].phase == TouchPhase.Ended) {
+                if (UnityEngine.Input.touches[0].phase == TouchPhase.Ended || UnityEngine.Input.touches[0].phase == TouchPhase.Canceled) {
                     // send events of touch ended and then the touch is returned to false
                     TouchEnded(m_touchEventArgs);
                     m_touchEventArgs.RemovePressedButton(MouseButtons.LeftButton);
