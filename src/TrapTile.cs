@@ -29,26 +29,32 @@ public class TrapTile : TileMember {
 			Destroy(Block);
 			Damage = null;
 			Block = null;
-			Vector3 pos = Slow.transform.GetChild(0).localPosition;
-			pos.z = -10f - depth;
-			Slow.transform.GetChild(0).localPosition = pos;
+			if(Slow != null){
+				Vector3 pos = Slow.transform.GetChild(0).localPosition;
+				pos.z = -10f - depth;
+				Slow.transform.GetChild(0).localPosition = pos;
+			}
 		}else if(trapType == TrapType.Snare){
 			slowedRounds = 0;
 			Destroy(Damage);
 			Destroy(Slow);
 			Damage = null;
 			Slow = null;
-			Vector3 pos = Block.transform.GetChild(0).localPosition;
-			pos.z = -10f - depth;
-			Block.transform.GetChild(0).localPosition = pos;
+			if(Block != null){
+				Vector3 pos = Block.transform.GetChild(0).localPosition;
+				pos.z = -10f - depth;
+				Block.transform.GetChild(0).localPosition = pos;
+			}
 		}else{
 			Destroy(Block);
 			Destroy(Slow);
 			Block = null;
 			Slow = null;
-			Vector3 pos = Damage.transform.GetChild(0).localPosition;
-			pos.z = -10f - depth;
-			Damage.transform.GetChild(0).localPosition = pos;
+			if(Damage != null){
+				Vector3 pos = Damage.transform.GetChild(0).localPosition;
+				pos.z = -10f - depth;
+				Damage.transform.GetChild(0).localPosition = pos;
+			}
 		}
 	}
 	
