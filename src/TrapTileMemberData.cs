@@ -205,6 +205,7 @@ public class TrapTileMemberData : TileMemberData {
 		clone.SlowedRounds = SlowedRounds;
 		// The stone object is shared with the clone, not copied.
 		clone.SpecificStone = SpecificStone;
+		clone.m_selected = m_selected;
 		clone.Depth = Depth;
 		
 		return clone;
