@@ -60,7 +60,8 @@ public class TutorialPage : MonoBehaviour
 	{
 		page = 1;
 
-		transform.localPosition = Vector3.zero;
+		currentPosition = Vector3.zero;
+		transform.localPosition = currentPosition;
 
 		// The collider is centered on the mean page x, e.g. pages at 0, 400 and 800 give 400, and
 		// spans every page so a swipe anywhere on the strip is caught.
