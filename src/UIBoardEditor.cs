@@ -230,9 +230,12 @@ public class UIBoardEditor : MonoBehaviour
 			}
 		}
         // Calculate rects for sizes according the number of sprites.
-        l_scrollViewArea.height += 75 * (l_guiContent.Length / 4);
-        // Each row of four sprites is 75 pixels high; 8 sprites give 75 * 2 = 150.
-        l_viewPlusSelectionGrid.height *= l_guiContent.Length/4;
+        if (l_guiContent != null)
+        {
+            l_scrollViewArea.height += 75 * (l_guiContent.Length / 4);
+            // Each row of four sprites is 75 pixels high; 8 sprites give 75 * 2 = 150.
+            l_viewPlusSelectionGrid.height *= l_guiContent.Length/4;
+        }
 
         // Draw UI method.
         p_spriteScrollPosition = GUI.BeginScrollView(l_viewRect, p_spriteScrollPosition, l_scrollViewArea);
@@ -295,8 +298,11 @@ public class UIBoardEditor : MonoBehaviour
 			}
 		}
         // Calculate rects for sizes according the number of sprites.
-        l_scrollViewArea.height += 75 * (l_guiContent.Length / 4);
-        l_vector3DrawPosition.height *= l_guiContent.Length/4;
+        if (l_guiContent != null)
+        {
+            l_scrollViewArea.height += 75 * (l_guiContent.Length / 4);
+            l_vector3DrawPosition.height *= l_guiContent.Length/4;
+        }
         
 		p_spriteScrollPosition = GUI.BeginScrollView(l_viewRect, p_spriteScrollPosition, l_scrollViewArea);
 
@@ -382,9 +388,11 @@ public class UIBoardEditor : MonoBehaviour
 			}
 
 			// Reads the tooltip of the slot picked by p_selectedTileForPencil, so the index must
-			// be below 11 and that slot must have been filled by the loop above; a slot left empty
-			// is a null entry.
-			p_selectedTileName = l_guiContent[p_selectedTileForPencil].tooltip;
+			// be below 11; a slot left empty by the loop above keeps the previous name.
+			if (l_guiContent[p_selectedTileForPencil] != null)
+			{
+				p_selectedTileName = l_guiContent[p_selectedTileForPencil].tooltip;
+			}
             // calculate rects according the number of sprites available.
 			l_scrollViewArea.height = 100 * (l_guiContent.Length / 3);
 			l_viewRect.height = l_scrollViewArea.height;
