@@ -14,9 +14,9 @@ public class UIGameMode : MonoBehaviour {
 		
 		if (p_showScrollView)
 		{
-			// An open combo needs eight rows of height so its list, which starts at y 25, fits
+			// An open combo needs enough height so its list, which starts at y 25, fits
 			// inside the group.
-			_referenceRect.height *= 8;
+			_referenceRect.height = _scrollViewRect.y + _scrollViewRect.height;
 		}
 		
 		//Names
