@@ -52,6 +52,8 @@ public class UIInGameLevelEditor : MonoBehaviour
 		gameGrid.OnUpdateEarhquakeTime -= HandleOnUpdateEarhquakeTime;
 		
 		gameGrid.OnUpdateLimitedMoves -= HandleOnUpdateLimitedMoves;
+
+		gameGrid = null;
 	}
 
 	void OnDestroy()
@@ -76,7 +78,7 @@ public class UIInGameLevelEditor : MonoBehaviour
 		}
 
 		// The grid is searched every frame until one is found; after that, handlers are attached
-		// only once.
+		// once per enable.
 		if ( gameGrid != null )
 			return;
 		
