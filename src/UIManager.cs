@@ -37,11 +37,11 @@ public abstract class UIManager : MonoBehaviour {
 		if (breadcrumb.Count > 0) {
 			lastScreen = breadcrumb.Peek();
 		}
-		// Going to a screen already in history pops back to it, and the screen itself is popped
-		// too, so it is no longer on the stack.
+		// Going to a screen already in history pops back to it, and the screen itself stays
+		// on top of the stack.
 		if (breadcrumb.Contains(screen)) {
-			while (breadcrumb.Pop() != screen)
-				;
+			while (breadcrumb.Peek() != screen)
+				breadcrumb.Pop();
 		}
 		else {
 			breadcrumb.Push(screen);
