@@ -742,6 +742,10 @@ public class UIMenuManager : UIManager
 		int currWorld = PlayerDataController.Instance.CurrentWorld;
 		int currStage = PlayerDataController.Instance.CurrentStage;
 		
+		if (FacebookHandler.Instance == null)
+		{
+			return false;
+		}
 		List<FacebookFriendData> friendData = FacebookHandler.Instance.FbFriendData;
 		// The loop starts at index 1, so entry 0 of the friend list is never compared.
 		for (int i = 1; i < friendData.Count; i++)
