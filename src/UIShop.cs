@@ -246,7 +246,8 @@ public class UIShop : UIScreen {
 		
 		StartTweenPosition(toCenter.localPosition + new Vector3(0f, -50f, 0f),
 		                   velocity,
-		                   UITweener.Method.EaseIn);
+		                   UITweener.Method.EaseIn,
+		                   false);
 	}
 	
 	
