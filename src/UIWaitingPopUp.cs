@@ -134,6 +134,15 @@ public class UIWaitingPopUp : MonoBehaviour {
 			gameObject.SetActive(true);
 		}
 		
+		if (currAnimatorInfo != null) {
+			currAnimatorInfo.animatorBehaviours.OnFinishOpenState -= HandleOnFinishOpenState;
+			currAnimatorInfo.animatorBehaviours.OnFinishCloseState -= HandleOnFinishCloseState;
+			currAnimatorInfo.animatorBehaviours.OnFinishOtherState -= HandleOnFinishOtherState;
+			currAnimatorInfo.animatorBehaviours.SetActive(false);
+			ActiveObjectsToActivateWhenFinishOpenAnimation(false);
+			currAnimatorInfo = null;
+		}
+		
 		foreach (AnimatorInfo animatorInfo in animatorsInfo) {
 			if (animatorInfo.name == behaviour) {
 				currAnimatorInfo = animatorInfo; 
@@ -195,6 +204,7 @@ public class UIWaitingPopUp : MonoBehaviour {
 	/// the loading view.
 	/// </summary>
 	private void CloseScreen() {
+		CancelInvoke("OpenAnimatorBehaviours");
 		if (currAnimatorInfo != null) {
 			currAnimatorInfo.animatorBehaviours.OnFinishOpenState -= HandleOnFinishOpenState;
 			currAnimatorInfo.animatorBehaviours.OnFinishCloseState -= HandleOnFinishCloseState;
