@@ -426,8 +426,7 @@ public class AssetManager : MonoBehaviour
 	/// </summary>
 	public void ReloadAllExternalAssets()
 	{
-		// Only the Resources-based path is called here. After it runs, the per-tile texture lists
-		// are not rebuilt, so the tile getters return null for any index beyond their count.
+		// Only the Resources-based path is called here. It also rebuilds the per-tile texture lists.
 		ReloadAllExternalAssets_IOS_ANDROID ();
 
 		// The null check skips raising the event when nothing is subscribed.
@@ -688,6 +687,52 @@ public class AssetManager : MonoBehaviour
 
 		loadAllTiles (m_tileArtsFolderPath, ref m_tileArts);
 		loadAllTiles (m_sceneArtsFolderPath, ref m_sceneArts);
+		buildSpriteTextures (m_tileArts, m_tileSpriteTextures);
+		buildSpriteTextures (m_sceneArts, m_sceneSpriteTextures);
+	}
+
+	/// <summary>
+	/// Rebuilds p_textures so that it is paired by index with p_arts, one texture per sprite definition.
+	/// </summary>
+	private void buildSpriteTextures (List<SpriteCollectionDictionaryElement> p_arts, List<List<Texture2D>> p_textures)
+	{
+		p_textures.Clear ();
+		foreach (SpriteCollectionDictionaryElement e in p_arts) {
+			List<Texture2D> texList = new List<Texture2D> ();
+			p_textures.Add (texList);
+			tk2dSpriteCollectionData data = e.Data;
+			for (int i = 0, l = data.spriteDefinitions.Length; i < l; ++i) {
+				tk2dSpriteDefinition def = data.spriteDefinitions [i];
+				Texture2D texOrig = (Texture2D)data.textures [def.materialId];
+				int x0 = (int)(def.uvs [0] [0] * texOrig.width);
+				int x1 = (int)(def.uvs [1] [0] * texOrig.width);
+				int y0 = (int)(def.uvs [0] [1] * texOrig.height);
+				int y1 = (int)(def.uvs [2] [1] * texOrig.height);
+				bool rotated = (x1 == x0);
+				if (rotated) {
+					x1 = (int)(def.uvs [2] [0] * texOrig.width);
+					y1 = (int)(def.uvs [1] [1] * texOrig.height);
+				}
+				int w = x1 - x0, h = y1 - y0;
+				if (h < 0) {
+					y0 += h;
+					h = -h;
+				}
+				Color[] colors = texOrig.GetPixels (x0, y0, w, h);
+				Texture2D texture = new Texture2D (rotated ? h : w, rotated ? w : h, TextureFormat.RGBA32, true);
+				if (!rotated) {
+					texture.SetPixels (colors);
+				} else {
+					for (int x = 0; x < w; ++x) {
+						for (int y = 0; y < h; ++y) {
+							texture.SetPixel (y, x, colors [x + y * w]);
+						}
+					}
+				}
+				texture.Apply ();
+				texList.Add (texture);
+			}
+		}
 	}
 
 	public void ImportTileArts (string p_fileName)
