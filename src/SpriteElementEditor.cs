@@ -151,7 +151,7 @@ public class SpriteElementEditor : TouchableObject
 	
 	protected virtual void OnSpriteElementEditorTouchBegan(TouchableObject.TouchEventArgs p_touchEventArgs)
 	{
-		if (StageEditorManager.Instance != null || UIEditorManager.Instance != null)
+		if (StageEditorManager.Instance != null && UIEditorManager.Instance != null)
 		{
 			if (UIEditorManager.Instance.State == UIManagerState.Board)
 			{
@@ -178,7 +178,7 @@ public class SpriteElementEditor : TouchableObject
 	
 	protected virtual void OnSpriteElementEditorTouchMoved(TouchableObject.TouchEventArgs p_touchEventArgs)
 	{
-		if (StageEditorManager.Instance != null && StageEditorManager.Instance.GameBoardEditor != null && UIEditorManager.Instance.State == UIManagerState.Board && UIEditorManager.Instance.EditState == UIEditState.Selector)
+		if (StageEditorManager.Instance != null && StageEditorManager.Instance.GameBoardEditor != null && UIEditorManager.Instance != null && UIEditorManager.Instance.State == UIManagerState.Board && UIEditorManager.Instance.EditState == UIEditState.Selector)
 		{
 			if (StageEditorManager.Instance.EditableLayers == BoardEditMode.Background || StageEditorManager.Instance.EditableLayers == BoardEditMode.Foreground)
 			{
