@@ -137,7 +137,8 @@ public class UIResultsLose : UIScreen
 		// Slides to 93 units below the target transform.
 		StartTweenPosition(m_targetTransform.localPosition + new Vector3(0f, -93f, 0f),
 		                   m_tweenDuration,
-		                   UITweener.Method.EaseIn);
+		                   UITweener.Method.EaseIn,
+		                   false);
 		
 	}
 	

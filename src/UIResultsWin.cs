@@ -152,7 +152,8 @@ public class UIResultsWin : UIScreen
 		dest.y -= 60f;
 		StartTweenPosition(dest,
 		                   m_tweenDuration,
-		                   UITweener.Method.EaseIn);
+		                   UITweener.Method.EaseIn,
+		                   false);
 		
 	}
 	

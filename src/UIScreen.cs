@@ -57,7 +57,7 @@ public class UIScreen : MonoBehaviour {
 	/// name on this object.
 	/// </summary>
 	protected void StartTweenPosition(Vector3 p_position, float p_duration,
-	                                  UITweener.Method p_method, bool p_closeAtEnd = false) {
+	                                  UITweener.Method p_method, bool p_closeAtEnd) {
 		UIMenuManager.Instance.IsUiAnimation = true;
 		TweenPosition tweenPosition = TweenPosition.Begin(gameObject, p_duration, p_position);
 		tweenPosition.method = p_method;
