@@ -60,6 +60,20 @@ public class BossPowerUpTests
 	}
 
 	[Fact]
+	public void TheSwitchesOfTheSecondBossAreBoardTilesAgainWhenTheStageIsRetried()
+	{
+		using (Host host = new Host().Start().Play(12, 2))
+		{
+			int tiles = Host.Lines(host.Run("show"), "BossStage2/Board/Row");
+			Assert.Equal(2, Host.Lines(host.Run("wait 11", "show"), "sprite tileSwitch"));
+			host.Lose();
+
+			string shown = host.Run("send ResultsLose/Retry", "wait 4", "send PreMatch/PlayButton", "wait 1", "show");
+			Assert.Equal(tiles, Host.Lines(shown, "BossStage2/Board/Row"));
+		}
+	}
+
+	[Fact]
 	public void BoostersDraggedOntoOpenPreMatchSlotsReachTheMatchOnlyAndASlotTouchedEmpties()
 	{
 		using (Host host = new Host().Start())
