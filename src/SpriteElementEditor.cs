@@ -38,9 +38,9 @@ public class SpriteElementEditor : TouchableObject
 				int maxCollectionSize = StageEditorManager.Instance.StageData.BoardElements.SceneSpriteCollection.spriteDefinitions.Length;
 				
 				m_spriteIndex = value;
-				// The clamp upper bound is the definition count itself, so the stored index can
-				// reach one past the last valid sprite; a negative value becomes 0.
-				m_spriteIndex = Mathf.Clamp(m_spriteIndex, 0, maxCollectionSize);
+				// The clamp upper bound is the index of the last definition; a negative value
+				// becomes 0.
+				m_spriteIndex = Mathf.Clamp(m_spriteIndex, 0, maxCollectionSize - 1);
 				
 				Refresh();
 			}
@@ -151,7 +151,7 @@ public class SpriteElementEditor : TouchableObject
 	
 	protected virtual void OnSpriteElementEditorTouchBegan(TouchableObject.TouchEventArgs p_touchEventArgs)
 	{
-		if (StageEditorManager.Instance != null || UIEditorManager.Instance != null)
+		if (StageEditorManager.Instance != null && UIEditorManager.Instance != null)
 		{
 			if (UIEditorManager.Instance.State == UIManagerState.Board)
 			{
@@ -178,7 +178,7 @@ public class SpriteElementEditor : TouchableObject
 	
 	protected virtual void OnSpriteElementEditorTouchMoved(TouchableObject.TouchEventArgs p_touchEventArgs)
 	{
-		if (StageEditorManager.Instance != null && StageEditorManager.Instance.GameBoardEditor != null && UIEditorManager.Instance.State == UIManagerState.Board && UIEditorManager.Instance.EditState == UIEditState.Selector)
+		if (StageEditorManager.Instance != null && StageEditorManager.Instance.GameBoardEditor != null && UIEditorManager.Instance != null && UIEditorManager.Instance.State == UIManagerState.Board && UIEditorManager.Instance.EditState == UIEditState.Selector)
 		{
 			if (StageEditorManager.Instance.EditableLayers == BoardEditMode.Background || StageEditorManager.Instance.EditableLayers == BoardEditMode.Foreground)
 			{
