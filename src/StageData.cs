@@ -1,749 +1,553 @@
-using System;
-using System.Collections.Generic;
-using System.Xml.Serialization;
 using UnityEngine;
+using System;
 
 /// <summary>
-/// Board layout and art choices for a stage; subclasses add options per game mode and draw their
-/// own fields.
+/// Holds one stage's mode and settings and rebuilds the scene's board and grid components to match
+/// the mode.
 /// </summary>
-[System.Serializable]
-public class BoardElements
+public class StageData
 {
-    /// <summary>
-    /// Most members are XmlIgnore, so only Size and the two sprite collection keys reach the XML
-    /// output from this class.
-    /// </summary>
-    [XmlIgnore]
-    private Index m_size = new Index(0,0);
-    [XmlIgnore]
-    private List<List<TileMemberData>> m_gameTiles = new List<List<TileMemberData>>();
-    [XmlIgnore]
-    private List<SpriteElement> m_backgroundTiles = new List<SpriteElement>();
-    [XmlIgnore]
-    private List<SpriteElement> m_foregroundTiles = new List<SpriteElement>();
-    [XmlIgnore]
-    private string m_tilesSpriteCollectionKey = string.Empty;
-    [XmlIgnore]
-    private string m_sceneSpriteCollectionKey = string.Empty;
-    [XmlIgnore]
-    private string m_avatarPrefabKeyName = string.Empty;
-    [XmlIgnore]
-    private List<string> m_sceneSpriteNames = new List<string>();
-    
-    public BoardElements()
-    {}
-    
-    public BoardElements(BoardElements p_boardElements)
-    {
-        if(p_boardElements != null)
-        {
-            // The lists are shared with the source object, not copied, so edits on one show up on
-            // the other.
-            this.m_size = p_boardElements.Size;
-            this.m_gameTiles = p_boardElements.GameTiles;
-            this.m_backgroundTiles = p_boardElements.BackgroundTiles;
-            this.m_foregroundTiles = p_boardElements.ForegroundTiles;
-            this.m_tilesSpriteCollectionKey = p_boardElements.TilesSpriteCollectionKey;
-            this.m_sceneSpriteCollectionKey = p_boardElements.SceneSpriteCollectionKey;
-            this.m_avatarPrefabKeyName = p_boardElements.m_avatarPrefabKeyName;
-        }
-        else
-        {
-            // With no source, Size is still (0,0), so FillTiles leaves the grid empty.
-            this.FillTiles();
-        }
-    }
-    
-    public Index Size
-    {
-        set
-        {
-            m_size = value;
-            // A size of zero or below in either axis empties the grid; anything else resizes it in
-            // place.
-            if (m_size.X <= 0 || m_size.Y <= 0)
-            {
-                // Clear drops the columns as well, so a later valid size rebuilds them from
-                // nothing.
-                m_gameTiles.Clear();
-            }
-            else
-            {
-                this.FillTiles();
-            }
-        }
-        get { return m_size; }
-    }
-    [XmlIgnore]
-    public List<List<TileMemberData>> GameTiles 
-    { 
-        set { m_gameTiles = value; }
-        get { return m_gameTiles; }
-    }
-    [XmlIgnore]
-    public List<SpriteElement> BackgroundTiles 
-    { 
-        set { m_backgroundTiles = value; }
-        get { return m_backgroundTiles; }
-    }
-    [XmlIgnore]
-    public List<SpriteElement> ForegroundTiles
-    {
-        set { m_foregroundTiles = value; }
-        get { return m_foregroundTiles; }
-    }
-    public string TilesSpriteCollectionKey
-    {
-        set { m_tilesSpriteCollectionKey = value; }
-        get { return m_tilesSpriteCollectionKey; }
-    }
-    
-    public string SceneSpriteCollectionKey
-    {
-        set { m_sceneSpriteCollectionKey = value; }
-        get { return m_sceneSpriteCollectionKey; }
-    }
-    [XmlIgnore]
-    public string AvatarPrefabKeyName
-    {
-        set { m_avatarPrefabKeyName = value; }
-        get { return m_avatarPrefabKeyName; }
-    }
-    [XmlIgnore]
-    public int TilesSpriteCollectionIndex
-    {
-        get
-        {
-            if(AssetManager.Instance != null)
-            {
-                int spriteCollectionIndex = AssetManager.Instance.GetSpriteCollectionIndexByKeyName(AssetManager.Instance.TileArts, m_tilesSpriteCollectionKey);
-                return spriteCollectionIndex;
-            }
-            else
-            {
-                // -1 stands for no AssetManager, a different case from a key that is not found.
-                return -1;
-            }
-        }
-    }
-    [XmlIgnore]
-    public tk2dSpriteCollectionData TilesSpriteCollection
-    {
-        get
-        {
-            if(AssetManager.Instance != null)
-            {
-                tk2dSpriteCollectionData spriteCollection = AssetManager.Instance.GetSpriteCollectionByKeyName(AssetManager.Instance.TileArts, m_tilesSpriteCollectionKey);
-                // A key that is unknown or empty falls back to the first tile art, so a board
-                // always gets some collection when one exists.
-                if(spriteCollection == null && AssetManager.Instance.TileArts.Count > 0)
-                {
-                    spriteCollection = AssetManager.Instance.TileArts[0].Data;
-                }
-                return spriteCollection;
-            }
-            
-            return null;
-        }
-    }
-    
-    [XmlIgnore]
-    public tk2dSpriteCollectionData SceneSpriteCollection
-    {
-        get
-        {
-            if(AssetManager.Instance != null)
-            {
-                tk2dSpriteCollectionData spriteCollection = AssetManager.Instance.GetSpriteCollectionByKeyName(AssetManager.Instance.SceneArts, m_sceneSpriteCollectionKey);
-                if(spriteCollection == null && AssetManager.Instance.SceneArts.Count > 0)
-                {
-                    spriteCollection = AssetManager.Instance.SceneArts[0].Data;
-                }
-                return spriteCollection;
-            }
-            
-            return null;
-        }
-    }
-    [XmlIgnore]
-    public List<string> SceneSpriteNames
-    {
-        get
-        {
-            // Filled once from the scene collection and then cached; a change to
-            // SceneSpriteCollectionKey later does not refresh the list.
-            if(m_sceneSpriteNames == null || m_sceneSpriteNames.Count == 0)
-            {
-                foreach(tk2dSpriteDefinition spriteDef in this.SceneSpriteCollection.spriteDefinitions)
-                {
-                    m_sceneSpriteNames.Add(spriteDef.name);
-                }
-            }
-            return m_sceneSpriteNames;
-        }
-        protected set
-        {
-            m_sceneSpriteNames = value;
-        }
-    }
-    [XmlIgnore]
-    public GameObject AvatarPrefab
-    {
-        get
-        {
-            if(AssetManager.Instance != null)
-            {
-                GameObject avatarPrefab = AssetManager.Instance.GetGameObjectByKeyName(AssetManager.Instance.CharacterPrefabs, m_avatarPrefabKeyName);
-                if(avatarPrefab == null && AssetManager.Instance.CharacterPrefabs.Count > 0)
-                {
-                    avatarPrefab = AssetManager.Instance.CharacterPrefabs[0].Data;
-                }
-                return avatarPrefab;
-            }
-            
-            return null;
-        }
-    }
-    
-    public void SetInOriginalBoard(GameObject p_gameObject)
-    {
-        if(p_gameObject != null)
-        {
-            GameBoard board = p_gameObject.GetComponent<GameBoard>();
-            this.SetInOriginalBoard(board);
-        }
-    }
-    
-    public void FillTiles()
-    {
-        // Makes the grid exactly X columns of Y entries, trimming from the end or padding with
-        // null; existing cells keep their data. For example, going from 3x3 to 2x4 removes the
-        // last column and adds one null to each of the two remaining columns.
-        if(m_size != null && m_size.X > 0 && m_size.Y > 0)
-        {
-            while(m_gameTiles.Count != m_size.X)
-            {
-                if(m_gameTiles.Count > m_size.X)
-                {
-                    m_gameTiles.RemoveAt(m_gameTiles.Count - 1);
-                }
-                else
-                {
-                    m_gameTiles.Add(new List<TileMemberData>());
-                }
-            }
-            
-            foreach(List<TileMemberData> listTiles in m_gameTiles)
-            {
-                while(listTiles.Count != m_size.Y)
-                {
-                    if(listTiles.Count > m_size.Y)
-                    {
-                        listTiles.RemoveAt(listTiles.Count - 1);
-                    }
-                    else
-                    {
-                        // A null entry stands for an empty tile; ValidateBoard and
-                        // GetIndexByTileMemberData both skip or handle nulls.
-                        listTiles.Add(null);
-                    }
-                }
-            }
-        }
-    }
-    
-    public Index GetIndexByTileMemberData(TileMemberData p_tileMemberData)
-    {
-        if(p_tileMemberData == null || m_gameTiles == null || m_gameTiles.Count == 0)
-        {
-            return null;
-        }
-        
-        Index indexFound = null;
-        for(int i = 0; i < m_gameTiles.Count; i++)
-        {
-            for(int j = 0; j < m_gameTiles[i].Count; j++)
-            {
-                // Compares by reference, so only the same instance matches and an equal copy does
-                // not; the first match in column order wins.
-                if(m_gameTiles[i][j] == p_tileMemberData)
-                {
-                    indexFound = new Index(i, j);
-                    return indexFound;
-                }
-            }
-        }
-        
-        return indexFound;
-    }
-    
-    /// <summary>
-    /// A board is valid only when it has at least one Start tile and at least one End tile; an
-    /// empty grid is invalid.
-    /// </summary>
-    public bool ValidateBoard()
-    {
-        bool validated = true;
-        
-        bool foundStartTile = false;
-        bool foundEndTile = false;
-        for(int i = 0; i < m_gameTiles.Count && validated; i++)
-        {
-            for(int j = 0; j < m_gameTiles[i].Count && validated; j++)
-            {
-                if(m_gameTiles[i][j] != null && m_gameTiles[i][j].TileType == Tile.TileType.Start)
-                {
-                    foundStartTile = true;
-                }
-                if(m_gameTiles[i][j] != null && m_gameTiles[i][j].TileType == Tile.TileType.End)
-                {
-                    foundEndTile = true;
-                }
-            }
-        }
-        
-        if(!foundStartTile || !foundEndTile)
-        {
-            validated = false;
-        }
-        
-        return validated;
-    }
-    
-    public virtual void SetInOriginalBoard(GameBoard p_board)
-    {
-        if(p_board != null)
-        {
-            // Size stays null only when null is assigned; then the board keeps its own dimensions.
-            if(this.Size != null)
-            {
-                p_board.sizeX = this.Size.X;
-                p_board.sizeY = this.Size.Y;
-            }
-            
-            p_board.TilesCollection = this.TilesSpriteCollection;
-            p_board.SceneColletion = this.SceneSpriteCollection;
-            
-            GameObject avatarPrefabStored = this.AvatarPrefab;
-            if(avatarPrefabStored != null)
-            {
-                // When no avatar prefab exists the board keeps its previous avatar.
-                p_board.avatarPrefab = avatarPrefabStored.GetComponent<AvatarBoard>();
-            }
-        }
-    }
-    
-    /// <summary>
-    /// The base mode has no extra fields, so it hands back the given rectangle for the next block
-    /// to use.
-    /// </summary>
-    public virtual Rect DrawGameModeUI(Rect p_referenceRect)
-    {
-        return p_referenceRect;
-    }
-}
+    //Attributes
+    [System.Xml.Serialization.XmlIgnore]
+	private GameTypeEnum m_keyType;
+	[System.Xml.Serialization.XmlIgnore]
+	private GridElements m_gridElements = new GridElements();
+	[System.Xml.Serialization.XmlIgnore]
+	private BoardElements m_boardElements = new BoardElements();
+	[System.Xml.Serialization.XmlIgnore]
+	private System.Type m_boardType = typeof( GameBoardNormal );
+	[System.Xml.Serialization.XmlIgnore]
+	private System.Type m_gridType = typeof( GameGrid );
+    private string m_worldName;
 
-[System.Serializable]
-public class BoardElementsBoss : BoardElements
-{
-    private Index m_avatarTilePosition = new Index(0,0);
-    private Index m_bossTilePosition = new Index(0,0);
+    //Methods
+    public StageData()
+    {
+    }
+    
+    
+    #region Public Properties
+    public GameTypeEnum KeyType
+	{
+		get { return m_keyType; }
+		set { 
+            // Setting the same mode again keeps the current element objects and their edited
+            // values.
+            if ( m_keyType == value )
+            {
+                //There is nothing to change. Same grid.
+                return;
+            }
+            m_keyType = value;
+
+            // Replaces the grid and board elements with the types this mode needs, copying over
+            // shared values.
+            SetGridElementsAndBoardElements();
+        }
+	}
+
+	public GridElements GridElements
+	{
+		get { return this.m_gridElements; }
+		set { this.m_gridElements = value; }
+	}
+
+	public BoardElements BoardElements
+	{
+		get { return this.m_boardElements; }
+		set { this.m_boardElements = value; }
+	}
+
+	[System.Xml.Serialization.XmlIgnore]
+	public System.Type BoardType 
+	{
+		get { return this.m_boardType; }
+	}
+
+	[System.Xml.Serialization.XmlIgnore]
+	public System.Type GridType 
+	{
+		get { return this.m_gridType; }
+	}
+
+	public string worldName {
+		get { return m_worldName; }
+		set { m_worldName = value; }
+	}
+	#endregion
+	
+	/// <summary>
+	/// Nothing happens without a StageManager instance. Each object is rebuilt in order: snapshot
+	/// its component's values, destroy the component, add the mode's type, restore the snapshot,
+	/// then apply the mode-specific values.
+	/// </summary>
+	public void ReadApplying() 
+	{
+		if ( StageManager.Instance != null )
+		{
+            GameObject GameBoardObject = StageManager.Instance.GameBoardObject;
+			GameObject gameGridObject = StageManager.Instance.GameGridObject;
+            
+			// Must run before AddComponent so BoardType and GridType match the current mode.
+			ApplyStageType();
+            
+            if ( GameBoardObject != null )
+            {
+                // Taken before the component is destroyed, since the new component starts with
+                // default values.
+                ImutableBoardElements boardElements = new ImutableBoardElements( GameBoardObject );
+                
+                // DestroyImmediate is needed so the new component can be added in the same call.
+                DestroyBoardComponents(GameBoardObject);
+                GameBoardObject.AddComponent( this.BoardType );
+                
+                boardElements.SetInNewBoard(GameBoardObject);
+				ApplySpecificBoardValues( GameBoardObject );
+            }
+
+            if ( gameGridObject != null )
+            {
+                ImutableGridElements gridElements = new ImutableGridElements( gameGridObject );
+
+                DestroyGridComponents(gameGridObject);
+                gameGridObject.AddComponent( this.GridType );
+
+                gridElements.SetInNewGrid( gameGridObject );
+				ApplySpecificGridValues( gameGridObject );
+            }
+		}
+    }
+
+	/// <summary>
+	/// Sets the game type and stage values on the new board, then calls SignEvents after they are
+	/// in place.
+	/// </summary>
+	protected virtual void ApplySpecificBoardValues( GameObject p_boardObject )
+	{
+		if ( p_boardObject != null )
+		{
+			GameBoard gameBoardObject = p_boardObject.GetComponent<GameBoard>();
+
+			if ( gameBoardObject != null && this.m_boardElements != null )
+			{
+				gameBoardObject.GameType = this.m_keyType;
+				this.m_boardElements.SetInOriginalBoard( gameBoardObject );
+                gameBoardObject.SignEvents();
+			}
+		}
+	}
+
+	/// <summary>
+	/// Mode-specific grid values are written after the snapshot restore, so they take precedence
+	/// over it.
+	/// </summary>
+	protected virtual void ApplySpecificGridValues( GameObject p_gridObject )
+	{
+		if ( p_gridObject != null )
+		{
+			GameGrid gameGridObject = p_gridObject.GetComponent<GameGrid>();
+			
+			if ( gameGridObject != null && this.m_gridElements != null )
+			{
+				gameGridObject.GameType = this.m_keyType;
+				this.m_gridElements.SetInOriginalGrid( gameGridObject );
+			}
+		}
+    }
+
+	/// <summary>
+	/// Each branch wraps the previous elements, so shared values carry over across mode switches.
+	/// Boss, time chasing and time collapsing use special board elements; limited moves and stamina
+	/// use special grid elements.
+	/// </summary>
+	private void SetGridElementsAndBoardElements()
+	{
+		if ( m_keyType == GameTypeEnum.Boss )
+		{			
+			this.m_gridElements = new GridElements( m_gridElements );
+			this.m_boardElements = new BoardElementsBoss( m_boardElements );
+		}
+		else if ( m_keyType == GameTypeEnum.LimitedMoves )
+		{			
+			this.m_gridElements = new GridElementsLimitedMoves( m_gridElements );
+			this.m_boardElements = new BoardElements( m_boardElements );
+		}
+		else if ( m_keyType == GameTypeEnum.Stamina )
+		{			
+			this.m_gridElements = new GridElementsStamina( m_gridElements );
+			this.m_boardElements = new BoardElements( m_boardElements );
+		}
+		else if ( m_keyType == GameTypeEnum.TimeChasing )
+		{			
+			this.m_gridElements = new GridElements( m_gridElements );
+            this.m_boardElements = new BoardElementsTimeChasing( m_boardElements );
+		}
+		else if ( m_keyType == GameTypeEnum.TimeCollapsing )
+		{			
+			this.m_gridElements = new GridElements( m_gridElements );
+			this.m_boardElements = new BoardElementsTimeCollapsing( m_boardElements );
+		}
+		else
+		{			
+			this.m_gridElements = new GridElements( m_gridElements );
+			this.m_boardElements = new BoardElements( m_boardElements );
+		}
+	}
+
+	private void DestroyBoardComponents( GameObject p_boardObject )
+	{
+		GameBoard gameBoardObject = p_boardObject.GetComponent<GameBoard>();
+		if ( gameBoardObject != null )
+		{
+			UnityEngine.Object.DestroyImmediate( gameBoardObject );
+		}
+	}
+
+	private void DestroyGridComponents( GameObject p_gridObject )
+	{
+		GameGrid gameGridObject = p_gridObject.GetComponent<GameGrid>();
+		if ( gameGridObject != null )
+		{
+			UnityEngine.Object.DestroyImmediate( gameGridObject );
+		}
+	}
+
+	/// <summary>
+	/// Only Boss uses the arena board; every mode uses GameGrid.
+	/// </summary>
+	private void ApplyStageType()
+	{		
+		if ( m_keyType == GameTypeEnum.Boss )
+		{
+			this.m_boardType = typeof( GameBoardArena );
+			this.m_gridType = typeof( GameGrid );
+		}
+		else 
+		{		
+			this.m_boardType = typeof( GameBoardNormal );
+			this.m_gridType = typeof( GameGrid );
+		}
+	}
+
+	/// <summary>
+	/// Returns 0 for null, empty or unparseable text instead of throwing; parsing follows the
+	/// current culture.
+	/// </summary>
+	public static float StringToFloat( string p_text )
+	{
+		float result = 0;
+		float.TryParse( p_text, out result );
+		return result;
+	}
+
+	/// <summary>
+	/// Returns 0 for null, empty, unparseable or out-of-range text instead of throwing.
+	/// </summary>
+	public static int StringToInt( string p_text )
+	{
+		int result = 0;
+		int.TryParse( p_text, out result );
+		return result;
+	}
+    
+	/// <summary>
+	/// Snapshot of a grid's scene references and layout values, kept while its component is
+	/// replaced.
+	/// </summary>
+	protected class ImutableGridElements 
+    {
+        //Attributes
+        //Grid attributes
+		private float m_swapTime = 0.2f;
+		/// <summary>
+		/// Holds the grid's own list, not a copy, so the new grid shares the list with the old one.
+		/// </summary>
+		private System.Collections.Generic.List<GameGrid.PossibleType> m_possibleStones = new System.Collections.Generic.List<GameGrid.PossibleType>();
+		private Index m_numberOfPositions = new Index( 7,7 );
+        private Vector2 m_gridSize = new Vector2( 800, 600 );
+        private int m_betweenObjectsSpace = 2;
+        private int m_stonesDepth = 1;
+        private tk2dCamera m_camera2D;
+		private NumberSelectorPanel m_numberSelectorPanel;
+		private tk2dUIProgressBar m_progressBar;
+		private FilledBar m_filledBar;
+		private GameTypeEnum m_gameType;
+		private UILabel m_limitedMovesLabel;
+
+        //Methods
+        public ImutableGridElements( GameObject p_gridObject )
+        {
+            if ( p_gridObject != null )
+            {
+				GameGrid grid = p_gridObject.GetComponent<GameGrid>();
+				Initialize( grid );
+            }
+        }
+
+		public ImutableGridElements( GameGrid p_grid )
+		{
+			Initialize( p_grid );
+		}
+        
+        #region Public Properties
+		public float SwapTime 
+		{
+			get { return this.m_swapTime; }
+			set { this.m_swapTime = value; }
+		}
+		
+		public System.Collections.Generic.List<GameGrid.PossibleType> PossibleStones 
+		{
+			get { return m_possibleStones; }
+			set { m_possibleStones = value; }
+		}
+		
+		public Index NumberOfPositions
+		{
+			get { return m_numberOfPositions; }
+			set { m_numberOfPositions = value; }
+		}
+		
+		public Vector2 GridSize
+		{
+			get { return m_gridSize; }
+			set { m_gridSize = value; }
+		}
+		
+		public int BetweenObjectsSpace
+		{
+			get { return m_betweenObjectsSpace; }
+			set { m_betweenObjectsSpace = value; }
+		}
+		
+		public int StonesDepth
+		{
+			get { return m_stonesDepth; }
+			set { m_stonesDepth = value; }
+		}
+		
+		public tk2dCamera Camera2D
+		{
+			get { return m_camera2D; }
+			set { m_camera2D = value; }
+		}
+		
+		public NumberSelectorPanel NumberSelectorPanel
+		{
+			get { return m_numberSelectorPanel; }
+			set { m_numberSelectorPanel = value; }
+		}
+		
+		public tk2dUIProgressBar ProgressBar
+		{
+			get { return m_progressBar; }
+			set { m_progressBar = value; }
+		}
+		
+		public FilledBar FilledBar
+		{
+			get { return m_filledBar; }
+			set { m_filledBar = value; }
+		}
+		
+		public GameTypeEnum GameType
+		{
+			get { return m_gameType; }
+			set { m_gameType = value; }
+		}
+		
+		public UILabel LimitedMovesLabel
+		{
+			get { return m_limitedMovesLabel; }
+			set { m_limitedMovesLabel = value; }
+		}
+        #endregion
+        
+		/// <summary>
+		/// With a null grid, the field defaults above are kept.
+		/// </summary>
+		private void Initialize( GameGrid p_grid )
+		{
+			if ( p_grid != null )
+			{
+				this.m_swapTime = p_grid.SwapTime;
+				this.m_possibleStones = p_grid.PossibleStones;
+				this.m_numberOfPositions = p_grid.NumberOfPositions;
+				this.m_gridSize = p_grid.GridSize;
+				this.m_betweenObjectsSpace = p_grid.BetweenObjectsSpace;
+				this.m_stonesDepth = p_grid.StonesDepth;
+				this.m_camera2D = p_grid.Camera2D;
+				this.m_numberSelectorPanel = p_grid.NumberSelectorPanel;
+				this.m_progressBar = p_grid.ProgressBar;
+				this.m_filledBar = p_grid.FilledBar;
+				this.m_gameType = p_grid.GameType;
+				this.m_limitedMovesLabel = p_grid.LimitedMovesLabel;
+			}
+		}
+
+
+        public void SetInNewGrid( GameObject p_gridObject )
+        {
+            if ( p_gridObject != null )
+            {
+                GameGrid grid = p_gridObject.GetComponent<GameGrid>();
+                this.SetInNewGrid( grid );
+            }
+        }
+
+		public void SetInNewGrid( GameGrid p_grid )
+		{
+            if ( p_grid != null )
+            {
+                p_grid.SwapTime = this.SwapTime;
+                p_grid.PossibleStones = this.PossibleStones;
+                p_grid.NumberOfPositions = this.NumberOfPositions;
+                p_grid.GridSize = this.GridSize;
+                p_grid.BetweenObjectsSpace = this.BetweenObjectsSpace;
+                p_grid.StonesDepth = this.StonesDepth;
+                p_grid.Camera2D = this.Camera2D;
+                p_grid.NumberSelectorPanel = this.NumberSelectorPanel;
+                p_grid.ProgressBar = this.ProgressBar;
+                p_grid.FilledBar = this.FilledBar;
+				p_grid.GameType = this.GameType;
+				p_grid.LimitedMovesLabel = this.LimitedMovesLabel;
+            }
+		}
+    }
+    
     /// <summary>
-    /// The three default phase chances add up to 100.
+    /// Snapshot of a board's tile setup, scene roots and camera, kept while its component is
+    /// replaced.
     /// </summary>
-    private float m_dodgePhaseChance = 30.0f;
-    private float m_attackPhaseChance = 30.0f;
-    private float m_hybridPhaseChance = 40.0f;
-    private string m_bossPrefabKeyName = string.Empty;
-    
-    
-    public BoardElementsBoss()
-    {}
-    
-    public BoardElementsBoss(BoardElements p_boardElements) : base(p_boardElements)
+    protected class ImutableBoardElements
     {
-        // Boss settings are copied only from another boss board; from any other kind of board they
-        // keep their defaults.
-        if(p_boardElements != null && p_boardElements is BoardElementsBoss)
+        //Attributes
+        private Vector2	m_tileSize = new Vector2(0,0);
+        private Tile m_tile;
+        /// <summary>
+        /// Holds the board's own list, not a copy.
+        /// </summary>
+        public System.Collections.Generic.List<TileMember> m_tilesMember = new System.Collections.Generic.List<TileMember>();
+        public AvatarBoard m_avatarPrefab;
+        private Transform m_tilesTransformRoot;
+        private Transform m_backgroundTransformRoot;
+        private Transform m_foregroundTransformRoot;
+        private BoardCamera m_boardCamera;
+        private tk2dSprite m_genericSceneSprite;
+        
+        //Methods
+        public ImutableBoardElements( GameObject p_boardObject )
         {
-            BoardElementsBoss auxBoardElements = (BoardElementsBoss)p_boardElements;
-            this.m_avatarTilePosition = auxBoardElements.AvatarTilePosition;
-            this.m_bossTilePosition = auxBoardElements.BossTilePosition;
-            this.m_dodgePhaseChance = auxBoardElements.DodgePhaseChance;
-            this.m_attackPhaseChance = auxBoardElements.AttackPhaseChance;
-            this.m_hybridPhaseChance = auxBoardElements.HybridPhaseChance;
-            this.m_bossPrefabKeyName = auxBoardElements.BossPrefabKeyName;
-        }
-    }
-    
-    public Index AvatarTilePosition
-    {
-        set { m_avatarTilePosition = value; }
-        get { return m_avatarTilePosition; }
-    }
-    
-    public Index BossTilePosition
-    {
-        set { m_bossTilePosition = value; }
-        get { return m_bossTilePosition; }
-    }
-    
-    public float DodgePhaseChance
-    {
-        set { m_dodgePhaseChance = value; }
-        get { return m_dodgePhaseChance; }
-    }
-    
-    public float AttackPhaseChance 
-    { 
-        set { m_attackPhaseChance = value; } 
-        get { return m_attackPhaseChance; } 
-    }
-    
-    public float HybridPhaseChance
-    {
-        set { m_hybridPhaseChance = value; }
-        get { return m_hybridPhaseChance; }
-    }
-    
-    public string BossPrefabKeyName
-    {
-        set { m_bossPrefabKeyName = value; }
-        get { return m_bossPrefabKeyName; }
-    }
-    [XmlIgnore]
-    public GameObject BossPrefab
-    {
-        get
-        {
-            if(AssetManager.Instance != null)
+            if ( p_boardObject != null )
             {
-                GameObject bossPrefab = AssetManager.Instance.GetGameObjectByKeyName(AssetManager.Instance.BossPrefabs, m_bossPrefabKeyName);
-                if(bossPrefab == null && AssetManager.Instance.BossPrefabs.Count > 0)
-                {
-                    bossPrefab = AssetManager.Instance.BossPrefabs[0].Data;
-                }
-                return bossPrefab;
+                GameBoard gameBoardObject = p_boardObject.GetComponent<GameBoard>();
+				Initialize( gameBoardObject );
             }
-            
-            return null;
         }
-    }
-    
-    private void SetAllVariables(string p_avatarI, string p_avatarJ,
-                                 string p_bossI, string p_bossJ,
-                                 string p_attackPhaseChance,
-                                 string p_dodgePhaseChance,
-                                 string p_hybridPhaseChance,
-                                 string p_bossPrefabKeyName)
-    {
-        // Every call parses the text fields again, so what is typed takes effect on the same GUI
-        // pass.
-        m_avatarTilePosition = new Index(StageData.StringToInt(p_avatarI), StageData.StringToInt(p_avatarJ));
-        m_bossTilePosition = new Index(StageData.StringToInt(p_bossI), StageData.StringToInt(p_bossJ));
-        m_attackPhaseChance = StageData.StringToFloat(p_attackPhaseChance);
-        m_dodgePhaseChance = StageData.StringToFloat(p_dodgePhaseChance);
-        m_hybridPhaseChance = StageData.StringToFloat(p_hybridPhaseChance);
-        m_bossPrefabKeyName = p_bossPrefabKeyName;
-    }
-    
-    public override void SetInOriginalBoard(GameBoard p_board)
-    {
-        Debug.Log("Set Boss Element Inside the Board...");
-        base.SetInOriginalBoard(p_board);
-    }
-    
-    public override Rect DrawGameModeUI(Rect p_referenceRect)
-    {
-        Rect textFieldAndLabelRect = new Rect(0.0f, 0.0f, 200.0f, 25.0f);
-        Rect textFieldRect = new Rect(textFieldAndLabelRect.width, 0.0f, 100.0f, 25.0f);
-        
-        // Eight rows of 25 px make the group 200 px tall; the fields are placed relative to the
-        // group.
-        Rect groupRect = new Rect(p_referenceRect.x, p_referenceRect.y, p_referenceRect.width, 8 * textFieldAndLabelRect.height);
-        GUI.BeginGroup(groupRect);
-        
-        string stringAvatarI = GenericDraw.DrawBoxPlusTextField(textFieldAndLabelRect,
-                                                                  textFieldRect,
-                                                                  "avatarI",
-                                                                  m_avatarTilePosition.X.ToString());
-        
-        string stringAvatarJ = GenericDraw.DrawBoxPlusTextField( new Rect(textFieldAndLabelRect.x, textFieldAndLabelRect.y + textFieldAndLabelRect.height, textFieldAndLabelRect.width, textFieldAndLabelRect.height),
-                                                                   new Rect(textFieldRect.x, textFieldRect.y + textFieldRect.height, textFieldRect.width, textFieldRect.height),
-                                                                   "avatarJ",
-                                                                   m_avatarTilePosition.Y.ToString());
-        
-        string stringBossI = GenericDraw.DrawBoxPlusTextField( new Rect(textFieldAndLabelRect.x, textFieldAndLabelRect.y + textFieldAndLabelRect.height * 2, textFieldAndLabelRect.width, textFieldAndLabelRect.height),
-                                                                 new Rect(textFieldRect.x, textFieldRect.y + textFieldRect.height * 2, textFieldRect.width, textFieldRect.height),
-                                                                 "bossI",
-                                                                 m_bossTilePosition.X.ToString());
-        
-        string stringBossJ = GenericDraw.DrawBoxPlusTextField( new Rect(textFieldAndLabelRect.x, textFieldAndLabelRect.y + textFieldAndLabelRect.height * 3, textFieldAndLabelRect.width, textFieldAndLabelRect.height),
-                                                                 new Rect(textFieldRect.x, textFieldRect.y + textFieldRect.height * 3, textFieldRect.width, textFieldRect.height),
-                                                                 "bossJ",
-                                                                 m_bossTilePosition.Y.ToString());
-        
-        string stringBossKeyName = GenericDraw.DrawBoxPlusTextField( new Rect(textFieldAndLabelRect.x, textFieldAndLabelRect.y + textFieldAndLabelRect.height * 4, textFieldAndLabelRect.width, textFieldAndLabelRect.height),
-                                                                 new Rect(textFieldRect.x, textFieldRect.y + textFieldRect.height * 4, textFieldRect.width, textFieldRect.height),
-                                                                 "bosskeyname",
-                                                                 m_bossPrefabKeyName);
-        
-        
-        string stringAttackPhaseChance = GenericDraw.DrawBoxPlusTextField( new Rect(textFieldAndLabelRect.x, textFieldAndLabelRect.y + textFieldAndLabelRect.height * 5, textFieldAndLabelRect.width, textFieldAndLabelRect.height),
-                                                                 new Rect(textFieldRect.x, textFieldRect.y + textFieldRect.height * 5, textFieldRect.width, textFieldRect.height),
-                                                                 "attackphasechance",
-                                                                 m_attackPhaseChance.ToString());
-        
-        
-        string stringDodgePhaseChance = GenericDraw.DrawBoxPlusTextField( new Rect(textFieldAndLabelRect.x, textFieldAndLabelRect.y + textFieldAndLabelRect.height * 6, textFieldAndLabelRect.width, textFieldAndLabelRect.height),
-                                                                 new Rect(textFieldRect.x, textFieldRect.y + textFieldRect.height * 6, textFieldRect.width, textFieldRect.height),
-                                                                 "dodgephasechance",
-                                                                 m_dodgePhaseChance.ToString());
-        
-        string stringHybridPhaseChance = GenericDraw.DrawBoxPlusTextField( new Rect(textFieldAndLabelRect.x, textFieldAndLabelRect.y + textFieldAndLabelRect.height * 7, textFieldAndLabelRect.width, textFieldAndLabelRect.height),
-                                                                 new Rect(textFieldRect.x, textFieldRect.y + textFieldRect.height * 7, textFieldRect.width, textFieldRect.height),
-                                                                 "hybridphasechance",
-                                                                 m_hybridPhaseChance.ToString());
-        GUI.EndGroup();
-        
-        this.SetAllVariables(stringAvatarI, stringAvatarJ, stringBossI, stringBossJ, stringAttackPhaseChance, stringDodgePhaseChance, stringHybridPhaseChance, stringBossKeyName);
-        // The returned rectangle starts just below this group, so the caller can stack the next
-        // block under it.
-        return new Rect(groupRect.x, groupRect.y + groupRect.height, groupRect.width, groupRect.height);
-    }
-}
 
-[System.Serializable]
-public class BoardElementsTimeChasing : BoardElements
-{
-    private float m_waitTime;
-    private float m_chasingVelocity;
-    private string m_followerPrefabKeyName = string.Empty;
-    //runtimeData
-    private string m_waitTimeText = string.Empty;
-    private string m_chasingVelocityText = string.Empty;
-    
-    public BoardElementsTimeChasing()
-    {}
-    
-    public BoardElementsTimeChasing(BoardElements p_boardElements) : base(p_boardElements)
-    {
-        if(p_boardElements != null && p_boardElements is BoardElementsTimeChasing)
+		public ImutableBoardElements( GameBoard p_board )
+		{
+			Initialize( p_board );
+		}
+        
+        #region Public Properties
+        public Tile Tile
+		{
+			get { return m_tile; }
+			set { m_tile = value; }
+		}
+		
+		public Vector2 TileSize
+		{
+			get { return m_tileSize; }
+			set { m_tileSize = value; }
+		}
+		
+		public System.Collections.Generic.List<TileMember> TilesMember
+		{
+			get { return m_tilesMember; }
+			set { m_tilesMember = value; }
+		}
+		
+		public AvatarBoard AvatarPrefab
+		{
+			get { return m_avatarPrefab; }
+			set { m_avatarPrefab = value; }
+		}
+		
+		public Transform TilesTransformRoot
+		{
+			get { return m_tilesTransformRoot; }
+			set { m_tilesTransformRoot = value; }
+		}
+		
+		public Transform BackgroundTransformRoot
+		{
+			get { return m_backgroundTransformRoot; }
+			set { m_backgroundTransformRoot = value; }
+		}
+		
+		public Transform ForegroundTransformRoot
+		{
+			get { return m_foregroundTransformRoot; }
+			set { m_foregroundTransformRoot = value; }
+		}
+		
+		public BoardCamera BoardCamera
+		{
+			get { return m_boardCamera; }
+			set { m_boardCamera = value; }
+		}
+		
+		public tk2dSprite GenericSceneSprite
+		{
+			get { return m_genericSceneSprite; }
+			set { m_genericSceneSprite = value; }
+		}
+        #endregion
+        
+		/// <summary>
+		/// With a null board, the field defaults are kept.
+		/// </summary>
+		private void Initialize( GameBoard p_board )
+		{
+			if ( p_board != null )
+			{
+				this.m_tile = p_board.tile;
+				this.m_tileSize = p_board.tileSize;
+				this.m_tilesMember = p_board.TilesMember;
+				this.m_avatarPrefab = p_board.avatarPrefab;
+				this.m_backgroundTransformRoot = p_board.BackgroundTransformRoot;
+				this.m_foregroundTransformRoot = p_board.ForegroundTransformRoot;
+				this.m_tilesTransformRoot = p_board.TilesTransformRoot;
+				this.m_boardCamera = p_board.BoardCamera;
+				this.m_genericSceneSprite = p_board.GenericSceneSprite;
+			}
+		}
+        
+        public void SetInNewBoard( GameObject p_boardObject )
         {
-            BoardElementsTimeChasing auxBoardElements = (BoardElementsTimeChasing) p_boardElements;
-            // The source getters parse their text, so values that do not parse come through as
-            // whatever StringToFloat returns for them.
-            this.WaitTime = auxBoardElements.WaitTime;
-            this.ChasingVelocity = auxBoardElements.ChasingVelocity;
-            this.m_followerPrefabKeyName = auxBoardElements.FollowerPrefabKeyName;
-        }
-    }
-    
-    public float WaitTime
-    {
-        set
-        {
-            m_waitTime = value;
-            m_waitTimeText = m_waitTime.ToString();
-        }
-        get
-        {
-            // The getter overwrites the cached float with the parsed text, so a value assigned
-            // through the setter survives only through its string form.
-            m_waitTime = StageData.StringToFloat(m_waitTimeText);
-            return m_waitTime;
-        }
-    }
-    
-    public float ChasingVelocity
-    {
-        set
-        {
-            m_chasingVelocity = value;
-            m_chasingVelocityText = m_chasingVelocity.ToString();
-        }
-        get
-        {
-            m_chasingVelocity = StageData.StringToFloat(m_chasingVelocityText);
-            return m_chasingVelocity;
-        }
-    }
-    
-    public string FollowerPrefabKeyName
-    {
-        set { m_followerPrefabKeyName = value; }
-        get { return m_followerPrefabKeyName; }
-    }
-    [XmlIgnore]
-    public GameObject FollowerPrefab
-    {
-        get
-        {
-            if(AssetManager.Instance != null)
+            if ( p_boardObject != null )
             {
-                GameObject followerPrefab = AssetManager.Instance.GetGameObjectByKeyName(AssetManager.Instance.FollowerPrefabs, m_followerPrefabKeyName);
-                if(followerPrefab == null && AssetManager.Instance.FollowerPrefabs.Count > 0)
-                {
-                    followerPrefab = AssetManager.Instance.FollowerPrefabs[0].Data;
-                }
-                return followerPrefab;
+				GameBoard board = p_boardObject.GetComponent<GameBoard>();
+				this.SetInNewBoard( board );
             }
-            
-            return null;
         }
-    }
-    
-    private void SetAllVariables(string p_waitTime, string p_chasingVelocity, string p_followerPrefabKeyName)
-    {
-        m_waitTimeText = p_waitTime;
-        m_chasingVelocityText = p_chasingVelocity;
-        m_followerPrefabKeyName = p_followerPrefabKeyName;
-    }
-    
-    public override void SetInOriginalBoard(GameBoard p_board)
-    {
-        // Follower and timing settings apply only to a GameBoardNormal; the base settings are
-        // applied to any board.
-        if(p_board != null && p_board is GameBoardNormal)
-        {
-            GameObject followerPrefabStored = this.FollowerPrefab;
-            if(followerPrefabStored != null)
-            {
-                ((GameBoardNormal)p_board).follower = followerPrefabStored.GetComponent<FollowerBoard>();
-            }
-            ((GameBoardNormal)p_board).waitTime = this.WaitTime;
-            ((GameBoardNormal)p_board).followerOrTileFallingVelocity = this.ChasingVelocity;
-        }
-        
-        base.SetInOriginalBoard(p_board);
-    }
-    
-    public override Rect DrawGameModeUI(Rect p_referenceRect)
-    {
-        Rect textFieldAndLabelRect = new Rect(0.0f, 0.0f, 200.0f, 25.0f);
-        Rect textFieldRect = new Rect(textFieldAndLabelRect.width, 0.0f, 100.0f, 25.0f);
-        
-        // Three rows of 25 px, so the group is 75 px tall.
-        Rect groupRect = new Rect(p_referenceRect.x, p_referenceRect.y, p_referenceRect.width, textFieldAndLabelRect.height * 3);
-        GUI.BeginGroup(groupRect);
-        
-        string stringWaitTime = GenericDraw.DrawBoxPlusTextField(textFieldAndLabelRect,
-                                                                  textFieldRect,
-                                                                  "WaitTime",
-                                                                  m_waitTimeText);
-        
-        string stringChasingVelocity = GenericDraw.DrawBoxPlusTextField( new Rect(textFieldAndLabelRect.x, textFieldAndLabelRect.y + textFieldAndLabelRect.height, textFieldAndLabelRect.width, textFieldAndLabelRect.height),
-                                                                   new Rect(textFieldRect.x, textFieldRect.y + textFieldRect.height, textFieldRect.width, textFieldRect.height),
-                                                                   "ChasingVelocity",
-                                                                   m_chasingVelocityText);
-        
-        string stringFollowerKeyName = GenericDraw.DrawBoxPlusTextField( new Rect(textFieldAndLabelRect.x, textFieldAndLabelRect.y + textFieldAndLabelRect.height * 2, textFieldAndLabelRect.width, textFieldAndLabelRect.height),
-                                                                 new Rect(textFieldRect.x, textFieldRect.y + textFieldRect.height * 2, textFieldRect.width, textFieldRect.height),
-                                                                 "FollowerKeyName",
-                                                                 m_followerPrefabKeyName);
-        
-        
-        GUI.EndGroup();
-        
-        this.SetAllVariables(stringWaitTime, stringChasingVelocity, stringFollowerKeyName);
-        return new Rect(groupRect.x, groupRect.y + groupRect.height, groupRect.width, groupRect.height);
-    }
-}
 
-[System.Serializable]
-public class BoardElementsTimeCollapsing : BoardElements
-{
-    private float m_waitTime;
-    private float m_collapsingVelocity;
-    //runtimeData
-    private string m_waitTimeText = string.Empty;
-    private string m_collapsingVelocityText = string.Empty;
-    
-    public BoardElementsTimeCollapsing()
-    {}
-    
-    public BoardElementsTimeCollapsing(BoardElements p_boardElements) : base(p_boardElements)
-    {
-        if(p_boardElements != null && p_boardElements is BoardElementsTimeCollapsing)
-        {
-            BoardElementsTimeCollapsing auxBoardElements = (BoardElementsTimeCollapsing) p_boardElements;
-            this.WaitTime = auxBoardElements.WaitTime;
-            this.CollapsingVelocity = auxBoardElements.CollapsingVelocity;
+		public void SetInNewBoard( GameBoard p_board )
+		{
+			if ( p_board != null )
+			{
+				p_board.tile = this.Tile;
+				p_board.tileSize = this.TileSize;
+				p_board.TilesMember = this.TilesMember;
+				p_board.avatarPrefab = this.AvatarPrefab;
+				p_board.BackgroundTransformRoot = this.BackgroundTransformRoot;
+				p_board.ForegroundTransformRoot = this.ForegroundTransformRoot;
+				p_board.TilesTransformRoot = this.TilesTransformRoot;
+				p_board.BoardCamera = this.BoardCamera;
+				p_board.GenericSceneSprite = this.GenericSceneSprite;
+			}
         }
-    }
-    
-    public float WaitTime
-    {
-        set
-        {
-            m_waitTime = value;
-            m_waitTimeText = m_waitTime.ToString();
-        }
-        get
-        {
-            m_waitTime = StageData.StringToFloat(m_waitTimeText);
-            return m_waitTime;
-        }
-    }
-    
-    public float CollapsingVelocity
-    {
-        set
-        {
-            m_collapsingVelocity = value;
-            m_collapsingVelocityText = m_collapsingVelocity.ToString();
-        }
-        get
-        {
-            m_collapsingVelocity = StageData.StringToFloat(m_collapsingVelocityText);
-            return m_collapsingVelocity;
-        }
-    }
-    
-    private void SetAllVariables(string p_waitTime, string p_collapsingVelocity)
-    {
-        m_waitTimeText = p_waitTime;
-        m_collapsingVelocityText = p_collapsingVelocity;
-    }
-    
-    public override void SetInOriginalBoard(GameBoard p_board)
-    {
-        if(p_board != null && p_board is GameBoardNormal)
-        {
-            GameBoardNormal auxBoard = (GameBoardNormal)p_board;
-            auxBoard.waitTime = this.WaitTime;
-            // Collapsing speed shares the board's follower-or-tile-falling velocity field with the
-            // chasing mode.
-            auxBoard.followerOrTileFallingVelocity = this.CollapsingVelocity;
-        }
-        
-        base.SetInOriginalBoard(p_board);
-    }
-    
-    public override Rect DrawGameModeUI(Rect p_referenceRect)
-    {
-        Rect textFieldAndLabelRect = new Rect(0.0f, 0.0f, 200.0f, 25.0f);
-        Rect textFieldRect = new Rect(textFieldAndLabelRect.width, 0.0f, 100.0f, 25.0f);
-        
-        // Two rows of 25 px, so the group is 50 px tall.
-        Rect groupRect = new Rect(p_referenceRect.x, p_referenceRect.y, p_referenceRect.width, textFieldAndLabelRect.height * 2);
-        GUI.BeginGroup(groupRect);
-        
-        string stringWaitTime = GenericDraw.DrawBoxPlusTextField(textFieldAndLabelRect,
-                                                                  textFieldRect,
-                                                                  "WaitTime",
-                                                                  m_waitTimeText);
-        
-        string stringCollapsingVelocity = GenericDraw.DrawBoxPlusTextField( new Rect(textFieldAndLabelRect.x, textFieldAndLabelRect.y + textFieldAndLabelRect.height, textFieldAndLabelRect.width, textFieldAndLabelRect.height),
-                                                                   new Rect(textFieldRect.x, textFieldRect.y + textFieldRect.height, textFieldRect.width, textFieldRect.height),
-                                                                   "CollapsingVelocity",
-                                                                   m_collapsingVelocityText);
-        
-        
-        GUI.EndGroup();
-        
-        this.SetAllVariables(stringWaitTime, stringCollapsingVelocity);
-        return new Rect(groupRect.x, groupRect.y + groupRect.height, groupRect.width, groupRect.height);
     }
 }
