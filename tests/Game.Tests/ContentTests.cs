@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Special stones (G7), tiles (G8) and stage kinds (G9) as a player meets them. Stone (x, y) is at screen
+/// Special stones, tiles and stage kinds as a player meets them. Stone (x, y) is at screen
 /// point (79 + 80.3 x, 79 + 80.3 y). Stages 1-5 and 1-6 list their grids: the pattern (x + 2y) % 6 + 1
 /// with, in 1-5, twos at (0,6) and (2,5); in 1-6, bombs at (3,6) (4,6) (5,5) (2,5), a breakable wall at
 /// (1,4), a wall at (3,4), a bubble at (0,3) and coins at (0,0) (1,0) (2,1). The player has seen the
