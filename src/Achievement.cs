@@ -103,7 +103,7 @@ public abstract class Achievement : MonoBehaviour {
 			// Progress is reported to the active platform on every set, even when the Progress
 			// setter ignored the value.
 			if(SocialPlatform.Active)
-				SocialPlatform.Active.ReportProgress(SocialPlatformID, (int)value, (int)target);
+				SocialPlatform.Active.ReportProgress(SocialPlatformID, value, target);
 		}
 	}
 

@@ -83,7 +83,7 @@ public class BoardCamera : MonoBehaviour
 		if (this.m_myCamera != null)
 		{
 			// Stage value 12 selects the boss zoom.
-			if ((int)StageManager.Instance.CurrentStage == 12)
+			if (StageManager.Instance.CurrentStage == 12)
 			{
 				this.m_myCamera.ZoomFactor = this.m_bossZoomFactor;
 			}

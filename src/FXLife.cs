@@ -90,9 +90,8 @@ public class FXLife : MonoBehaviour
 		if (p_obj != null)
 		{
 			p_obj.layer = p_layer;
-			foreach (UnityEngine.Object obj in p_obj.transform)
+			foreach (Transform transform in p_obj.transform)
 			{
-				Transform transform = (Transform)obj;
 				transform.gameObject.layer = p_layer;
 			}
 		}

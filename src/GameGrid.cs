@@ -2860,9 +2860,9 @@ public class GameGrid : MonoBehaviour
                     {
                         if (p_objectData.ClassType == typeof (KeyStone) || p_objectData.ClassType == typeof (LockStone))
                         {
-                            ((GameStone)v_result).ObjectType = p_objectData.SpecializationType;
+                            v_result.ObjectType = p_objectData.SpecializationType;
                             
-                            tk2dSprite v_tk2dSprite = ((GameStone)v_result).gameObject.GetComponent <tk2dSprite> ();
+                            tk2dSprite v_tk2dSprite = v_result.gameObject.GetComponent <tk2dSprite> ();
                             
                             if (v_tk2dSprite != null)
                             {

@@ -54,7 +54,7 @@ public class GooglePlaySocialPlatform : SocialPlatform {
 		}
 
 		if(currentStep < achievement.numberOfSteps) {
-			int diff = (int)Mathf.FloorToInt(currentStep - achievement.completedSteps);
+			int diff = Mathf.FloorToInt(currentStep - achievement.completedSteps);
 			if(diff > 0) {
 				Debug.Log("[GooglePlay] Report Progress Increment " + diff);
 				PlayGameServices.incrementAchievement(achievementID, diff);

@@ -403,7 +403,7 @@ public class StageEditorManager : MonoBehaviour
 					// this lookup.
 					if( camera.name == "GameCamera" )
 					{
-						CameraManager2D.Instance.MainCamera2D = (tk2dCamera)camera;
+						CameraManager2D.Instance.MainCamera2D = camera;
 						break;
 					}
 				}

@@ -171,7 +171,7 @@ public class TileEditor : TouchableObject
 				Destroy(child.gameObject);
 			}
 			
-			Transform tt = (Instantiate(go) as GameObject).transform as Transform;
+			Transform tt = (Instantiate(go) as GameObject).transform;
 			tt.parent = transform;
 			tt.localPosition = Vector3.zero;
 			
