@@ -2246,9 +2246,7 @@ public class GameGrid : MonoBehaviour
 			{
                 GaugeFullFilled ();
 
-                float tempVal = m_gaugeValue - 50f;
-
-                m_gaugeValue = tempVal;
+                m_gaugeValue -= 50f;
                 m_filledBar.SetInitialFillAmount(0);
 			}
         }
@@ -2258,9 +2256,7 @@ public class GameGrid : MonoBehaviour
 			{
                 GaugeFullFilled ();
 
-                float tempVal = m_gaugeValue - 100f;
-
-                m_gaugeValue = tempVal;
+                m_gaugeValue -= 100f;
                 
                 m_filledBar.SetInitialFillAmount(0);
 			}
