@@ -118,8 +118,7 @@ public class GeneralAnimations : MonoBehaviour {
     {
         timer = Mathf.Clamp01(timer);
 
-        Color color = new Color();
-        color = mySprite.GetComponent<tk2dSprite>().color;
+        Color color = mySprite.GetComponent<tk2dSprite>().color;
         // Fades 1.5 times faster than the timer, e.g. timer 0.4 gives alpha 0.4; from 2/3 on,
         // alpha is 0 or less.
         color.a = 1-(timer*1.5f);

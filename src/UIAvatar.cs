@@ -170,8 +170,7 @@ public class UIAvatar : UIScreen
 		// Refreshes the bar now, because the experience event only fires on changes.
 		OnChangeExperience(PlayerDataController.Instance.CurrentXp);
 
-        Vector3 v = new Vector3();
-        v = toCenter.localPosition;
+        Vector3 v = toCenter.localPosition;
         StartTweenPosition(v, velocity, UITweener.Method.EaseIn, false);
 	}
 

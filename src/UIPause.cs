@@ -134,8 +134,7 @@ public class UIPause : UIScreen
         base.Open();
         m_screenBlocker.SetActiveRecursively(true);
 
-		Vector3 tragetPosition = new Vector3();
-        tragetPosition = m_targetTransform.localPosition;
+		Vector3 tragetPosition = m_targetTransform.localPosition;
 		// The panel comes to rest m_axisYDiference below the target.
 		tragetPosition.y -= m_axisYDiference;
 

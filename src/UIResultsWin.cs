@@ -146,8 +146,7 @@ public class UIResultsWin : UIScreen
 		
 		m_screenBlocker.SetActiveRecursively(true);
 		
-		Vector3 dest = new Vector3();
-		dest = m_targetTransform.localPosition;
+		Vector3 dest = m_targetTransform.localPosition;
 		// Slides to 60 units below the target, while the lose screen uses 93.
 		dest.y -= 60f;
 		StartTweenPosition(dest,

@@ -39,8 +39,7 @@ public class UIResultsWinCompletedGame : UIScreen
 		
 		m_screenBlocker.SetActiveRecursively(true);
 		
-		Vector3 dest = new Vector3();
-		dest = m_targetTransform.localPosition;
+		Vector3 dest = m_targetTransform.localPosition;
 		// dest is worked out but not used.
 		dest.y -= 60f;
 	}
