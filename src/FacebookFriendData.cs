@@ -64,7 +64,7 @@ public class FacebookFriendData
 
 	public override string ToString ()
 	{
-		bool havePhoto = m_photo != null? true : false;
+		bool havePhoto = m_photo != null;
 		return string.Format ("[id: {0}, name {1}, world: {2}, stage: {3}, havePhoto: {4}, coins: {5}, lives: {6}]", 
 		                      m_id, m_name, m_world, m_stage, havePhoto, m_coins, m_lives);
 	}

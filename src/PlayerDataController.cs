@@ -843,17 +843,17 @@ public class PlayerDataController : MonoBehaviour
 
                     //isMissionComplete0
                     case 5:
-                        v_performance.MissionComplete_0 = ( ( v_item == "True" ) ? true : false );
+                        v_performance.MissionComplete_0 = ( v_item == "True" );
                         break;
 
                     //isMissionComplete1
                     case 6:
-                        v_performance.MissionComplete_1 = ( ( v_item == "True" ) ? true : false );
+                        v_performance.MissionComplete_1 = ( v_item == "True" );
                         break;
 
                     //isEmpty
                     case 7:
-                        v_performance.EmptyPerformance = ( ( v_item == "True" ) ? true : false );
+                        v_performance.EmptyPerformance = ( v_item == "True" );
                         break;
                 }
 

@@ -98,7 +98,7 @@ public class UIResultsLose : UIScreen
 		
 		//lose life now
 		for(int i=currentLives; i < m_myLives.Length; i++){
-			bool shouldAnimate = (i==currentLives)?true:false;
+			bool shouldAnimate = (i==currentLives);
 			
 			m_myLives[i].SetAllValues(0,shouldAnimate,false);
 			
