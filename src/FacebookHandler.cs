@@ -213,8 +213,7 @@ public class FacebookHandler : MonoBehaviour
     /// </summary>
     private void LoadPermissions()
     {
-        List< object > permissionList = null;
-        permissionList = FacebookAndroid.getSessionPermissions();
+        List< object > permissionList = FacebookAndroid.getSessionPermissions();
 
         m_permissions = new List< string >();
         
@@ -584,8 +583,7 @@ public class FacebookHandler : MonoBehaviour
             Debug.Log("\nvalid p_callBack");
             Debug.Log("\n" + p_callBack[0] );
 
-            List<PlayerPerformance> v_parsePerformances = new List<PlayerPerformance>();
-            v_parsePerformances = PlayerDataController.Instance.StringToPlayerPerformance(p_callBack[0]);
+            List<PlayerPerformance> v_parsePerformances = PlayerDataController.Instance.StringToPlayerPerformance(p_callBack[0]);
             PlayerDataController.Instance.SetAllStagePerformances(v_parsePerformances);
         }
 
@@ -771,8 +769,7 @@ public class FacebookHandler : MonoBehaviour
                 // The i + 1 bound skips extra results instead of indexing past the list.
                 if (p_callBack[i] != null && p_callBack[i].Length > 0 && i + 1 < m_fbFriendData.Count)
                 {
-                    List<PlayerPerformance> v_parsePerformances = new List<PlayerPerformance>();
-                    v_parsePerformances = PlayerDataController.Instance.StringToPlayerPerformance(p_callBack[i]);
+                    List<PlayerPerformance> v_parsePerformances = PlayerDataController.Instance.StringToPlayerPerformance(p_callBack[i]);
                     int v_friendIndex = i + 1; //1 porque 0 é o m_fbFriendData[0] que é o player
                     m_fbFriendData[v_friendIndex].m_performances = v_parsePerformances;
                 }

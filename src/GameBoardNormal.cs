@@ -780,8 +780,7 @@ public class GameBoardNormal : GameBoard
 		while (tile != null && tile.m_type != Tile.TileType.End)
 		{
 			tile.previousTile = p_currentTile;
-			List<Tile> neighbors = new List<Tile>();
-			neighbors = this.FindNeighbors(tile.IndexI, tile.IndexJ);
+			List<Tile> neighbors = this.FindNeighbors(tile.IndexI, tile.IndexJ);
 			neighbors.Remove(tile.previousTile);
 			if (neighbors != null && neighbors.Count > 0)
 			{

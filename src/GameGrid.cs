@@ -3250,8 +3250,7 @@ public class GameGrid : MonoBehaviour
     {
         if(m_afterAllExplosionsEventArg != null)
         {
-            int v_comboCounter = 0;
-            v_comboCounter = m_afterAllExplosionsEventArg.ComboCounter;
+            int v_comboCounter = m_afterAllExplosionsEventArg.ComboCounter;
 
             ComputePontuation (p_matchedAmounts, ref v_comboCounter);
 

@@ -92,7 +92,7 @@ public class UIAvatar : UIScreen
 
 	private string LastAchievementName()
 	{
-		string n = string.Empty;
+		string n;
 		if(AchievementManager.LastCompleted)
 		{
 			n = AchievementManager.LastCompleted.LocalizedName.ToUpper();
@@ -106,7 +106,7 @@ public class UIAvatar : UIScreen
 	
 	private string LastAchievementDescription()
 	{
-		string n = string.Empty;
+		string n;
 		if(AchievementManager.LastCompleted)
 		{
 			n = AchievementManager.LastCompleted.LocalizedDescription.ToUpper();

@@ -469,8 +469,7 @@ public class UIEditorManager : MonoBehaviour {
 			break;
 				
 			case UIManagerState.Grid:
-				List<float> chances = new List<float>();
-				chances = StageEditorManager.Instance.StageData.GridElements.Chances;
+				List<float> chances = StageEditorManager.Instance.StageData.GridElements.Chances;
 				
 				GameStoneData gsdtouched = null;
 				Index sizeTO = StageEditorManager.Instance.StageData.GridElements.Size;
