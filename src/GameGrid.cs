@@ -2246,9 +2246,7 @@ public class GameGrid : MonoBehaviour
 			{
                 GaugeFullFilled ();
 
-                float tempVal = m_gaugeValue - 50f;
-
-                m_gaugeValue = tempVal;
+                m_gaugeValue -= 50f;
                 m_filledBar.SetInitialFillAmount(0);
 			}
         }
@@ -2258,9 +2256,7 @@ public class GameGrid : MonoBehaviour
 			{
                 GaugeFullFilled ();
 
-                float tempVal = m_gaugeValue - 100f;
-
-                m_gaugeValue = tempVal;
+                m_gaugeValue -= 100f;
                 
                 m_filledBar.SetInitialFillAmount(0);
 			}
@@ -2860,9 +2856,9 @@ public class GameGrid : MonoBehaviour
                     {
                         if (p_objectData.ClassType == typeof (KeyStone) || p_objectData.ClassType == typeof (LockStone))
                         {
-                            ((GameStone)v_result).ObjectType = p_objectData.SpecializationType;
+                            v_result.ObjectType = p_objectData.SpecializationType;
                             
-                            tk2dSprite v_tk2dSprite = ((GameStone)v_result).gameObject.GetComponent <tk2dSprite> ();
+                            tk2dSprite v_tk2dSprite = v_result.gameObject.GetComponent <tk2dSprite> ();
                             
                             if (v_tk2dSprite != null)
                             {
@@ -3254,8 +3250,7 @@ public class GameGrid : MonoBehaviour
     {
         if(m_afterAllExplosionsEventArg != null)
         {
-            int v_comboCounter = 0;
-            v_comboCounter = m_afterAllExplosionsEventArg.ComboCounter;
+            int v_comboCounter = m_afterAllExplosionsEventArg.ComboCounter;
 
             ComputePontuation (p_matchedAmounts, ref v_comboCounter);
 

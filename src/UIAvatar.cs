@@ -92,7 +92,7 @@ public class UIAvatar : UIScreen
 
 	private string LastAchievementName()
 	{
-		string n = string.Empty;
+		string n;
 		if(AchievementManager.LastCompleted)
 		{
 			n = AchievementManager.LastCompleted.LocalizedName.ToUpper();
@@ -106,7 +106,7 @@ public class UIAvatar : UIScreen
 	
 	private string LastAchievementDescription()
 	{
-		string n = string.Empty;
+		string n;
 		if(AchievementManager.LastCompleted)
 		{
 			n = AchievementManager.LastCompleted.LocalizedDescription.ToUpper();
@@ -170,8 +170,7 @@ public class UIAvatar : UIScreen
 		// Refreshes the bar now, because the experience event only fires on changes.
 		OnChangeExperience(PlayerDataController.Instance.CurrentXp);
 
-        Vector3 v = new Vector3();
-        v = toCenter.localPosition;
+        Vector3 v = toCenter.localPosition;
         StartTweenPosition(v, velocity, UITweener.Method.EaseIn, false);
 	}
 
