@@ -90,9 +90,9 @@ public class FXLife : MonoBehaviour
 		if (p_obj != null)
 		{
 			p_obj.layer = p_layer;
-			foreach (Transform transform in p_obj.transform)
+			foreach (Transform child in p_obj.transform)
 			{
-				transform.gameObject.layer = p_layer;
+				child.gameObject.layer = p_layer;
 			}
 		}
 	}
