@@ -641,24 +641,24 @@ public class GameGrid : MonoBehaviour
     {
         if(bombEvents.Count > 0)
         {
-            ExplodeStonesEventArgs p_eventArg = bombEvents[0].v_eventArg;
-            List<Index> p_indexesToBlow = bombEvents[0].v_indexesToBlow;
-            // This local shadows the field of the same name. The finish event and the selector
+            ExplodeStonesEventArgs eventArg = bombEvents[0].v_eventArg;
+            List<Index> indexesToBlow = bombEvents[0].v_indexesToBlow;
+            // This local holds the queued entry's value. The finish event and the selector
             // check below therefore use the queued value, not the current field.
-            ExplodeStonesEventArgs m_afterAllExplosionsEventArg = bombEvents[0].m_afterAllExplosionsEventArg;
-            List<Int32> p_matchedAmounts = bombEvents[0].v_matchedAmounts;
+            ExplodeStonesEventArgs afterAllExplosionsEventArg = bombEvents[0].m_afterAllExplosionsEventArg;
+            List<Int32> matchedAmounts = bombEvents[0].v_matchedAmounts;
             
             bombEvents.RemoveAt(0);
             
-            PostMatch3Logic(p_eventArg);
+            PostMatch3Logic(eventArg);
 
-            if(p_eventArg.BlowedIndexes.Count > 0)
+            if(eventArg.BlowedIndexes.Count > 0)
             {
-                UpdateAfterAllExplosionsEventArgs(p_eventArg);
-                FireOnExplodeStonesEvent(p_eventArg);
+                UpdateAfterAllExplosionsEventArgs(eventArg);
+                FireOnExplodeStonesEvent(eventArg);
 
                 RefillParameters newParameters = new RefillParameters();
-                newParameters.m_indexList = new List<Index>(p_indexesToBlow);
+                newParameters.m_indexList = new List<Index>(indexesToBlow);
                 newParameters.swapMove = SwapMove.Down;
                 
                 refillEvens.Add(newParameters);
@@ -666,9 +666,9 @@ public class GameGrid : MonoBehaviour
             else
             {
                 if(OnFinishAllExplodes != null)
-                    OnFinishAllExplodes(m_afterAllExplosionsEventArg);
+                    OnFinishAllExplodes(afterAllExplosionsEventArg);
 
-                if (m_afterAllExplosionsEventArg != null)
+                if (afterAllExplosionsEventArg != null)
                 {
                     CallSelectorWindow();
                 }
@@ -683,7 +683,7 @@ public class GameGrid : MonoBehaviour
             }
             
             
-            UpdatePontuation(p_matchedAmounts);
+            UpdatePontuation(matchedAmounts);
             
         }
     }
@@ -1687,9 +1687,9 @@ public class GameGrid : MonoBehaviour
         foreach (var v_item in m_possibleStones)
         {
             GameObject tempStone = v_item.Stone;
-            GameStone asd = tempStone.GetComponent <GameStone> ();
-            if (asd is NormalStone && asd.ObjectType.Equals (p_specializationType))
-                return ((NormalStone)asd).DiceNumber;
+            GameStone stone = tempStone.GetComponent <GameStone> ();
+            if (stone is NormalStone && stone.ObjectType.Equals (p_specializationType))
+                return ((NormalStone)stone).DiceNumber;
         }
 
         return 0;
@@ -2889,12 +2889,12 @@ public class GameGrid : MonoBehaviour
 
     public List<Index> BuildWhoWillExplodeList (List<int> p_matchedAmounts)
     {
-        List<Index> p_resultList = new List<Index> ();
+        List<Index> resultList = new List<Index> ();
 
-        CheckMatched3Grid (ref p_resultList, true, p_matchedAmounts);
-        CheckMatched3Grid (ref p_resultList, false, p_matchedAmounts);
+        CheckMatched3Grid (ref resultList, true, p_matchedAmounts);
+        CheckMatched3Grid (ref resultList, false, p_matchedAmounts);
 
-        return p_resultList;
+        return resultList;
     }
     
     /// <summary>
@@ -3347,14 +3347,14 @@ public class GameGrid : MonoBehaviour
         {
             if (!CheckWillExplode ())
             {
-                Index _x = m_selectedStoneOne.MyIndex;
-                Vector3 _y = m_selectedStoneOne.transform.position;
+                Index firstIndex = m_selectedStoneOne.MyIndex;
+                Vector3 firstPosition = m_selectedStoneOne.transform.position;
 
                 m_selectedStoneOne.transform.position = m_selectedStoneTwo.transform.position;
                 m_selectedStoneOne.MyIndex = m_selectedStoneTwo.MyIndex;
 
-                m_selectedStoneTwo.transform.position = _y;
-                m_selectedStoneTwo.MyIndex = _x;
+                m_selectedStoneTwo.transform.position = firstPosition;
+                m_selectedStoneTwo.MyIndex = firstIndex;
                 
                 
                 if ( m_possibleMoves.Contains(m_selectedStoneOne) || m_possibleMoves.Contains(m_selectedStoneTwo) )
