@@ -164,28 +164,28 @@ public class GameBoardArena : GameBoard
                 }
             }
         }
-        List<int> index = new List<int>();
-        int s = 0;
-        while ( s < quantidadeTiles )
+        List<int> usedIndices = new List<int>();
+        int markedCount = 0;
+        while ( markedCount < quantidadeTiles )
         {
-            int d = Random.Range( 0, indexList.Count - 1 );
-            Tile tile = GetTileByIndex( ( int )indexList[ d ].x, ( int )indexList[ d ].y );
+            int randomIndex = Random.Range( 0, indexList.Count - 1 );
+            Tile tile = GetTileByIndex( ( int )indexList[ randomIndex ].x, ( int )indexList[ randomIndex ].y );
 
-            if ( index.Contains( d ) || avatarInGame.MyBoardPosition == tile  )
+            if ( usedIndices.Contains( randomIndex ) || avatarInGame.MyBoardPosition == tile  )
             {
                 continue;
             }
 
-            index.Add( d );
+            usedIndices.Add( randomIndex );
 
             tiles.Add( tile );
 
             if ( tint )
             {
-                tile.PlaceNumber( s + 1 );
+                tile.PlaceNumber( markedCount + 1 );
             }
 
-            s++;
+            markedCount++;
         }
     }
 
