@@ -145,23 +145,23 @@ public class Boss2SwitchLogic : MonoBehaviour
     /// </summary>
     int lessTileDistance(Tile a, Tile b)
     {
-        Tile hVis = a;
-        int cVis = 0;
-        while(hVis != b)
+        Tile tile = a;
+        int forwardSteps = 0;
+        while(tile != b)
         {
-            hVis = hVis.nextTile;
-            cVis++;
+            tile = tile.nextTile;
+            forwardSteps++;
         }
 
-        hVis = a;
-        int cVis2 = 0;
-        while(hVis != b)
+        tile = a;
+        int backwardSteps = 0;
+        while(tile != b)
         {
-            hVis = hVis.previousTile;
-            cVis2++;
+            tile = tile.previousTile;
+            backwardSteps++;
         }
 
-        return Mathf.Min(cVis, cVis2);
+        return Mathf.Min(forwardSteps, backwardSteps);
     }
 
     float countDown;
