@@ -83,12 +83,12 @@ public class FXCoins : FXSequence
 		this.m_desiredCoinsCount = PlayerDataController.Instance.Coins;
 		if (this.m_fx != null && this.m_fx.Count > 0)
 		{
-			float num = (float)(this.m_desiredCoinsCount - this.m_currentCoinsCount);
+			float coinsToAdd = (float)(this.m_desiredCoinsCount - this.m_currentCoinsCount);
 			float fxDuration = this.m_fx[this.m_fx.Count - 1].m_fxDuration;
 			// Stretches the last effect to cover the count: 20 coins at 0.1 s each keeps it for 2
 			// s unless its own duration is longer.
-			float num2 = Mathf.Max(this.m_coinsToAddTime * num, fxDuration);
-			this.m_fx[this.m_fx.Count - 1].m_fxUseDuration = num2;
+			float lastFxDuration = Mathf.Max(this.m_coinsToAddTime * coinsToAdd, fxDuration);
+			this.m_fx[this.m_fx.Count - 1].m_fxUseDuration = lastFxDuration;
 		}
 		base.Play();
 	}
