@@ -22,23 +22,23 @@ public class FXMotionTrail : MonoBehaviour
 
 	private void CreateTrailObjects()
 	{
-		Vector3 vector = this.m_addPosition;
+		Vector3 offset = this.m_addPosition;
 		// Each copy keeps a share of the previous alpha: with 0.5 and starting alpha 1, copies are
 		// 0.5, 0.25 and 0.125.
-		float num = this.m_trailSprite.color.a - this.m_trailSprite.color.a * this.m_alphaDecrease;
+		float trailAlpha = this.m_trailSprite.color.a - this.m_trailSprite.color.a * this.m_alphaDecrease;
 		for (int i = 0; i < this.m_count; i++)
 		{
-			Color color = new Color(this.m_trailSprite.color.r, this.m_trailSprite.color.g, this.m_trailSprite.color.b, num);
-			Vector3 vector2 = this.m_trailSprite.transform.localPosition + vector;
-			tk2dSprite tk2dSprite = UnityEngine.Object.Instantiate(this.m_trailSprite) as tk2dSprite;
-			tk2dSprite.transform.parent = base.transform;
-			tk2dSprite.transform.localPosition = vector2;
-			tk2dSprite.color = color;
-			this.m_inGameTrailSprites.Add(tk2dSprite);
+			Color color = new Color(this.m_trailSprite.color.r, this.m_trailSprite.color.g, this.m_trailSprite.color.b, trailAlpha);
+			Vector3 position = this.m_trailSprite.transform.localPosition + offset;
+			tk2dSprite trailCopy = UnityEngine.Object.Instantiate(this.m_trailSprite) as tk2dSprite;
+			trailCopy.transform.parent = base.transform;
+			trailCopy.transform.localPosition = position;
+			trailCopy.color = color;
+			this.m_inGameTrailSprites.Add(trailCopy);
 			// Offsets grow linearly: 10, 20, 30 in y with the default step, and z moves further
 			// back each time.
-			vector += this.m_addPosition;
-			num -= num * this.m_alphaDecrease;
+			offset += this.m_addPosition;
+			trailAlpha -= trailAlpha * this.m_alphaDecrease;
 		}
 	}
 
