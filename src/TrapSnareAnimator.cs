@@ -42,8 +42,8 @@ public class TrapSnareAnimator : MonoBehaviour
 	private void OnEnable()
 	{
 		// An aspect ratio above 0.65 (3:4 is 0.75) selects the 3x4 clips.
-		float num = (float)Screen.width / (float)Screen.height;
-		if (num > 0.65f)
+		float aspectRatio = (float)Screen.width / (float)Screen.height;
+		if (aspectRatio > 0.65f)
 		{
 			this.largeScreen = true;
 		}
@@ -57,9 +57,9 @@ public class TrapSnareAnimator : MonoBehaviour
 	{
 		// The ratio is taken against the count given to StartAnim; with 3 rounds, 2 left plays
 		// Remove1, 1 left plays Remove2, and 0 disables.
-		float num = (float)snaredRounds / (float)this.initSnaredRounds;
+		float roundsLeftRatio = (float)snaredRounds / (float)this.initSnaredRounds;
 		// A full ratio of 1 falls to the final branch and disables the overlay.
-		if (num >= 0.666f && num != 1f)
+		if (roundsLeftRatio >= 0.666f && roundsLeftRatio != 1f)
 		{
 			// State checks stop the same clip from restarting on repeated updates.
 			if (this.animState != TrapSnareAnimator.AnimState.Remove1)
@@ -67,14 +67,14 @@ public class TrapSnareAnimator : MonoBehaviour
 				this.Remove1Anim();
 			}
 		}
-		else if (num < 0.666f && num >= 0.333f)
+		else if (roundsLeftRatio < 0.666f && roundsLeftRatio >= 0.333f)
 		{
 			if (this.animState != TrapSnareAnimator.AnimState.Remove2)
 			{
 				this.Remove2Anim();
 			}
 		}
-		else if (num < 0.333f && num > 0f)
+		else if (roundsLeftRatio < 0.333f && roundsLeftRatio > 0f)
 		{
 			if (this.animState != TrapSnareAnimator.AnimState.Remove3)
 			{
