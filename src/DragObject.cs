@@ -118,8 +118,8 @@ public class DragObject : MonoBehaviour
 		{
 			// Deceleration opposes the current velocity; its rate was set on release so the speed
 			// reaches zero after about slowingTime.
-			Vector3 vector = -this.scrollVelocity.normalized;
-			this.scrollVelocity += vector * this.acceleration * Time.deltaTime;
+			Vector3 decelerationDirection = -this.scrollVelocity.normalized;
+			this.scrollVelocity += decelerationDirection * this.acceleration * Time.deltaTime;
 			this.objectToDrag.position += this.scrollVelocity * this.moveFactor;
 			this.timePassed += Time.deltaTime;
 			// Forces a stop at slowingTime so rounding cannot leave a small drift or reverse the
@@ -130,7 +130,7 @@ public class DragObject : MonoBehaviour
 			}
 			if (this.IsOutOfBounds())
 			{
-				this.returningForBoundsAfterSlowingDirection = vector;
+				this.returningForBoundsAfterSlowingDirection = decelerationDirection;
 				this.timePassed = 0f;
 				this.currentState = DragObject.State.ReturningForBoundsAfterSlowing;
 			}
@@ -149,19 +149,19 @@ public class DragObject : MonoBehaviour
 		}
 		if (isPressed)
 		{
-			Vector3 vector = this.objectToDrag.position;
-			this.screenPoint = this.nguiCamera.WorldToScreenPoint(vector);
+			Vector3 dragStart = this.objectToDrag.position;
+			this.screenPoint = this.nguiCamera.WorldToScreenPoint(dragStart);
 			// Keeps the grab offset so the object does not jump to center under the finger.
-			this.offset = vector - this.nguiCamera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, this.screenPoint.z));
+			this.offset = dragStart - this.nguiCamera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, this.screenPoint.z));
 			this.oneEuroFilter.SetStartPosition(Input.mousePosition);
 		}
 		else
 		{
-			Vector2 vector2;
-			if (this.IsOutOfBounds(out vector2))
+			Vector2 boundsTarget;
+			if (this.IsOutOfBounds(out boundsTarget))
 			{
 				this.startPosition = this.objectToDrag.localPosition;
-				this.finalPosition = vector2;
+				this.finalPosition = boundsTarget;
 				this.startTime = Time.time;
 				this.scrollVelocity = Vector3.zero;
 				this.currentState = DragObject.State.ReturningForBounds;
@@ -192,11 +192,11 @@ public class DragObject : MonoBehaviour
 		else
 		{
 			Vector3 position = this.objectToDrag.position;
-			Vector3 position2 = new Vector3(this.TouchPosition.x, this.TouchPosition.y, this.screenPoint.z);
-			Vector3 vector = this.nguiCamera.ScreenToWorldPoint(position2) + this.offset;
+			Vector3 touchPoint = new Vector3(this.TouchPosition.x, this.TouchPosition.y, this.screenPoint.z);
+			Vector3 targetPosition = this.nguiCamera.ScreenToWorldPoint(touchPoint) + this.offset;
 			// Velocity is the world displacement this frame, measured from the filtered touch
 			// position.
-			this.scrollVelocity = vector - position;
+			this.scrollVelocity = targetPosition - position;
 		}
 		if (this.invert)
 		{
