@@ -116,13 +116,13 @@ public class UICredits : UIScreen
 
 	private void CreateCreditLine(string p_text, int p_lineIndex)
 	{
-		UILabel uILabel = UnityEngine.Object.Instantiate(this.m_creditsLinePrefab) as UILabel;
-		uILabel.name = "line_" + p_lineIndex;
-		uILabel.transform.parent = this.m_linesParent;
+		UILabel line = UnityEngine.Object.Instantiate(this.m_creditsLinePrefab) as UILabel;
+		line.name = "line_" + p_lineIndex;
+		line.transform.parent = this.m_linesParent;
 		// Stacks lines downward by the prefab's y scale, so line 3 with a scale of 40 sits at y =
 		// -120; the -1 z keeps labels one unit toward the camera.
-		uILabel.transform.localPosition = -Vector3.up * this.m_lineHeight * (float)p_lineIndex - Vector3.forward;
-		uILabel.text = p_text;
-		this.m_creditsLines.Add(uILabel);
+		line.transform.localPosition = -Vector3.up * this.m_lineHeight * (float)p_lineIndex - Vector3.forward;
+		line.text = p_text;
+		this.m_creditsLines.Add(line);
 	}
 }
