@@ -421,44 +421,44 @@ public class UIEditorManager : MonoBehaviour {
 			case UIManagerState.Board:
 				// Layers are copied into locals because properties cannot be passed by ref, then
 				// written back after drawing.
-				BoardEditMode bem0 = BoardEditMode.None;
-				BoardEditMode bem1 = BoardEditMode.None;
+				BoardEditMode visibleLayers = BoardEditMode.None;
+				BoardEditMode editableLayers = BoardEditMode.None;
 				TileMemberData tmdtouched= null;
 
 				// Collection choices are worked on in copies, so a change can be detected and the
 				// stage's sprite keys updated only then.
-				int tc = m_selectedTileCollection;
-				int sc = m_selectedSceneCollection;
+				int tileCollection = m_selectedTileCollection;
+				int sceneCollection = m_selectedSceneCollection;
 				bool refresh = false;
 
 				if (StageEditorManager.Instance!=null)
 				{
-					bem0 = StageEditorManager.Instance.VisibleLayers;
-					bem1 = StageEditorManager.Instance.EditableLayers;
+					visibleLayers = StageEditorManager.Instance.VisibleLayers;
+					editableLayers = StageEditorManager.Instance.EditableLayers;
 					tmdtouched = StageEditorManager.Instance.TouchedTileMemberData;
 				}
-				UIBoardEditor.DrawUI(ref m_tempBoardSize,ref bem0,ref bem1,ref m_selectedTileForPencil,ref m_selectedTileName,tmdtouched,
+				UIBoardEditor.DrawUI(ref m_tempBoardSize,ref visibleLayers,ref editableLayers,ref m_selectedTileForPencil,ref m_selectedTileName,tmdtouched,
 				                     ref m_spriteElementReference,
 				                     ref m_showScrollViewTileCollection,ref m_scrollPositionTileCollection,
-				                     	ref tc,
+				                     	ref tileCollection,
 				                     ref m_showScrollViewSceneCollection,ref m_scrollPositionSceneCollection,
-				                     	ref sc,
+				                     	ref sceneCollection,
 				                     ref m_selectedSprite,ref m_spriteScrollPosition);
 
-				StageEditorManager.Instance.VisibleLayers = bem0;
-				StageEditorManager.Instance.EditableLayers = bem1;
+				StageEditorManager.Instance.VisibleLayers = visibleLayers;
+				StageEditorManager.Instance.EditableLayers = editableLayers;
 
-				if(tc!=m_selectedTileCollection)
+				if(tileCollection!=m_selectedTileCollection)
 				{
 					refresh = true;
-					m_selectedTileCollection = tc;
+					m_selectedTileCollection = tileCollection;
 					StageEditorManager.Instance.StageData.BoardElements.TilesSpriteCollectionKey = AssetManager.Instance.TileArts[m_selectedTileCollection].Key;
 				}
 
-				if(sc!=m_selectedSceneCollection)
+				if(sceneCollection!=m_selectedSceneCollection)
 				{
 					refresh = true;
-					m_selectedSceneCollection=sc;
+					m_selectedSceneCollection=sceneCollection;
 					StageEditorManager.Instance.StageData.BoardElements.SceneSpriteCollectionKey = AssetManager.Instance.SceneArts[m_selectedSceneCollection].Key;
 				}
 
