@@ -9,15 +9,15 @@ public class GenericDraw : MonoBehaviour
 	public static bool DrawPopUpMessage( Rect p_rectBox, Rect p_rectButton, string p_message )
 	{
 		GUI.Box( p_rectBox, p_message	);
-		bool bcancel = GUI.Button( p_rectButton, "OK" );
-		return bcancel;
+		bool ok = GUI.Button( p_rectButton, "OK" );
+		return ok;
 	}
 	
 	public static bool DrawPopUpMessage( Rect p_rectBox, Rect p_rectButton, string p_message, GUIStyle p_style )
 	{
 		GUI.Box( p_rectBox, p_message, p_style );
-		bool bcancel = GUI.Button( p_rectButton, "OK", p_style );
-		return bcancel;
+		bool ok = GUI.Button( p_rectButton, "OK", p_style );
+		return ok;
 	}
 
 	public static void DrawComboBox( Rect p_rectBox, Rect p_rectButton, 
