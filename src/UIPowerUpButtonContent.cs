@@ -253,9 +253,9 @@ public class UIPowerUpButtonContent : MonoBehaviour
     /// Returns the first unlocked slot, in array order, whose centre is within the threshold on
     /// both axes. Only x and y are compared.
     /// </summary>
-    private bool DraggedToEmptySlot(ref int p_powerUpSlots)
+    private bool DraggedToEmptySlot(ref int p_slotIndex)
     {
-        bool p_normal = false;
+        bool found = false;
 
         Vector2 powerUpPosition = (Vector2)transform.position;
 
@@ -270,12 +270,12 @@ public class UIPowerUpButtonContent : MonoBehaviour
                 && powerUpPosition.x >= slotPosition.x - m_threshold.x
                 && powerUpPosition.y <= slotPosition.y + m_threshold.y))
             {
-                p_normal = true;
-                p_powerUpSlots = i;
+                found = true;
+                p_slotIndex = i;
                 break;
             }
         }
 
-        return p_normal;
+        return found;
     }
 }
