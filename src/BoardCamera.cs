@@ -97,8 +97,8 @@ public class BoardCamera : MonoBehaviour
 	private void FollowTarget()
 	{
 		// The boss takes priority over the avatar whenever it is set.
-		Transform transform = (!(this.m_bossTransform != null)) ? this.m_avatarTransform : this.m_bossTransform;
-		if (transform != null)
+		Transform target = (!(this.m_bossTransform != null)) ? this.m_avatarTransform : this.m_bossTransform;
+		if (target != null)
 		{
 			Vector3 position = base.transform.position;
 			switch (this.m_camBehaviour)
@@ -106,15 +106,15 @@ public class BoardCamera : MonoBehaviour
 			case BoardCamera.CameraFollowBehaviour.OnlyX:
 				// Compares against the target itself, not target minus offset, so with a nonzero
 				// offset the camera keeps moving toward the goal every frame.
-				if (position.x != transform.position.x)
+				if (position.x != target.position.x)
 				{
 					if (BossController.Instance.IsBossStage())
 					{
-						position.x = transform.position.x - this.m_bossOffset.x;
+						position.x = target.position.x - this.m_bossOffset.x;
 					}
 					else
 					{
-						position.x = transform.position.x - this.m_normalOffset.x;
+						position.x = target.position.x - this.m_normalOffset.x;
 					}
 					// Moves at most velocity times the frame time, so with velocity 100 at 0.02 s
 					// a frame the step is 2 units.
@@ -122,33 +122,33 @@ public class BoardCamera : MonoBehaviour
 				}
 				break;
 			case BoardCamera.CameraFollowBehaviour.OnlyY:
-				if (position.y != transform.position.y)
+				if (position.y != target.position.y)
 				{
 					if (BossController.Instance.IsBossStage())
 					{
-						position.y = transform.position.y - this.m_bossOffset.y;
+						position.y = target.position.y - this.m_bossOffset.y;
 					}
 					else
 					{
-						position.y = transform.position.y - this.m_normalOffset.y;
+						position.y = target.position.y - this.m_normalOffset.y;
 					}
 					base.transform.position = Vector3.MoveTowards(base.transform.position, position, this.velocity * Time.deltaTime);
 				}
 				break;
 			default:
-				if (position.x != transform.position.x || position.y != transform.position.y)
+				if (position.x != target.position.x || position.y != target.position.y)
 				{
 					// Only this branch guards against a missing BossController; OnlyX and OnlyY
 					// read it directly.
 					if (BossController.Instance != null && BossController.Instance.IsBossStage())
 					{
-						position.x = transform.position.x - this.m_bossOffset.x;
-						position.y = transform.position.y - this.m_bossOffset.y;
+						position.x = target.position.x - this.m_bossOffset.x;
+						position.y = target.position.y - this.m_bossOffset.y;
 					}
 					else
 					{
-						position.x = transform.position.x - this.m_normalOffset.x;
-						position.y = transform.position.y - this.m_normalOffset.y;
+						position.x = target.position.x - this.m_normalOffset.x;
+						position.y = target.position.y - this.m_normalOffset.y;
 					}
 					base.transform.position = Vector3.MoveTowards(base.transform.position, position, this.velocity * Time.deltaTime);
 				}
