@@ -111,24 +111,24 @@ public class BonusAnimator : MonoBehaviour
 		this.inGameSplashObject.transform.parent = base.transform;
 		this.inGameSplashObject.transform.localScale = Vector3.one;
 		this.inGameSplashObject.transform.localPosition = this.adjustSplashLocalPosition;
-		Transform transform = this.inGameSplashObject.transform.FindChild("Badge");
+		Transform badge = this.inGameSplashObject.transform.FindChild("Badge");
 		switch (this.type)
 		{
 		case BonusTile.BonusType.LifePlus:
-			this.inGametypeObject = (UnityEngine.Object.Instantiate(this.lifePlusObject, transform.position, Quaternion.identity) as GameObject);
-			this.inGametypeObject.transform.parent = transform;
+			this.inGametypeObject = (UnityEngine.Object.Instantiate(this.lifePlusObject, badge.position, Quaternion.identity) as GameObject);
+			this.inGametypeObject.transform.parent = badge;
 			this.inGametypeObject.transform.localScale = Vector3.one;
 			this.inGametypeObject.transform.localPosition = Vector3.zero;
 			break;
 		case BonusTile.BonusType.Shield:
-			this.inGametypeObject = (UnityEngine.Object.Instantiate(this.shieldObject, transform.position, Quaternion.identity) as GameObject);
-			this.inGametypeObject.transform.parent = transform;
+			this.inGametypeObject = (UnityEngine.Object.Instantiate(this.shieldObject, badge.position, Quaternion.identity) as GameObject);
+			this.inGametypeObject.transform.parent = badge;
 			this.inGametypeObject.transform.localScale = Vector3.one;
 			this.inGametypeObject.transform.localPosition = Vector3.zero;
 			break;
 		case BonusTile.BonusType.x2Combo:
-			this.inGametypeObject = (UnityEngine.Object.Instantiate(this.x2ComboObject, transform.position, Quaternion.identity) as GameObject);
-			this.inGametypeObject.transform.parent = transform;
+			this.inGametypeObject = (UnityEngine.Object.Instantiate(this.x2ComboObject, badge.position, Quaternion.identity) as GameObject);
+			this.inGametypeObject.transform.parent = badge;
 			this.inGametypeObject.transform.localScale = Vector3.one;
 			this.inGametypeObject.transform.localPosition = Vector3.zero;
 			break;

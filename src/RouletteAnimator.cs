@@ -145,54 +145,54 @@ public class RouletteAnimator : MonoBehaviour
 		this.inGameSplashObject.transform.parent = base.transform;
 		this.inGameSplashObject.transform.localScale = Vector3.one;
 		this.inGameSplashObject.transform.localPosition = this.adjustSplashLocalPosition;
-		Transform transform = this.inGameSplashObject.transform.FindChild("Badge");
+		Transform badge = this.inGameSplashObject.transform.FindChild("Badge");
 		switch (this.type)
 		{
 		case MysteryTile.MysteryResult.LifePlus:
-			this.inGametypeObject = (UnityEngine.Object.Instantiate(this.lifePlusObject, transform.position, Quaternion.identity) as GameObject);
-			this.inGametypeObject.transform.parent = transform;
+			this.inGametypeObject = (UnityEngine.Object.Instantiate(this.lifePlusObject, badge.position, Quaternion.identity) as GameObject);
+			this.inGametypeObject.transform.parent = badge;
 			this.inGametypeObject.transform.localScale = Vector3.one;
 			this.inGametypeObject.transform.localPosition = Vector3.zero;
 			break;
 		case MysteryTile.MysteryResult.Shield:
-			this.inGametypeObject = (UnityEngine.Object.Instantiate(this.shieldObject, transform.position, Quaternion.identity) as GameObject);
-			this.inGametypeObject.transform.parent = transform;
+			this.inGametypeObject = (UnityEngine.Object.Instantiate(this.shieldObject, badge.position, Quaternion.identity) as GameObject);
+			this.inGametypeObject.transform.parent = badge;
 			this.inGametypeObject.transform.localScale = Vector3.one;
 			this.inGametypeObject.transform.localPosition = Vector3.zero;
 			break;
 		case MysteryTile.MysteryResult.x2Combo:
-			this.inGametypeObject = (UnityEngine.Object.Instantiate(this.x2ComboObject, transform.position, Quaternion.identity) as GameObject);
-			this.inGametypeObject.transform.parent = transform;
+			this.inGametypeObject = (UnityEngine.Object.Instantiate(this.x2ComboObject, badge.position, Quaternion.identity) as GameObject);
+			this.inGametypeObject.transform.parent = badge;
 			this.inGametypeObject.transform.localScale = Vector3.one;
 			this.inGametypeObject.transform.localPosition = Vector3.zero;
 			break;
 		case MysteryTile.MysteryResult.DoubleDiceRoll:
-			this.inGametypeObject = (UnityEngine.Object.Instantiate(this.doubleDiceRollObject, transform.position, Quaternion.identity) as GameObject);
-			this.inGametypeObject.transform.parent = transform;
+			this.inGametypeObject = (UnityEngine.Object.Instantiate(this.doubleDiceRollObject, badge.position, Quaternion.identity) as GameObject);
+			this.inGametypeObject.transform.parent = badge;
 			this.inGametypeObject.transform.localScale = Vector3.one;
 			this.inGametypeObject.transform.localPosition = Vector3.zero;
 			break;
 		case MysteryTile.MysteryResult.TrapDamage:
-			this.inGametypeObject = (UnityEngine.Object.Instantiate(this.trapDamageObject, transform.position, Quaternion.identity) as GameObject);
-			this.inGametypeObject.transform.parent = transform;
+			this.inGametypeObject = (UnityEngine.Object.Instantiate(this.trapDamageObject, badge.position, Quaternion.identity) as GameObject);
+			this.inGametypeObject.transform.parent = badge;
 			this.inGametypeObject.transform.localScale = Vector3.one;
 			this.inGametypeObject.transform.localPosition = Vector3.zero;
 			break;
 		case MysteryTile.MysteryResult.TrapSlow:
-			this.inGametypeObject = (UnityEngine.Object.Instantiate(this.trapSlowObject, transform.position, Quaternion.identity) as GameObject);
-			this.inGametypeObject.transform.parent = transform;
+			this.inGametypeObject = (UnityEngine.Object.Instantiate(this.trapSlowObject, badge.position, Quaternion.identity) as GameObject);
+			this.inGametypeObject.transform.parent = badge;
 			this.inGametypeObject.transform.localScale = Vector3.one;
 			this.inGametypeObject.transform.localPosition = Vector3.zero;
 			break;
 		case MysteryTile.MysteryResult.TrapSnare:
-			this.inGametypeObject = (UnityEngine.Object.Instantiate(this.trapSnareObject, transform.position, Quaternion.identity) as GameObject);
-			this.inGametypeObject.transform.parent = transform;
+			this.inGametypeObject = (UnityEngine.Object.Instantiate(this.trapSnareObject, badge.position, Quaternion.identity) as GameObject);
+			this.inGametypeObject.transform.parent = badge;
 			this.inGametypeObject.transform.localScale = Vector3.one;
 			this.inGametypeObject.transform.localPosition = Vector3.zero;
 			break;
 		case MysteryTile.MysteryResult.Reverse:
-			this.inGametypeObject = (UnityEngine.Object.Instantiate(this.reverseObject, transform.position, Quaternion.identity) as GameObject);
-			this.inGametypeObject.transform.parent = transform;
+			this.inGametypeObject = (UnityEngine.Object.Instantiate(this.reverseObject, badge.position, Quaternion.identity) as GameObject);
+			this.inGametypeObject.transform.parent = badge;
 			this.inGametypeObject.transform.localScale = Vector3.one;
 			this.inGametypeObject.transform.localPosition = Vector3.zero;
 			break;
