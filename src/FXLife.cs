@@ -48,9 +48,9 @@ public class FXLife : MonoBehaviour
 
 	private GameObject CreateFx(Transform p_transform, GameObject p_fx)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(p_fx) as GameObject;
-		gameObject.transform.parent = p_transform;
-		return gameObject;
+		GameObject fx = UnityEngine.Object.Instantiate(p_fx) as GameObject;
+		fx.transform.parent = p_transform;
+		return fx;
 	}
 
 	private void PlayAllParticleSystem(GameObject p_fx)
