@@ -334,19 +334,19 @@ public class GameGridEditor : MonoBehaviour
 	/// </returns>
 	public Vector3 FindGlobalScale()
 	{
-		Vector3 p_scale = new Vector3(this.transform.localScale.x, this.transform.localScale.y, this.transform.localScale.z);
+		Vector3 scale = new Vector3(this.transform.localScale.x, this.transform.localScale.y, this.transform.localScale.z);
 		Transform parentTranf = transform.parent;
 		
 		while (parentTranf != null)
 		{
 			// Multiplies local scales up the parent chain; rotation is ignored, so this differs
 			// from lossy scale under rotated parents.
-			p_scale = new Vector3(p_scale.x * parentTranf.localScale.x, p_scale.y * parentTranf.localScale.y, p_scale.z * parentTranf.localScale.z);
+			scale = new Vector3(scale.x * parentTranf.localScale.x, scale.y * parentTranf.localScale.y, scale.z * parentTranf.localScale.z);
 			
 			parentTranf = parentTranf.parent;
 		}
 		
-		return p_scale;
+		return scale;
 	}
 	
 	/// <summary>
