@@ -882,8 +882,8 @@ public class PlayerDataController : MonoBehaviour
 
         DateTime v_currentTime = System.DateTime.Now;
         TimeSpan v_elapsedTime = v_currentTime - this.PlayerData.LastDate;
-        double p_secondsPassed = v_elapsedTime.TotalSeconds;
-        double v_lifeTime = p_secondsPassed / m_rechargeLivesTime;
+        double v_secondsPassed = v_elapsedTime.TotalSeconds;
+        double v_lifeTime = v_secondsPassed / m_rechargeLivesTime;
 
         // Below or exactly one recharge period nothing is restored.
         if(v_lifeTime <= 1)
