@@ -407,14 +407,14 @@ public class StageManager : MonoBehaviour
 	public void SetUnlockedPowerUpsCooldown()
 	{
 		// Uses the player's world and stage rather than m_currentWorld and m_currentStage.
-		PowerUpType[] p_selected = WorldContainer.Instance.GetUnlockedPowerUps(
+		PowerUpType[] unlockedPowerUps = WorldContainer.Instance.GetUnlockedPowerUps(
 			PlayerDataController.Instance.CurrentWorld,
 			PlayerDataController.Instance.CurrentStage).ToArray();
 		
 		// Rebuilding resets every use counter and cooldown to zero.
 		m_selectedPowerUpsCooldownInfo.Clear();
 		
-		foreach(var type in p_selected)
+		foreach(var type in unlockedPowerUps)
 		{
 			m_selectedPowerUps.Add(type);
 			
