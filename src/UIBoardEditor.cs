@@ -309,17 +309,17 @@ public class UIBoardEditor : MonoBehaviour
         // draw UIElements.
         GUI.Box(l_groupRect, "SpriteIndex: " + p_spriteElementEditor.SpriteIndex);
 			
-		Rect m_xLabel = new Rect(0, l_groupRect.height, 50, l_groupRect.height);
-		Rect m_xTextField = new Rect(50, l_groupRect.height, 50, l_groupRect.height);
-		l_stringTemporalValueX = GenericDraw.DrawBoxPlusTextField(m_xLabel, m_xTextField, "X", p_spriteElementEditor.Position.x.ToString());
+		Rect l_xLabel = new Rect(0, l_groupRect.height, 50, l_groupRect.height);
+		Rect l_xTextField = new Rect(50, l_groupRect.height, 50, l_groupRect.height);
+		l_stringTemporalValueX = GenericDraw.DrawBoxPlusTextField(l_xLabel, l_xTextField, "X", p_spriteElementEditor.Position.x.ToString());
 		
-		Rect m_yLabel = new Rect(100, l_groupRect.height, 50, l_groupRect.height);
-		Rect m_yTextField = new Rect(150, l_groupRect.height, 50, l_groupRect.height);
-		l_stringTemporalValueY = GenericDraw.DrawBoxPlusTextField(m_yLabel, m_yTextField, "Y", p_spriteElementEditor.Position.y.ToString());
+		Rect l_yLabel = new Rect(100, l_groupRect.height, 50, l_groupRect.height);
+		Rect l_yTextField = new Rect(150, l_groupRect.height, 50, l_groupRect.height);
+		l_stringTemporalValueY = GenericDraw.DrawBoxPlusTextField(l_yLabel, l_yTextField, "Y", p_spriteElementEditor.Position.y.ToString());
 		
-		Rect m_zLabel = new Rect(200, l_groupRect.height, 50, l_groupRect.height);
-		Rect m_zTextField = new Rect(250, l_groupRect.height, 50, l_groupRect.height);
-		l_stringTemporalValueZ = GenericDraw.DrawBoxPlusTextField(m_zLabel, m_zTextField, "Z", p_spriteElementEditor.Position.z.ToString());
+		Rect l_zLabel = new Rect(200, l_groupRect.height, 50, l_groupRect.height);
+		Rect l_zTextField = new Rect(250, l_groupRect.height, 50, l_groupRect.height);
+		l_stringTemporalValueZ = GenericDraw.DrawBoxPlusTextField(l_zLabel, l_zTextField, "Z", p_spriteElementEditor.Position.z.ToString());
 
 		if (l_guiContent != null)
 		{
