@@ -560,14 +560,35 @@ public class AssetManager : MonoBehaviour
 		}
 		// The texture lists are cleared and rebuilt in the same order as the arts lists, to keep
 		// the index pairing.
-		m_tileSpriteTextures.Clear ();
-		m_sceneSpriteTextures.Clear ();
-		
-		foreach (SpriteCollectionDictionaryElement ts in m_tileArts) {
+		buildSpriteTextures (m_tileArts, m_tileSpriteTextures);
+		buildSpriteTextures (m_sceneArts, m_sceneSpriteTextures);
+	}
+
+	/// <summary>
+	/// Loads only from Resources/ExternalAssets, which is available on mobile builds. Collections
+	/// with an existing key are replaced rather than duplicated.
+	/// </summary>
+	private void ReloadAllExternalAssets_IOS_ANDROID()
+	{
+		Debug.Log ("Start... ReloadAllExternalAssets_IOS_ANDROID");
+
+		loadAllTiles (m_tileArtsFolderPath, ref m_tileArts);
+		loadAllTiles (m_sceneArtsFolderPath, ref m_sceneArts);
+		buildSpriteTextures (m_tileArts, m_tileSpriteTextures);
+		buildSpriteTextures (m_sceneArts, m_sceneSpriteTextures);
+	}
+
+	/// <summary>
+	/// Rebuilds p_textures so that it is paired by index with p_arts, one texture per sprite definition.
+	/// </summary>
+	private void buildSpriteTextures (List<SpriteCollectionDictionaryElement> p_arts, List<List<Texture2D>> p_textures)
+	{
+		p_textures.Clear ();
+		foreach (SpriteCollectionDictionaryElement e in p_arts) {
 			List<Texture2D> texList = new List<Texture2D> ();
-			m_tileSpriteTextures.Add (texList);
+			p_textures.Add (texList);
 			
-			tk2dSpriteCollectionData data = ts.Data;
+			tk2dSpriteCollectionData data = e.Data;
 			for (int i = 0, l = data.spriteDefinitions.Length; i < l; ++i) {
 				tk2dSpriteDefinition def = data.spriteDefinitions [i];
 				int matIdx = def.materialId;
@@ -625,112 +646,6 @@ public class AssetManager : MonoBehaviour
 				// visible when rendering.
 				tileTexture.Apply ();
 				texList.Add (tileTexture);
-			}
-		}
-		
-		foreach (SpriteCollectionDictionaryElement ss in m_sceneArts) {
-			List<Texture2D> texList = new List<Texture2D> ();
-			m_sceneSpriteTextures.Add (texList);
-			
-			tk2dSpriteCollectionData data = ss.Data;
-			for (int i = 0, l = data.spriteDefinitions.Length; i < l; ++i) {
-				tk2dSpriteDefinition def = data.spriteDefinitions [i];
-				int matIdx = def.materialId;
-				
-				Texture2D texOrig = (Texture2D)data.textures [matIdx];
-				
-				bool rotated = false;
-				int x0 = (int)(def.uvs [0] [0] * texOrig.width);
-				int x1 = (int)(def.uvs [1] [0] * texOrig.width);
-				int y0 = (int)(def.uvs [0] [1] * texOrig.height);
-				int y1 = (int)(def.uvs [2] [1] * texOrig.height);
-				if (x1 == x0) {
-					rotated = true;
-					x1 = (int)(def.uvs [2] [0] * texOrig.width);
-					y1 = (int)(def.uvs [1] [1] * texOrig.height);
-				}
-				int w = x1 - x0, h = y1 - y0;
-				if (h < 0) {
-					y0 += h;
-					h = -h;
-				}
-				
-				Color[] colors = texOrig.GetPixels (x0, y0, w, h);
-				int newW = w, newH = h;
-				if (rotated) {
-					newW = h;
-					newH = w;
-				}
-				Texture2D texture = new Texture2D (newW, newH, TextureFormat.RGBA32, true);
-				if (!rotated) {
-					texture.SetPixels (colors);
-				} else {
-					for (int x = 0; x < w; ++x) {
-						for (int y = 0; y < h; ++y) {
-							texture.SetPixel (y, x, colors [x + y * w]);
-						}
-					}
-				}
-				texture.Apply ();
-				texList.Add (texture);
-			}
-		}
-	}
-
-	/// <summary>
-	/// Loads only from Resources/ExternalAssets, which is available on mobile builds. Collections
-	/// with an existing key are replaced rather than duplicated.
-	/// </summary>
-	private void ReloadAllExternalAssets_IOS_ANDROID()
-	{
-		Debug.Log ("Start... ReloadAllExternalAssets_IOS_ANDROID");
-
-		loadAllTiles (m_tileArtsFolderPath, ref m_tileArts);
-		loadAllTiles (m_sceneArtsFolderPath, ref m_sceneArts);
-		buildSpriteTextures (m_tileArts, m_tileSpriteTextures);
-		buildSpriteTextures (m_sceneArts, m_sceneSpriteTextures);
-	}
-
-	/// <summary>
-	/// Rebuilds p_textures so that it is paired by index with p_arts, one texture per sprite definition.
-	/// </summary>
-	private void buildSpriteTextures (List<SpriteCollectionDictionaryElement> p_arts, List<List<Texture2D>> p_textures)
-	{
-		p_textures.Clear ();
-		foreach (SpriteCollectionDictionaryElement e in p_arts) {
-			List<Texture2D> texList = new List<Texture2D> ();
-			p_textures.Add (texList);
-			tk2dSpriteCollectionData data = e.Data;
-			for (int i = 0, l = data.spriteDefinitions.Length; i < l; ++i) {
-				tk2dSpriteDefinition def = data.spriteDefinitions [i];
-				Texture2D texOrig = (Texture2D)data.textures [def.materialId];
-				int x0 = (int)(def.uvs [0] [0] * texOrig.width);
-				int x1 = (int)(def.uvs [1] [0] * texOrig.width);
-				int y0 = (int)(def.uvs [0] [1] * texOrig.height);
-				int y1 = (int)(def.uvs [2] [1] * texOrig.height);
-				bool rotated = (x1 == x0);
-				if (rotated) {
-					x1 = (int)(def.uvs [2] [0] * texOrig.width);
-					y1 = (int)(def.uvs [1] [1] * texOrig.height);
-				}
-				int w = x1 - x0, h = y1 - y0;
-				if (h < 0) {
-					y0 += h;
-					h = -h;
-				}
-				Color[] colors = texOrig.GetPixels (x0, y0, w, h);
-				Texture2D texture = new Texture2D (rotated ? h : w, rotated ? w : h, TextureFormat.RGBA32, true);
-				if (!rotated) {
-					texture.SetPixels (colors);
-				} else {
-					for (int x = 0; x < w; ++x) {
-						for (int y = 0; y < h; ++y) {
-							texture.SetPixel (y, x, colors [x + y * w]);
-						}
-					}
-				}
-				texture.Apply ();
-				texList.Add (texture);
 			}
 		}
 	}
