@@ -134,14 +134,7 @@ public class UIWaitingPopUp : MonoBehaviour {
 			gameObject.SetActive(true);
 		}
 		
-		if (currAnimatorInfo != null) {
-			currAnimatorInfo.animatorBehaviours.OnFinishOpenState -= HandleOnFinishOpenState;
-			currAnimatorInfo.animatorBehaviours.OnFinishCloseState -= HandleOnFinishCloseState;
-			currAnimatorInfo.animatorBehaviours.OnFinishOtherState -= HandleOnFinishOtherState;
-			currAnimatorInfo.animatorBehaviours.SetActive(false);
-			ActiveObjectsToActivateWhenFinishOpenAnimation(false);
-			currAnimatorInfo = null;
-		}
+		ReleaseAnimator();
 		
 		foreach (AnimatorInfo animatorInfo in animatorsInfo) {
 			if (animatorInfo.name == behaviour) {
@@ -205,14 +198,7 @@ public class UIWaitingPopUp : MonoBehaviour {
 	/// </summary>
 	private void CloseScreen() {
 		CancelInvoke("OpenAnimatorBehaviours");
-		if (currAnimatorInfo != null) {
-			currAnimatorInfo.animatorBehaviours.OnFinishOpenState -= HandleOnFinishOpenState;
-			currAnimatorInfo.animatorBehaviours.OnFinishCloseState -= HandleOnFinishCloseState;
-			currAnimatorInfo.animatorBehaviours.OnFinishOtherState -= HandleOnFinishOtherState;
-			currAnimatorInfo.animatorBehaviours.SetActive(false);
-			ActiveObjectsToActivateWhenFinishOpenAnimation(false);
-			currAnimatorInfo = null;
-		}
+		ReleaseAnimator();
 	
 		loadingObject.SetActive(true);
 		ActiveObjects(purchaceErrorObjects, false);
@@ -222,6 +208,20 @@ public class UIWaitingPopUp : MonoBehaviour {
 		screenBlocker.SetActive(false);
 		gameObject.SetActive(false);
 		isOpened = false;
+	}
+
+	/// <summary>
+	/// Unhooks and hides the current behaviour's animator, so another one can be played.
+	/// </summary>
+	private void ReleaseAnimator() {
+		if (currAnimatorInfo != null) {
+			currAnimatorInfo.animatorBehaviours.OnFinishOpenState -= HandleOnFinishOpenState;
+			currAnimatorInfo.animatorBehaviours.OnFinishCloseState -= HandleOnFinishCloseState;
+			currAnimatorInfo.animatorBehaviours.OnFinishOtherState -= HandleOnFinishOtherState;
+			currAnimatorInfo.animatorBehaviours.SetActive(false);
+			ActiveObjectsToActivateWhenFinishOpenAnimation(false);
+			currAnimatorInfo = null;
+		}
 	}
 
 	private void OpenAnimatorBehaviours() {
