@@ -752,7 +752,7 @@ public class FacebookHandler : MonoBehaviour
             }
 
             // The callback matches results to friends by position: entry i goes to
-            // m_fbFriendData[i + 1], so the backend must return them in the order of v_setOfIds.
+            // m_fbFriendData[i + 1], so Method3 returns them in the order of v_setOfIds.
             ParseWrapper.QueryGamePerformances_Method3( v_setOfIds, QueryFriendsGamePerformancesCallBack );
         }
     }

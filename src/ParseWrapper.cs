@@ -204,9 +204,9 @@ public class ParseWrapper : MonoBehaviour {
 			if(t.IsFaulted) {
 				
 			} else {
-				foreach(var r in t.Result) {
-					string gp = r.Get<string>("Performance");
-					result.Add(gp);
+				foreach(string fbid in fbids) {
+					var r = t.Result.FirstOrDefault(p => p.Get<string>("fbid") == fbid);
+					result.Add(r == null ? null : r.Get<string>("Performance"));
 				}
 			}
 

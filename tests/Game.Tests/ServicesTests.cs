@@ -296,6 +296,26 @@ public class ServicesTests : IDisposable
 		}
 	}
 
+	[Fact]
+	public void EachFriendGetsTheirOwnScoresWhateverOrderTheCloudHoldsThem()
+	{
+		using (Host second = LogIn("f2 Second"))
+		{
+			second.Play().Win();
+		}
+		LogIn("f1 First").Dispose();
+		string friends = Path.Combine(store, "friends.txt");
+		File.WriteAllLines(friends, new[] { "f1 First", "f2 Second" });
+		Environment.SetEnvironmentVariable("FACEBOOK_FRIENDS", friends);
+		using (Host host = LogIn("me Me"))
+		{
+			host.Play().Win();
+			host.Run("send FacebookSharePopUp/ShareButton", "wait 1");
+
+			Assert.Contains("[Facebook] post: Me - 600 pts - bested First - 0 pts - score", log.ToString());
+		}
+	}
+
 	/// <summary>
 	/// A hit as the Google Analytics stand-in logs it.
 	/// </summary>
