@@ -600,6 +600,8 @@ public class GameGrid : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.M))
         {
             List<GameStone> listPossibleMoves = ListPossibleMoves();
+            if (listPossibleMoves == null)
+                return;
             Debug.Log("ListPossibleMovesCount: " + listPossibleMoves.Count);
 
             if (listPossibleMoves.Count == 0)
