@@ -614,7 +614,7 @@ public class GameGrid : MonoBehaviour
             }
         }
         
-        if (Input.GetKeyDown(KeyCode.B))
+        if (Input.GetKeyDown(KeyCode.B) && !StageManager.Instance.IsBlowingStones)
         {
             Debug.Log("SetNewGrid");
             SetNewGrid();
