@@ -225,14 +225,14 @@ public class Serializer
 			{
 				List< Index > adjacencies = property.GetValue( sourceObj, null) as List< Index >;
 				
-				if( adjacencies != null && adjacencies.Count > 0 )
+				if( adjacencies != null )
 				{
 					propriedade.typeValueStr = string.Empty;
 					
 					foreach(Index i in adjacencies)
 					{
 						// Each index is written with a leading underscore, so two entries become
-						// "_0,2_1,3". An empty or null list leaves the value null.
+						// "_0,2_1,3". A null list leaves the value null.
 						propriedade.typeValueStr += "_" + i.X + "," + i.Y;
 					}
 				}
