@@ -371,6 +371,11 @@ public class Deserializer
 		{	//parse to TileType
 			return Enum.Parse( typeof( Tile.TileType ), typeValueStr );
 		}
+		if( property.typeName == typeof ( Color ).ToString() )
+		{	//parse to Color, written by ToString as "RGBA(1.000, 1.000, 1.000, 1.000)"
+			string[] rgba = typeValueStr.Substring( 5, typeValueStr.Length - 6 ).Split( ',' );
+			return new Color( float.Parse( rgba[ 0 ] ), float.Parse( rgba[ 1 ] ), float.Parse( rgba[ 2 ] ), float.Parse( rgba[ 3 ] ) );
+		}
 		
 		return null;
 	}

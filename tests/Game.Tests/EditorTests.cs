@@ -192,6 +192,21 @@ public class EditorTests : IDisposable
 	}
 
 	[Fact]
+	public void APressureTrapWithNoAreaAndADoorColourLoadBackAsSaved()
+	{
+		Load("Monde_1/level1-8");
+		host.Run("click 527 12", "wait 0.1", "click 472 462", "wait 0.1", "touch 86 478");
+		Save("traps");
+		host.Run("click 370 112", "wait 0.1");
+		Load("traps");
+		host.Run("click 527 12", "wait 0.1", "click 370 262", "wait 0.1", "touch 270 590", "wait 0.1");
+		string shown = host.Run("show");
+
+		Assert.Contains("sprite tileSwitchOn GameBoardEditor/Tiles/TileLine_0/Tile_0_1/tilePressureTrap(Clone) (86,478)", shown);
+		Assert.Contains("gui TextField (x:522.00, y:325.00, width:100.00, height:25.00) \"1\"", shown);
+	}
+
+	[Fact]
 	public void PlayTestingTwiceGivesTheSameGridAndLeavesTheStageWholeAndTheEndReturnsToTheEditor()
 	{
 		Load("Monde_1/level1-1");
