@@ -501,7 +501,7 @@ public class UIBoardEditor : MonoBehaviour
 		// fields.
 		if (GUI.Button(new Rect(0, 0, l_newUISize.x, l_newUISize.y), "Size"))
 		{
-			p_boardSize = StageEditorManager.Instance.StageData.BoardElements.Size;
+			p_boardSize = new Index(StageEditorManager.Instance.StageData.BoardElements.Size);
 			l_lineSize = p_boardSize.X;
 			l_columnSize = p_boardSize.Y;
 		}
@@ -522,7 +522,7 @@ public class UIBoardEditor : MonoBehaviour
 		// StageEditorManager.Instance is checked here but not in the Size button above.
 		if (GUI.Button(new Rect(l_newUISize.x * 5, 0, l_newUISize.x, l_newUISize.y), "OK") && StageEditorManager.Instance != null)
 		{
-			StageEditorManager.Instance.ResizeBoard(p_boardSize);
+			StageEditorManager.Instance.ResizeBoard(new Index(p_boardSize));
 		}
 		// End drawing method.
 		GUI.EndGroup();

@@ -259,8 +259,8 @@ public class UIEditorManager : MonoBehaviour {
 		
 		if (StageEditorManager.Instance!=null)
 		{
-			m_tempGridSize = StageEditorManager.Instance.GameGridEditor.Size;
-			m_tempBoardSize = StageEditorManager.Instance.StageData.BoardElements.Size;
+			m_tempGridSize = new Index(StageEditorManager.Instance.GameGridEditor.Size);
+			m_tempBoardSize = new Index(StageEditorManager.Instance.StageData.BoardElements.Size);
 		}
 	}
 
@@ -472,14 +472,13 @@ public class UIEditorManager : MonoBehaviour {
 				List<float> chances = StageEditorManager.Instance.StageData.GridElements.Chances;
 				
 				GameStoneData gsdtouched = null;
-				Index sizeTO = StageEditorManager.Instance.StageData.GridElements.Size;
 
 				if (StageEditorManager.Instance!=null)
 				{
 					gsdtouched = StageEditorManager.Instance.TouchedGameStoneData;
 				}
 				
-				UIGridEditor.DrawUI(ref sizeTO ,ref chances,m_gameStoneDataUIContentReference,ref m_selectedStoneForPencil,ref gsdtouched ,ref m_drawStoneChances);
+				UIGridEditor.DrawUI(ref m_tempGridSize ,ref chances,m_gameStoneDataUIContentReference,ref m_selectedStoneForPencil,ref gsdtouched ,ref m_drawStoneChances);
 				// The edited chances are written back to the grid data every frame the tab is
 				// drawn.
 				StageEditorManager.Instance.StageData.GridElements.Chances = chances;
@@ -600,7 +599,8 @@ public class UIEditorManager : MonoBehaviour {
 		State = UIManagerState.Grid;
 		SelectedTab = 3;
 		
-		m_tempBoardSize = _stageData.BoardElements.Size; 
+		m_tempGridSize = new Index(_stageData.GridElements.Size);
+		m_tempBoardSize = new Index(_stageData.BoardElements.Size); 
 		// A null world name is replaced with an empty string, because the text field edits it by
 		// ref.
 		m_worldName = _stageData.worldName==null?string.Empty:_stageData.worldName;

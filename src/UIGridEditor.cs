@@ -255,7 +255,7 @@ public class UIGridEditor : MonoBehaviour
 		{
 			if ( StageEditorManager.Instance != null )
 			{
-				StageEditorManager.Instance.ResizeGrid ( p_gridSize );
+				StageEditorManager.Instance.ResizeGrid ( new Index ( p_gridSize ) );
 			}
 		}
 

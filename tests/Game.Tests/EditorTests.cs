@@ -192,6 +192,17 @@ public class EditorTests : IDisposable
 	}
 
 	[Fact]
+	public void TypedSizesChangeTheStageOnlyWithOK()
+	{
+		Load("Monde_1/level1-1");
+		Save("copy");
+		host.Run("click 602 12", "click 447 40", "type 9", "click 527 12", "click 447 130", "type 9", "wait 0.1");
+		Save("typed");
+
+		Assert.Equal(Saved("copy"), Saved("typed"));
+	}
+
+	[Fact]
 	public void PlayTestingTwiceGivesTheSameGridAndLeavesTheStageWholeAndTheEndReturnsToTheEditor()
 	{
 		Load("Monde_1/level1-1");
