@@ -571,6 +571,7 @@ public class StageManager : MonoBehaviour
 				
 				m_selectedPowerUps.Clear();
 				m_usedPowerUps.Clear();
+				PlayerDataController.Instance.SetInitialValues();
 				
 				GameBoard board = Instance.GameBoard;
 				GameGrid grid = Instance.GameGrid;

@@ -220,6 +220,17 @@ public class EditorTests : IDisposable
 	}
 
 	[Fact]
+	public void APlayTestStartsWithThePlayersInitialHealthSoATrapOnlyHurts()
+	{
+		Load("Monde_1/level1-5");
+		host.Run("click 377 12", "click 370 162", "wait 3", "drag 240 481 240 561", "wait 4");
+
+		Assert.Equal("Tile_0_2", StageManager.Instance.GameBoard.avatarInGame.MyBoardPosition.name);
+		Assert.Equal(PlayerDataController.Instance.MaxCharacterHealth - 20, PlayerDataController.Instance.CurrentCharacterHealth);
+		Assert.Contains("\"BackToEditor\"", host.Run("show"));
+	}
+
+	[Fact]
 	public void ABoardWithoutStartOrEndIsNotPlayed()
 	{
 		host.Run("click 377 12", "click 370 112", "click 527 12");
