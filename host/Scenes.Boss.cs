@@ -108,7 +108,7 @@ public static partial class Scenes
 	/// <summary>
 	/// The boss HUD: each boss's face and up to five lives, drained as switches hurt the boss.
 	/// </summary>
-	static UIHud BossHud(UIHud hud)
+	static T BossHud<T>(T hud) where T : Component
 	{
 		Transform h = (Boss.bossHud = Build.Obj("BossHud", hud.transform, 0, 300)).transform;
 		Boss.m_faces = Enumerable.Range(1, WorldCount).Select(w => Sprite(h, "boss_face_" + w, -240, 0)).ToList();

@@ -90,7 +90,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The play-test's NGUI overlay: feedback, moves or earthquake time, coins and health.
+	/// The play-test's NGUI overlay: feedback, moves or earthquake time, coins and health, and the boss HUD.
 	/// </summary>
 	static void InGameLevelEditor()
 	{
@@ -102,6 +102,8 @@ public static partial class Scenes
 		hud.healthLabel = Build.Add<UILabel>("HealthLabel", hud.transform, 240, 440);
 		hud.healthSprite = Build.Add<UISprite>("HealthSprite", hud.transform, 240, 440, 1);
 		hud.uiSelectNumberPopUp = NumberPopUp(PopUp<UISelectNumberPopUp>(hud.transform, "SelectNumberPopUp"));
+		BossHud(hud);
+		Boss.bossHud.SetActive(false);
 		Build.Fill(UI_root);
 	}
 }

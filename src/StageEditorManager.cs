@@ -326,6 +326,9 @@ public class StageEditorManager : MonoBehaviour
 				// The game camera is set before the stage is initialised from data.
 				SetGameCamera();
 				
+				// The arena picks its boss by the world, which the editor takes from the stage's
+				// world name.
+				StageManager.Instance.CurrentWorld = WorldContainer.Instance.GetWorldByName( m_stageData.worldName );
 				StageManager.Instance.InitStageFromData( m_stageData );
 			}
 			else
@@ -370,6 +373,13 @@ public class StageEditorManager : MonoBehaviour
 	public void BackToEditor()
 	{
 		Visible = true;
+		
+		// A boss play-test leaves its arena and the boss HUD up; both are put away.
+		if( BossController.Instance.IsBossStage() )
+		{
+			BossController.Instance.ForceQuit();
+			BossController.Instance.DesableBossHud();
+		}
 		
 		// The played instance is destroyed and replaced with a fresh inactive copy so the next
 		// play starts from clean content.

@@ -145,7 +145,7 @@ public class StageManager : MonoBehaviour
 	private bool m_isWaitingForUIAnim = false;
 	
 	public int CurrentStage { get { return m_currentStage; } }
-	public int CurrentWorld { get { return m_currentWorld; } }
+	public int CurrentWorld { get { return m_currentWorld; } set { m_currentWorld = value; } }
 
 	public GameGrid GameGrid 
 	{ 

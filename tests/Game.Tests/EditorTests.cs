@@ -203,6 +203,27 @@ public class EditorTests : IDisposable
 	}
 
 	[Fact]
+	public void PlayTestsABossStageInItsWorldsArenaWhereASwitchHurtsTheBossAndGoesBack()
+	{
+		Load("Monde_4/level4-12");
+		Engine.Seed = 1;
+		string shown = host.Run("click 377 12", "click 370 162", "wait 3", "show");
+		Assert.Contains("sprite jow Managers/BossController/BossStage4/Avatar(Clone)/NormalSprite", shown);
+		Assert.Contains("sprite boss_face_4 UI Root/InGameLevelEditor/BossHud/boss_face_4", shown);
+		Assert.Equal(4, Host.Lines(shown, "sprite boss_life UI Root"));
+
+		host.Run("drag 240 240 240 320", "wait 4", "send SelectNumberPopUp/UIButtonNumber1", "wait 4", "drag 79 79 159 79", "wait 4", "send SelectNumberPopUp/UIButtonNumber5", "wait 5");
+		shown = host.Run("show");
+		Assert.Contains("sprite tileSwitchOff Managers/BossController/BossStage4/Board/Row13/Tile_1_4", shown);
+		Assert.Equal(3, Host.Lines(shown, "sprite boss_life UI Root"));
+
+		shown = host.Run("click 470 37", "wait 0.1", "show");
+		Assert.DoesNotContain("BossStage4", shown);
+		Assert.DoesNotContain("BossHud", shown);
+		Assert.Contains("\"LoadXML\"", shown);
+	}
+
+	[Fact]
 	public void PlayTestingTwiceGivesTheSameGridAndLeavesTheStageWholeAndTheEndReturnsToTheEditor()
 	{
 		Load("Monde_1/level1-1");
