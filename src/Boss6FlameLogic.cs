@@ -24,11 +24,13 @@ public class Boss6FlameLogic : MonoBehaviour
     {
         state = State.WaitPlayerEnterCentralArea;
         GetComponent<BossAnimation>().OnAttackAnimationEnd += OnAttackAnimationEnd;
+        GetComponent<BossHealth>().OnHealthDecrease += OnHealthDecrease;
     }
     
     void OnDisable()
     {
         GetComponent<BossAnimation>().OnAttackAnimationEnd -= OnAttackAnimationEnd;
+        GetComponent<BossHealth>().OnHealthDecrease -= OnHealthDecrease;
     }
 
     void Update()
@@ -103,5 +105,12 @@ public class Boss6FlameLogic : MonoBehaviour
             countDown = timeFlamesStaySec;
             CreateFlames();
         }
+    }
+    
+    void OnHealthDecrease()
+    {
+        // A hit cuts the attack short and drops its end, so the machine goes back to waiting.
+        if(state == State.BurstInFlame)
+            state = State.WaitPlayerEnterCentralArea;
     }
 }

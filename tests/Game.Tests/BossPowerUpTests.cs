@@ -73,6 +73,25 @@ public class BossPowerUpTests
 		}
 	}
 
+	/// <summary>
+	/// A development build walks the avatar by key: 5 reaches the shortcut back to the start, and the sixth boss attacks 10
+	/// seconds later; 3 then lands on a switch during the one-second attack, and 2 reaches the shortcut again.
+	/// </summary>
+	[Fact]
+	public void TheSixthBossHitDuringItsAttackAttacksAgainAfterTheNextTeleport()
+	{
+		Scenes.Development = true;
+		using (Host host = new Host().Start().Play(12, 6))
+		{
+			host.Run("key Alpha5", "wait 11", "key Alpha3", "wait 4");
+			Assert.Equal(3, Host.Lines(host.Run("show"), "sprite boss_life UI Root"));
+			Assert.Equal(100, PlayerDataController.Instance.CurrentCharacterHealth);
+
+			host.Run("key Alpha2", "wait 15");
+			Assert.Equal(66, PlayerDataController.Instance.CurrentCharacterHealth);
+		}
+	}
+
 	[Fact]
 	public void BoostersDraggedOntoOpenPreMatchSlotsReachTheMatchOnlyAndASlotTouchedEmpties()
 	{
