@@ -50,7 +50,7 @@ public class UIResultsWinCompletedGame : UIScreen
 		// Quit only works once the animator's layer 0 is in the "Success_2" state, so earlier taps
 		// do nothing.
 		if(m_anim.GetCurrentAnimatorStateInfo(0).IsName("Success_2")){
-			UIMenuManager.Instance.OnResultsQuit();
+			UIMenuManager.Instance.OnWinCompletedGame();
 		}
 		
 

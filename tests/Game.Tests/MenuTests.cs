@@ -78,6 +78,22 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void EveryWinOfTheLastStageQuitsToTheCompletedGameScreenWhoseQuitGoesToTheMap()
+	{
+		using (Host host = new Host().Start().Play(12, 6))
+		{
+			host.Win();
+			host.Run("send ResultsWin/Quit", "wait 1", "send ResultsWinCompletedGame/Quit", "wait 1");
+			Assert.True(Host.Open("m_uiMapSelect"));
+			host.Run("send Map6/Tiles/Tile12", "wait 1", "send PreMatch/PlayButton", "wait 3");
+			host.Win();
+			host.Run("send ResultsWin/Quit", "wait 1");
+
+			Assert.True(Host.Open("m_uiResultsWinCompletedGame"));
+		}
+	}
+
+	[Fact]
 	public void ProgressIsSavedAndLoadedOnTheNextStart()
 	{
 		using (Host host = new Host().Start().Play())
