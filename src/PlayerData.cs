@@ -240,10 +240,10 @@ public class PlayerData
 						v_havePreviousPerformance = true;
 						v_find = true;
 
-						// Each best keeps the larger value, time included, and grades compare by
-						// enum order. Mission flags never go from true back to false.
+						// Each best keeps the larger value, but time keeps the smaller, and grades
+						// compare by enum order. Mission flags never go from true back to false.
 						if(m_playerPerformances[i].BestScore < p_performance.BestScore){m_playerPerformances[i].BestScore = p_performance.BestScore;}
-						if(m_playerPerformances[i].BestTime < p_performance.BestTime){m_playerPerformances[i].BestTime = p_performance.BestTime;}
+						if(m_playerPerformances[i].BestTime > p_performance.BestTime){m_playerPerformances[i].BestTime = p_performance.BestTime;}
 						if((int)m_playerPerformances[i].BestGrade < (int)p_performance.BestGrade){m_playerPerformances[i].BestGrade = p_performance.BestGrade;}
 						if(!m_playerPerformances[i].MissionComplete_0)
 						{

@@ -177,4 +177,18 @@ public class MenuTests
 			Assert.Equal(150, PlayerDataController.Instance.Coins);
 		}
 	}
+
+	[Fact]
+	public void TheBestTimeKeepsTheShortestWin()
+	{
+		using (Host host = new Host().Start().Play())
+		{
+			host.Run("wait 20");
+			host.Win();
+			host.Run("send ResultsWin/Retry", "wait 3", "send PreMatch/PlayButton", "wait 1");
+			host.Win();
+
+			Assert.Contains("label \"0'1''\" UI Root/Menus/PreMatch/BestTime", host.Run("send ResultsWin/Retry", "wait 3", "show"));
+		}
+	}
 }
