@@ -207,6 +207,8 @@ public class UITutorial : UIScreen
 	public void ClearInfo ()
 	{
 		CloseTutorial();
+		waitingTutorialPagesReferences.Clear();
+		waitingForLandTileTutorialPagesReferences.Clear();
 	}
 
 

@@ -147,6 +147,24 @@ public class ServicesTests : IDisposable
 		}
 	}
 
+	/// <summary>
+	/// Stage 1-4 holds its moves-left page from 5 moves left to the next landing; here the stage is won before it.
+	/// </summary>
+	[Fact]
+	public void AMovesLeftPageHeldWhenTheStageIsWonIsDroppedWithTheStage()
+	{
+		using (Host host = new Host().Start().Play(4))
+		{
+			StageManager.Instance.GameGrid.CurrentAmountOfMoves = 6;
+			host.Run("drag 159 240 240 240");
+			host.Win();
+			string shown = host.Run("send ResultsWin/Continue", "wait 3", "send PreMatch/PlayButton", "wait 3", "drag 240 481 240 561", "wait 1.5", "show");
+
+			Assert.Equal("Tile_0_2", StageManager.Instance.GameBoard.avatarInGame.MyBoardPosition.name);
+			Assert.DoesNotContain("Tutorial/", shown);
+		}
+	}
+
 	[Fact]
 	public void ClosingThePowerUpTutorialOffersAFreeMove()
 	{
