@@ -379,7 +379,9 @@ public class UIMapSelect : UIScreen
 			if(m_selected < PlayerDataController.Instance.CurrentWorld-1)
 			{
 				m_mapObjects[m_selected].transform.position = m_centerRef.position;
-				m_mapObjects[m_selected].transform.localScale = m_initMapsScale;
+				foreach (UIMapScreen map in m_mapObjects) {
+					map.transform.localScale = m_initMapsScale;
+				}
 
 				int howMuchWorlds = PlayerDataController.Instance.CurrentWorld - 1 - m_selected;
 
@@ -394,7 +396,9 @@ public class UIMapSelect : UIScreen
 			else if(m_selected > PlayerDataController.Instance.CurrentWorld-1)
 			{
 				m_mapObjects[m_selected].transform.position = m_centerRef.position;
-				m_mapObjects[m_selected].transform.localScale = m_initMapsScale;
+				foreach (UIMapScreen map in m_mapObjects) {
+					map.transform.localScale = m_initMapsScale;
+				}
 
 				int howMuchWorlds = m_selected - (PlayerDataController.Instance.CurrentWorld - 1);
 

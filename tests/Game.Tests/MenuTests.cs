@@ -30,6 +30,20 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void TheNextWorldOpenedFromAZoomedMapSlidesInAtItsNormalSize()
+	{
+		using (Host host = new Host().Start())
+		{
+			host.Run("wait 2");
+			PlayerDataController.Instance.SetCurrentStage(12);
+			host.Run("send PlayButton", "wait 1", "send ZoomButton", "wait 1.5", "send Map1/Tiles/Tile12", "wait 1", "send PreMatch/PlayButton", "wait 3");
+			host.Win();
+
+			Assert.Contains("button sprite Tile1 " + Tiles + "2/Tiles/Tile1 (120,830)", host.Run("send ResultsWin/Quit", "wait 3", "show"));
+		}
+	}
+
+	[Fact]
 	public void PickingAStageShowsItsTitleGoalBestResultsAndMissions()
 	{
 		using (Host host = new Host().Start())
