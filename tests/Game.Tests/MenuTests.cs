@@ -30,6 +30,20 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void TheNextWorldOpenedFromAZoomedMapSlidesInAtItsNormalSize()
+	{
+		using (Host host = new Host().Start())
+		{
+			host.Run("wait 2");
+			PlayerDataController.Instance.SetCurrentStage(12);
+			host.Run("send PlayButton", "wait 1", "send ZoomButton", "wait 1.5", "send Map1/Tiles/Tile12", "wait 1", "send PreMatch/PlayButton", "wait 3");
+			host.Win();
+
+			Assert.Contains("button sprite Tile1 " + Tiles + "2/Tiles/Tile1 (120,830)", host.Run("send ResultsWin/Quit", "wait 3", "show"));
+		}
+	}
+
+	[Fact]
 	public void PickingAStageShowsItsTitleGoalBestResultsAndMissions()
 	{
 		using (Host host = new Host().Start())
@@ -74,6 +88,22 @@ public class MenuTests
 			Assert.True(Host.Open("m_uiMapSelect"));
 			Assert.Contains("label \"2\" UI Root/Menus/LevelUpPopUp/Level", shown);
 			Assert.Contains("sprite tile_next " + Tiles + "1/Tiles/Tile3/Blink", shown);
+		}
+	}
+
+	[Fact]
+	public void EveryWinOfTheLastStageQuitsToTheCompletedGameScreenWhoseQuitGoesToTheMap()
+	{
+		using (Host host = new Host().Start().Play(12, 6))
+		{
+			host.Win();
+			host.Run("send ResultsWin/Quit", "wait 1", "send ResultsWinCompletedGame/Quit", "wait 1");
+			Assert.True(Host.Open("m_uiMapSelect"));
+			host.Run("send Map6/Tiles/Tile12", "wait 1", "send PreMatch/PlayButton", "wait 3");
+			host.Win();
+			host.Run("send ResultsWin/Quit", "wait 1");
+
+			Assert.True(Host.Open("m_uiResultsWinCompletedGame"));
 		}
 	}
 
@@ -159,6 +189,20 @@ public class MenuTests
 			Assert.True(best.MissionComplete_0 && best.MissionComplete_1);
 			Assert.Equal(2, PlayerDataController.Instance.CurrentStage);
 			Assert.Equal(150, PlayerDataController.Instance.Coins);
+		}
+	}
+
+	[Fact]
+	public void TheBestTimeKeepsTheShortestWin()
+	{
+		using (Host host = new Host().Start().Play())
+		{
+			host.Run("wait 20");
+			host.Win();
+			host.Run("send ResultsWin/Retry", "wait 3", "send PreMatch/PlayButton", "wait 1");
+			host.Win();
+
+			Assert.Contains("label \"0'1''\" UI Root/Menus/PreMatch/BestTime", host.Run("send ResultsWin/Retry", "wait 3", "show"));
 		}
 	}
 }
