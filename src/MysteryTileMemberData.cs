@@ -318,8 +318,7 @@ public class MysteryTileMemberData : TileMemberData {
 		}
 
 		/// <summary>
-		/// Copies everything onto the mystery tile. trapTileChance is edited and cloned but not
-		/// copied onto the tile here.
+		/// Copies everything onto the mystery tile.
 		/// </summary>
 		public override void SetInOriginalTile (TileMember p_tile)
 		{
@@ -327,6 +326,7 @@ public class MysteryTileMemberData : TileMemberData {
 				if (p_tile != null && p_tile is MysteryTile) {
 						MysteryTile tempTile = (MysteryTile)p_tile;
 						tempTile.bonusTileChance = this.BonusTileChance;
+						tempTile.trapTileChance = this.TrapTileChance;
 						tempTile.doubleDiceChance = this.DoubleDiceChance;
 						// Checking if there are chances for all bonus types, if not fixing the value to the default ones
 						if(this.HealthBonusChance == 0f && this.ShieldBonusChance == 0f && this.DoubleGaugeChance == 0f){
