@@ -105,7 +105,7 @@ public class TrapTile : TileMember {
 	}
 	
 	/// <summary>
-	/// Uses the tile's own fields. It snares even with zero rounds and does not destroy itself.
+	/// Uses the tile's own fields. It does not destroy itself.
 	/// </summary>
 	public void ActivateTrap() {
 		if (StageManager.Instance.GameBoard != null) {
@@ -118,7 +118,8 @@ public class TrapTile : TileMember {
 					if (damage > 0 && PlayerDataController.Instance != null) {
 						PlayerDataController.Instance.SetHealth(Mathf.Min(-damage, damage));
 					}		
-					(StageManager.Instance.GameBoard as GameBoardNormal).SnareAvatar(snaredRounds, specificStone);
+					if(snaredRounds>0)
+						(StageManager.Instance.GameBoard as GameBoardNormal).SnareAvatar(snaredRounds, specificStone);
 					
 					if(slowedRounds>0)
 						(StageManager.Instance.GameBoard as GameBoardNormal).SlowAvatar(slowedRounds);

@@ -178,6 +178,19 @@ public class ContentTests
 	}
 
 	[Fact]
+	public void MatchingTheSlowTrapsStoneDoesNotFreeTheSlowedAvatar()
+	{
+		using (Host host = Play(5))
+		{
+			Select(host, 6);
+			host.Run("key B", "wait 1", Drag(2, 1, 3, 1), "wait 3", "send SelectNumberPopUp/UIButtonNumber1", "wait 3", "key B", "wait 1", Drag(0, 0, 0, 1), "wait 3");
+
+			Assert.Equal("Tile_0_6", At());
+			Assert.Equal(AvatarBoard.InjuredState.Slowed, Board.avatarInGame.AvatarInjured);
+		}
+	}
+
+	[Fact]
 	public void ABonusGivesItsShieldAndATreasureItsCoinsOnce()
 	{
 		using (Host host = Play(3))
