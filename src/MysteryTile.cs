@@ -77,9 +77,9 @@ public class MysteryTile : TileMember {
 		
 		chances.Add(new Chance(){result = MysteryResult.Shield, chance = shieldBonusChance});
 		chances.Add(new Chance(){result = MysteryResult.x2Combo, chance = doubleGaugeBonusChance});
-		// LifePlus is offered only when the player is below max lives, so at full lives the bonus
-		// draw is split between Shield and x2Combo alone.
-		if(PlayerDataController.Instance.CurrentLives < PlayerDataController.Instance.MaxLives){
+		// LifePlus is offered only when the character is below max health, so at full health the
+		// bonus draw is split between Shield and x2Combo alone.
+		if(PlayerDataController.Instance.CurrentCharacterHealth < PlayerDataController.Instance.MaxCharacterHealth){
 			chances.Add(new Chance(){result = MysteryResult.LifePlus, chance = healthBonusChance});
 		}
 		return chances;

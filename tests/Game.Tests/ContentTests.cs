@@ -227,6 +227,22 @@ public class ContentTests
 	}
 
 	[Fact]
+	public void AHurtPlayerAtFullLivesCanDrawLifePlusFromTheMystery()
+	{
+		using (Host host = Play(10))
+		{
+			MysteryTile mystery = TileAt(0, 4).GetComponentInChildren<MysteryTile>();
+			mystery.trapTileChance = mystery.doubleDiceChance = mystery.reverseChance = mystery.shieldBonusChance = mystery.doubleGaugeBonusChance = 0;
+			Player.SetHealth(-20);
+			string shown = Select(host, 4, 3);
+
+			Assert.Contains("sprite roulette_lifePlus UI Root/Menus/Hud/Roulette/rouletteSplash(Clone)/Badge/lifePlusObject(Clone)", shown);
+			host.Run("wait 3");
+			Assert.True(Player.CurrentCharacterHealth > 80);
+		}
+	}
+
+	[Fact]
 	public void AShortcutTakesTheAvatarToItsTargetOnTheFirstRow()
 	{
 		using (Host host = Play(10))
