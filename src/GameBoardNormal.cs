@@ -644,8 +644,9 @@ public class GameBoardNormal : GameBoard
 		{
 			if (tile.ContainsTileMember("MysteryTile"))
 			{
-				// The handler is attached each time the avatar lands here. HandleOnMysterySolve
-				// detaches it, so one solve reaches it once.
+				// The handler is attached each time the avatar lands here, after removing any copy
+				// that a landing without a solve (invincible) left, so one solve reaches it once.
+				tile.GetComponentInChildren<MysteryTile>().OnMysterySolve -= new Action<MysteryTile, MysteryTile.MysteryResult>(this.HandleOnMysterySolve);
 				tile.GetComponentInChildren<MysteryTile>().OnMysterySolve += new Action<MysteryTile, MysteryTile.MysteryResult>(this.HandleOnMysterySolve);
 			}
 			if (this.GameType == GameTypeEnum.TimeChasing || this.GameType == GameTypeEnum.TimeCollapsing)

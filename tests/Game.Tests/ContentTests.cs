@@ -227,6 +227,25 @@ public class ContentTests
 	}
 
 	[Fact]
+	public void AMysteryLandedOnWhileInvincibleIsSolvedOnceWhenLandedOnAgain()
+	{
+		using (Host host = Play(10))
+		{
+			int solves = 0;
+			Board.OnSolveMystery += r => solves++;
+			host.Run("key F12");
+			Select(host, 4);
+			host.Run("wait 3");
+			Select(host, 1);
+			Board.ReverseMovement = true;
+			Select(host, 1);
+
+			Assert.Equal("Tile_0_4", At());
+			Assert.Equal(1, solves);
+		}
+	}
+
+	[Fact]
 	public void AHurtPlayerAtFullLivesCanDrawLifePlusFromTheMystery()
 	{
 		using (Host host = Play(10))
