@@ -6,7 +6,7 @@ public class SameRowAchievement : Achievement {
 
 	private int current, indexI, indexJ;
 
-	void Start() {
+	void Awake() {
 		NewFlowController.Instance.OnStartLevel += HandleOnStartLevel;
 	}
 

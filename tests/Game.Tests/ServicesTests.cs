@@ -110,6 +110,25 @@ public class ServicesTests : IDisposable
 		}
 	}
 
+	[Fact]
+	public void ARowOfMysteryBonusesStartsAgainWithEachTryOfAStage()
+	{
+		using (Host host = new Host().Start().Play(10))
+		{
+			for (int i = 0; i < 3; i++)
+			{
+				MysteryTile mystery = StageManager.Instance.GameBoard.GetTileByIndex(0, 4).GetComponentInChildren<MysteryTile>();
+				mystery.trapTileChance = mystery.doubleDiceChance = mystery.reverseChance = 0;
+				StageManager.Instance.GameGrid.SelectNumber(4);
+				host.Run("wait 3");
+				host.Lose();
+				host.Run("send ResultsLose/Retry", "wait 4", "send PreMatch/PlayButton", "wait 1");
+			}
+
+			Assert.DoesNotContain("achievement_lucky_row", log.ToString());
+		}
+	}
+
 	/// <summary>
 	/// Stage 1-2 has a tutorial of three pages at its start.
 	/// </summary>
