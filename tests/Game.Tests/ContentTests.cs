@@ -178,6 +178,19 @@ public class ContentTests
 	}
 
 	[Fact]
+	public void MatchingTheSlowTrapsStoneDoesNotFreeTheSlowedAvatar()
+	{
+		using (Host host = Play(5))
+		{
+			Select(host, 6);
+			host.Run("key B", "wait 1", Drag(2, 1, 3, 1), "wait 3", "send SelectNumberPopUp/UIButtonNumber1", "wait 3", "key B", "wait 1", Drag(0, 0, 0, 1), "wait 3");
+
+			Assert.Equal("Tile_0_6", At());
+			Assert.Equal(AvatarBoard.InjuredState.Slowed, Board.avatarInGame.AvatarInjured);
+		}
+	}
+
+	[Fact]
 	public void ABonusGivesItsShieldAndATreasureItsCoinsOnce()
 	{
 		using (Host host = Play(3))
@@ -210,6 +223,41 @@ public class ContentTests
 			Assert.True(StageManager.Instance.CanInteract);
 			Select(host, 3);
 			Assert.Equal("Tile_0_1", At());
+		}
+	}
+
+	[Fact]
+	public void AMysteryLandedOnWhileInvincibleIsSolvedOnceWhenLandedOnAgain()
+	{
+		using (Host host = Play(10))
+		{
+			int solves = 0;
+			Board.OnSolveMystery += r => solves++;
+			host.Run("key F12");
+			Select(host, 4);
+			host.Run("wait 3");
+			Select(host, 1);
+			Board.ReverseMovement = true;
+			Select(host, 1);
+
+			Assert.Equal("Tile_0_4", At());
+			Assert.Equal(1, solves);
+		}
+	}
+
+	[Fact]
+	public void AHurtPlayerAtFullLivesCanDrawLifePlusFromTheMystery()
+	{
+		using (Host host = Play(10))
+		{
+			MysteryTile mystery = TileAt(0, 4).GetComponentInChildren<MysteryTile>();
+			mystery.trapTileChance = mystery.doubleDiceChance = mystery.reverseChance = mystery.shieldBonusChance = mystery.doubleGaugeBonusChance = 0;
+			Player.SetHealth(-20);
+			string shown = Select(host, 4, 3);
+
+			Assert.Contains("sprite roulette_lifePlus UI Root/Menus/Hud/Roulette/rouletteSplash(Clone)/Badge/lifePlusObject(Clone)", shown);
+			host.Run("wait 3");
+			Assert.True(Player.CurrentCharacterHealth > 80);
 		}
 	}
 
