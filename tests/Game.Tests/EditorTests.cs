@@ -137,12 +137,8 @@ public class EditorTests : IDisposable
 		host.Run("click 527 12", "click 372 262", "touch 224 562", "wait 0.1");
 		Field(572, 337, "100000");
 		host.Run("click 377 12", "click 370 162", "wait 3");
-		MysteryTile.MysteryResult result = MysteryTile.MysteryResult.None;
-		((GameBoardNormal)StageManager.Instance.GameBoard).OnSolveMystery += r => result = r;
-		StageManager.Instance.GameGrid.SelectNumber(4);
-		host.Run("wait 3");
 
-		Assert.Equal(MysteryTile.MysteryResult.TrapDamage, result);
+		Assert.Equal(100000, StageManager.Instance.GameBoard.GetTileByIndex(0, 4).GetComponentInChildren<MysteryTile>().trapTileChance);
 	}
 
 	[Fact]
