@@ -472,11 +472,13 @@ public class FacebookHandler : MonoBehaviour
 
                     // Lives that would have regenerated since the backend timestamp are added
                     // before comparing, e.g. 2 saved lives plus 3 restored with MaxLives 5 gives
-                    // 5, so regeneration alone does not raise a conflict.
+                    // 5, so regeneration alone does not raise a conflict; the player entry takes
+                    // them too, so choosing the backend keeps them.
                     int v_restoredLives = PlayerDataController.Instance.GetRestoredLivesOnOpenGame(p_myValues[v_myID].GetDate());
 
                     //pega as vidas que pararam de ser regeneradas e põe
                     p_myValues[v_myID].lives = Mathf.Clamp(p_myValues[v_myID].lives + v_restoredLives, 0, PlayerDataController.Instance.MaxLives);
+                    m_fbFriendData[0].m_lives = p_myValues[v_myID].lives;
 
                     ValuesToCompare v_valuesParseToCompare = new ValuesToCompare(p_myValues[v_myID].level,
                         p_myValues[v_myID].currentXp, p_myValues[v_myID].world, p_myValues[v_myID].stage, p_myValues[v_myID].lives, p_myValues[v_myID].coins);

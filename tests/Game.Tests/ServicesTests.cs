@@ -227,7 +227,8 @@ public class ServicesTests : IDisposable
 	}
 
 	/// <summary>
-	/// Stage 1-1 was won on another phone and saved in the cloud (the PARSE_STORE file); this phone has a save of its own.
+	/// Stage 1-1 was won on another phone and saved in the cloud (the PARSE_STORE file) a year ago with 2 lives, which have
+	/// refilled since; this phone has a save of its own.
 	/// </summary>
 	[Theory]
 	[InlineData("ServerButton", 2, 50)]
@@ -240,12 +241,17 @@ public class ServicesTests : IDisposable
 			phone.Play().Win();
 			phone.Run("quit");
 		}
+		ParseObject cloud = Cloud();
+		cloud["lives"] = 2;
+		cloud["year"] = cloud.Get<int>("year") - 1;
+		cloud.SaveAsync();
 		using (Host host = new Host().Start())
 		{
 			host.Run("wait 2", "quit");
 			Launch(host.Start());
 			string shown = host.Run("wait 2", "send FacebookButton", "wait 1", "show");
 
+			Assert.Contains("label \"5\" UI Root/Menus/SyncConflictPopUp/ServerLives", shown);
 			Assert.Contains("label \"2\" UI Root/Menus/SyncConflictPopUp/ServerStage", shown);
 			Assert.Contains("label \"50\" UI Root/Menus/SyncConflictPopUp/ServerCoins", shown);
 			Assert.Contains("label \"1\" UI Root/Menus/SyncConflictPopUp/LocalStage", shown);
@@ -256,6 +262,7 @@ public class ServicesTests : IDisposable
 			Assert.DoesNotContain("FacebookButton", shown);
 			Assert.Equal(stage, PlayerDataController.Instance.CurrentStage);
 			Assert.Equal(coins, PlayerDataController.Instance.Coins);
+			Assert.Equal(5, PlayerDataController.Instance.CurrentLives);
 			Assert.Equal(stage == 2 ? 600 : 0, PlayerDataController.Instance.GetStagePerformance("level1-1").BestScore);
 			Assert.Equal(stage, Cloud().Get<int>("stage"));
 			Assert.Equal(coins, Cloud().Get<int>("coins"));
